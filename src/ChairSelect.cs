@@ -1,0 +1,7 @@
+using Opsive.ThirdPersonController;
+using UnityEngine;
+
+public class ChairSelect : MonoBehaviour
+{
+    public SitObject ClubChair;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ChangeBgmOnDamage : MonoBehaviour
+{
+    public SystemManager.BGM_MainID BgmID;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Event_MomogumiAtackStart : MonoBehaviour
+{
+    public void AttackStart(int a)
+    {
+        BuildingBreakManager.Instance.MomogumiVisible();
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Event_TeddyDieNotice : MonoBehaviour
+{
+    public void OnDeath()
+    {
+        Event_TeddyShowBegin.Instance.CheckGameClear();
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members; only its presence on a GameObject can matter.
+/// </summary>
+public class KillableObject : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+
+    void Update()
+    {
+
+    }
+
+}
