@@ -1626,7 +1626,7 @@ public class CharacterAI : MonoBehaviour, IPunObservable
 		}
 		if(amode == ActionMode.GetAfterSchool){
 			// Members of the Ankou club keep their current schedule instead of loading a club one.
-			if(m_CharacterStatus.JoinedClub!=ClubManager.ID.Ankou){
+			if(m_CharacterStatus.JoinedClub!=CharacterStatus.Club.Ankou){
 				isActionMode = ActionMode.None;
 				m_CharacterAI_Time.NowState=-1;
 				ResetPatrol();

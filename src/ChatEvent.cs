@@ -3,7 +3,7 @@ using Opsive.ThirdPersonController;
 using Opsive.ThirdPersonController.Abilities;
 using UnityEngine;
 using Opsive.ThirdPersonController.Abilities.StateBehaviors;
-using Opsive.ThirdPersonController.Abilities.DamageVisualization;
+using static Opsive.ThirdPersonController.Abilities.DamageVisualization;
 
 [DisallowMultipleComponent]
 [RequireComponent(typeof(CharacterStatus))]
@@ -433,7 +433,7 @@ public class ChatEvent : MonoBehaviour
             }
         }
     }
-    public void Chat(string str, float distance)
+    public void Chat(string str, float distance = 4.0f)
     {
         // A null string throws here instead of being skipped.
         if(str.Length == 0)

@@ -54,7 +54,7 @@ public class IsRenderedDummy : MonoBehaviour
 			transform.position = Target;
 			Debug.Log("Dummy transform.position="+transform.position+m_CharacterAI.name+" ElapsedTime"+ ElapsedTime);
 			float Rytoi = (transform.position - m_CharacterAI.Agent_Target.position).sqrMagnitude;
-			if (m_CharacterAI.isPatrolMode == CharacterAI.PatrolMode.Rest) {//正規
+			if (m_CharacterAI.isPatrolMode == CharacterAI.PatrolMode.NavMesh) {//正規
 				// Compared against squared distance, so a point counts as reached within 1 unit.
 				if (Rytoi < 1f) {
 					m_CharacterAI.isPatroled++;

@@ -72,7 +72,7 @@ public class KoumonGateManager : MonoBehaviour
 
     public void DoorAnime()
     {
-        if (openType == DoorOpen.OpenType.Rotation )
+        if (openType == DoorOpen.OpenType.Rotate )
         {
 
             if (Open)

@@ -1,5 +1,5 @@
 using Opsive.ThirdPersonController.Abilities;
-using Opsive.ThirdPersonController.Abilities.Sit;
+using static Opsive.ThirdPersonController.Abilities.Sit;
 using UnityEngine;
 
 namespace Opsive.ThirdPersonController

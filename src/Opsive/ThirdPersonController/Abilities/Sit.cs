@@ -2,7 +2,7 @@ using UnityEngine;
 using Opsive.ThirdPersonController.Abilities.Items;
 using Opsive.ThirdPersonController.Abilities.Items.Actions;
 using Opsive.ThirdPersonController;
-using Opsive.ThirdPersonController.Utility;
+using static Opsive.ThirdPersonController.Utility;
 
 #pragma warning disable 0649
 

@@ -1,0 +1,7 @@
+public enum SCENE_STATE
+{
+    MAIN,
+    QUIT_WAIT,
+    QUIT,
+    END,
+}
