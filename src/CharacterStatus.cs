@@ -127,7 +127,7 @@ public class CharacterStatus : MonoBehaviour
     public int ShapeMouthOpen = 6;
     public int ShapeSkirt = 0;
     // 時間指定なしの表情が戻るまでの秒数
-    public float ShapeDefaultTime = 3f;
+    const float ShapeTime = 3f;
     // 食べ終わったアイテムが消えるまでの秒数
     public float DeleteItemTime = 3f;
 
@@ -500,20 +500,17 @@ public class CharacterStatus : MonoBehaviour
         }
     }
 
-    public void SetShapeSmile(float time) { SetShape(ShapeSmile, time); }
-    public void SetShapeSmile() { SetShape(ShapeSmile, ShapeDefaultTime); }
-    public void SetShapeAnger(int time) { SetShape(ShapeAnger, time); }
-    public void SetShapeAnger() { SetShape(ShapeAnger, ShapeDefaultTime); }
-    public void SetShapeEyeSmall(int time) { SetShape(ShapeEyeSmall, time); }
-    public void SetShapeEyeSmall() { SetShape(ShapeEyeSmall, ShapeDefaultTime); }
+    public void SetShapeSmile(float time = ShapeTime) { SetShape(ShapeSmile, time); }
+    public void SetShapeAnger(float time = ShapeTime) { SetShape(ShapeAnger, time); }
+    public void SetShapeEyeSmall(float time = ShapeTime) { SetShape(ShapeEyeSmall, time); }
     public void SetShapeEyeClose() { SetShape(ShapeEyeClose, 0f); }
-    public void SetShapeMouthSmile() { SetShape(ShapeMouthSmile, ShapeDefaultTime); }
-    public void SetShapeMouthOpen(int time) { SetShape(ShapeMouthOpen, time); }
+    public void SetShapeMouthSmile(float time = ShapeTime) { SetShape(ShapeMouthSmile, time); }
+    public void SetShapeMouthOpen(float time = ShapeTime) { SetShape(ShapeMouthOpen, time); }
 
     // 白目。resetなら時間で戻す
     public void SetShapeEyeWhite(bool reset)
     {
-        SetShape(ShapeEyeWhite, reset ? ShapeDefaultTime : 0f);
+        SetShape(ShapeEyeWhite, reset ? ShapeTime : 0f);
     }
 
     public void SetShapeSkirtReset()

@@ -47,7 +47,9 @@ namespace Start
             GameObject language = Button(system, "LanguageButton", b => b.ButtonChangeLanguage());
             Child("Text", language).AddComponent<Text>();
             Button(system, "CloseButton", b => b.ButtonShowSystemSettingOnTitle(false));
-            ResolutionManager resolution = system.AddComponent<ResolutionManager>();
+            // The managers the persistent SettingManager calls each frame sit on an always active object.
+            GameObject settings = Root("SystemSetting");
+            ResolutionManager resolution = settings.AddComponent<ResolutionManager>();
             int[] widths = { 800, 1024, 1280, 1920 };
             string[] names = { "bLow", "bMiddle", "bHigh", "bVhigh" };
             for (int i = 0; i < 4; i++)
@@ -55,7 +57,6 @@ namespace Start
                 int w = widths[i];
                 Set(resolution, names[i], Button(system, "Resolution" + w, b => b.SetResolution(w)).GetComponent<Button>());
             }
-            GameObject settings = Root("SystemSetting");
             SystemSettingManager systemSetting = settings.AddComponent<SystemSettingManager>();
             systemSetting.ZZZToggle = Child("ZZZToggle", system).AddComponent<Toggle>();
             systemSetting.MemorySave = Child("MemorySaveToggle", system).AddComponent<Toggle>();

@@ -22,7 +22,7 @@ namespace Photon.Pun
             }
         }
 
-        public bool IsMine => Owner != null && Owner == PhotonNetwork.LocalPlayer;
+        public bool IsMine => Owner == PhotonNetwork.LocalPlayer;
     }
 
     public class MonoBehaviourPun : MonoBehaviour

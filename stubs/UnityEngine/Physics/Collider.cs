@@ -9,27 +9,26 @@ namespace UnityEngine
     {
         internal bool m_Enabled = true;
         public bool isTrigger;
-        public PhysicMaterial sharedMaterial;
+        internal PhysicMaterial m_Material;
+        internal bool m_OwnMaterial;
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public PhysicMaterial sharedMaterial { get => m_Material; set { m_Material = value; m_OwnMaterial = false; } }
 
-        // Unity's collider.material hands out an own copy of the shared material.
+        // Unity's collider.material: the first read makes this collider its own copy of the shared material.
         public PhysicMaterial material
         {
             get
             {
-                if (sharedMaterial == null)
+                if (!m_OwnMaterial)
                 {
-                    sharedMaterial = new PhysicMaterial("Default (Instance)");
+                    PhysicMaterial m = m_Material;
+                    m_Material = m == null ? new PhysicMaterial("Default (Instance)") : new PhysicMaterial(m.name + " (Instance)") { dynamicFriction = m.dynamicFriction, staticFriction = m.staticFriction, bounciness = m.bounciness, frictionCombine = m.frictionCombine, bounceCombine = m.bounceCombine };
+                    m_OwnMaterial = true;
                 }
-                else if (!sharedMaterial.name.EndsWith(" (Instance)"))
-                {
-                    PhysicMaterial m = sharedMaterial;
-                    sharedMaterial = new PhysicMaterial(m.name + " (Instance)") { dynamicFriction = m.dynamicFriction, staticFriction = m.staticFriction, bounciness = m.bounciness, frictionCombine = m.frictionCombine, bounceCombine = m.bounceCombine };
-                }
-                return sharedMaterial;
+                return m_Material;
             }
-            set => sharedMaterial = value;
+            set { m_Material = value; m_OwnMaterial = true; }
         }
 
         public Rigidbody attachedRigidbody => gameObject.GetComponentInParent<Rigidbody>(true);

@@ -203,7 +203,7 @@ namespace UnityEngine
         // along the axis of least penetration.
         static Collision MakeCollision(Collider self, Collider other)
         {
-            var col = new Collision { m_Collider = other };
+            var col = new Collision { m_Collider = other, m_Body = other.attachedRigidbody };
             if (self == null || other == null)
             {
                 return col;
@@ -214,7 +214,7 @@ namespace UnityEngine
             int axis = pen.x <= pen.y && pen.x <= pen.z ? 0 : pen.y <= pen.z ? 1 : 2;
             Vector3 n = Vector3.zero;
             n[axis] = a.center[axis] >= b.center[axis] ? 1f : -1f;
-            Rigidbody ra = self.attachedRigidbody, rb = other.attachedRigidbody;
+            Rigidbody ra = self.attachedRigidbody, rb = col.m_Body;
             Vector3 va = ra != null ? ra.velocity : Vector3.zero, vb = rb != null ? rb.velocity : Vector3.zero;
             col.m_RelativeVelocity = vb - va;
             col.m_Contacts = new[] { new ContactPoint { m_Point = (lo + hi) * 0.5f, m_Normal = n, m_ThisCollider = self, m_OtherCollider = other, m_Separation = -Math.Max(0f, pen[axis]) } };

@@ -55,13 +55,15 @@ namespace UnityEngine
     public class Collision
     {
         internal Collider m_Collider;
+        internal Rigidbody m_Body;
         internal Vector3 m_RelativeVelocity, m_Impulse;
         internal ContactPoint[] m_Contacts = new ContactPoint[0];
 
+        // Kept as made, so a destroyed other still answers (as a destroyed Unity object, == null).
         public Collider collider => m_Collider;
-        public Rigidbody rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;
-        public Transform transform => rigidbody != null ? rigidbody.transform : m_Collider != null ? m_Collider.transform : null;
-        public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : m_Collider != null ? m_Collider.gameObject : null;
+        public Rigidbody rigidbody => m_Body;
+        public Transform transform => (object)m_Body != null ? m_Body.transform : m_Collider.transform;
+        public GameObject gameObject => (object)m_Body != null ? m_Body.gameObject : m_Collider.gameObject;
         public Vector3 relativeVelocity => m_RelativeVelocity;
         public Vector3 impulse => m_Impulse;
         public ContactPoint[] contacts => (ContactPoint[])m_Contacts.Clone();

@@ -8,22 +8,24 @@ namespace UnityEngine
     {
         internal static byte[] Encode(int width, int height, Color[] pixels)
         {
-            var raw = new MemoryStream();
-            using (var z = new ZLibStream(raw, CompressionLevel.Optimal, true))
+            // PNG rows run top to bottom, each after a filter byte; Unity's pixel rows run bottom to top.
+            var rows = new byte[(width * 4 + 1) * height];
+            for (int y = 0, i = 0; y < height; y++)
             {
-                // PNG rows run top to bottom; Unity's pixel rows run bottom to top.
-                for (int y = height - 1; y >= 0; y--)
+                i++;
+                for (int x = 0; x < width; x++, i += 4)
                 {
-                    z.WriteByte(0);
-                    for (int x = 0; x < width; x++)
-                    {
-                        Color32 c = pixels != null ? (Color32)pixels[y * width + x] : new Color32(0, 0, 0, 255);
-                        z.WriteByte(c.r);
-                        z.WriteByte(c.g);
-                        z.WriteByte(c.b);
-                        z.WriteByte(c.a);
-                    }
+                    Color32 c = pixels != null ? (Color32)pixels[(height - 1 - y) * width + x] : new Color32(0, 0, 0, 255);
+                    rows[i] = c.r;
+                    rows[i + 1] = c.g;
+                    rows[i + 2] = c.b;
+                    rows[i + 3] = c.a;
                 }
+            }
+            var raw = new MemoryStream();
+            using (var z = new ZLibStream(raw, CompressionLevel.Fastest, true))
+            {
+                z.Write(rows, 0, rows.Length);
             }
             var o = new MemoryStream();
             o.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
