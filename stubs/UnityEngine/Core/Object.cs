@@ -63,8 +63,10 @@ namespace UnityEngine
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
             if (IsNull(go)) return;
-            go = go.transform.root.gameObject;
-            if (go.m_Scene != null) go.m_Scene = SceneData.DontDestroy;
+            if (go.m_Transform.m_Parent != null)
+                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+            else if (go.m_Scene != null)
+                go.m_Scene = SceneData.DontDestroy;
         }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }

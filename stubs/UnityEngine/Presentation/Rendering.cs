@@ -11,7 +11,6 @@ namespace UnityEngine
         [SerializeField] bool m_Enabled = true;
         [SerializeField] Material[] m_Materials = new Material[1];
         [NonSerialized] bool m_Instanced;
-        MaterialPropertyBlock m_Block;
         public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
         public bool receiveShadows = true;
         public int sortingOrder;
@@ -61,15 +60,6 @@ namespace UnityEngine
                 Mesh mesh = mf != null ? mf.sharedMesh : null;
                 return Mesh.WorldBounds(transform, mesh != null ? mesh.bounds : new Bounds(Vector3.zero, Vector3.one));
             }
-        }
-
-        public bool HasPropertyBlock() { return m_Block != null; }
-        public void GetPropertyBlock(MaterialPropertyBlock properties) { properties.CopyFrom(m_Block); }
-        public void SetPropertyBlock(MaterialPropertyBlock properties)
-        {
-            if (properties == null) { m_Block = null; return; }
-            m_Block = new MaterialPropertyBlock();
-            m_Block.CopyFrom(properties);
         }
     }
 
@@ -177,20 +167,6 @@ namespace UnityEngine
         public void EnableKeyword(string keyword) { if (!m_Keywords.Contains(keyword)) { m_Keywords.Add(keyword); } }
         public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
         public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
-    }
-
-    public class MaterialPropertyBlock
-    {
-        Material m_Values = new Material();
-
-        public void Clear() { m_Values.m_Props.Clear(); }
-        internal void CopyFrom(MaterialPropertyBlock other) { m_Values.m_Props = other == null ? new Dictionary<string, object>() : new Dictionary<string, object>(other.m_Values.m_Props); }
-        public void SetColor(string name, Color value) { m_Values.SetColor(name, value); }
-        public void SetColor(int nameID, Color value) { m_Values.SetColor(nameID, value); }
-        public Color GetColor(string name) { return m_Values.GetColor(name); }
-        public void SetFloat(string name, float value) { m_Values.SetFloat(name, value); }
-        public void SetFloat(int nameID, float value) { m_Values.SetFloat(nameID, value); }
-        public float GetFloat(string name) { return m_Values.GetFloat(name); }
     }
 
     public sealed class Shader : Object

@@ -33,6 +33,7 @@ namespace StandIn
             Resources.s_Cache.Clear();
             PlayerPrefs.ClearCache();
             Application.ClearEvents();
+            Application.version = "1.0";
             SceneManager.ClearEvents();
             s_AfterSceneLoad.Clear();
             s_FixedAccumulator = 0;
