@@ -7,7 +7,7 @@ namespace StandIn
 {
     internal static class PresentationWorld
     {
-        static readonly HashSet<Renderer> s_Visible = new HashSet<Renderer>();
+        static readonly HashSet<object> s_Visible = new HashSet<object>(ReferenceEqualityComparer.Instance);
 
         // A fresh presentation state for a fresh world (called by the host's reset).
         internal static void Reset()
@@ -41,9 +41,8 @@ namespace StandIn
 
         internal static void Update(float dt)
         {
-            var live = new List<Component>(World.AllComponents());
-            var seen = new HashSet<Renderer>();
-            foreach (var c in live)
+            var seen = new HashSet<object>(ReferenceEqualityComparer.Instance);
+            foreach (var c in World.AllComponents())
             {
                 if (c == null)
                 {

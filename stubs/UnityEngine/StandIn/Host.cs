@@ -28,6 +28,7 @@ namespace StandIn
             World.Components.Clear();
             Scheduler.Clear();
             SceneData.Reset();
+            Physics.ResetState();
             Time.Reset();
             Resources.s_Prefabs.Clear();
             Resources.s_Cache.Clear();
