@@ -270,6 +270,10 @@ public class CharaMakeManager : MonoBehaviour
         ChangeGlasses(GlassesNum[CharaNum]);
         ChangeHairAcce(AcceNum[CharaNum]);
         ChangeEyeMate(EyeNum[CharaNum], true);
+        // 最初は服の色を編集
+        ShowEyeMate(false);
+        ClothColorWindowRedraw();
+        ChangeEditingMaterial(0);
     }
 
     public void ChangeGender()

@@ -131,10 +131,9 @@ public class CharacterStatus : MonoBehaviour
     // 食べ終わったアイテムが消えるまでの秒数
     public float DeleteItemTime = 3f;
 
-    private bool isMuteki;
     private float lastHealth = -1f;
     private float recoverWait;
-    private CharacterHealth m_Health;
+    private Health m_Health;
 
     void Awake()
     {
@@ -147,7 +146,7 @@ public class CharacterStatus : MonoBehaviour
             if (HandLtrm == null) HandLtrm = animator.GetBoneTransform(HumanBodyBones.LeftHand);
         }
         if (DefaultParent == null) DefaultParent = transform.parent;
-        m_Health = GetComponent<CharacterHealth>();
+        m_Health = GetComponent<Health>();
     }
 
     void Update()
@@ -168,17 +167,10 @@ public class CharacterStatus : MonoBehaviour
             return;
         }
         float now = m_Health.CurrentHealth;
-        // 無敵中は減った分を戻す。DamageDownのお守りは半分戻す
-        if (lastHealth > 0f && now > 0f && now < lastHealth)
+        // DamageDownのお守りは減った分の半分を戻す
+        if (lastHealth > 0f && now > 0f && now < lastHealth && IsCharm(CharmType.DamageDown))
         {
-            if (isMuteki)
-            {
-                m_Health.SetCurrentHealth(lastHealth);
-            }
-            else if (IsCharm(CharmType.DamageDown))
-            {
-                m_Health.SetCurrentHealth(now + (lastHealth - now) / 2f);
-            }
+            m_Health.SetCurrentHealth(now + (lastHealth - now) / 2f);
             now = m_Health.CurrentHealth;
         }
         // RecoverUpのお守りは1秒に1回復
@@ -356,11 +348,11 @@ public class CharacterStatus : MonoBehaviour
         m_IsRendered = isRendered;
     }
 
+    // 無敵
     public void SetMuteki(bool bl)
     {
-        isMuteki = bl;
-        if (m_Health == null) m_Health = GetComponent<CharacterHealth>();
-        lastHealth = m_Health != null ? m_Health.CurrentHealth : -1f;
+        if (m_Health == null) m_Health = GetComponent<Health>();
+        if (m_Health != null) m_Health.Invincible = bl;
     }
 
     public void SetPosH(Vector3 pos)

@@ -64,6 +64,12 @@ public class RagdollGenerater : MonoBehaviour
         EventHandler.RegisterEvent(gameObject, "OnRespawn", OnRespawn);
     }
 
+    void OnDestroy()
+    {
+        EventHandler.UnregisterEvent(gameObject, "OnDeath", OnDeath);
+        EventHandler.UnregisterEvent(gameObject, "OnRespawn", OnRespawn);
+    }
+
     void Update()
     {
         if (!isRagDoll)

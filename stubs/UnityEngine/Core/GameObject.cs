@@ -79,6 +79,7 @@ namespace UnityEngine
                 return World.ReplaceTransform(this, componentType);
             }
             var c = (Component)Activator.CreateInstance(componentType, true);
+            Cloner.FillSerializedDefaults(c);
             c.m_GameObject = this;
             m_Components.Add(c);
             if (m_InWorld) World.AddComponentLive(c);

@@ -104,8 +104,20 @@ namespace UnityEngine
             }
             if (!s_Scripts.TryGetValue(name, out Type type)) return null;
             go = Host.MakeTemplate(name);
-            go.AddComponent(type);
+            EmptySerializedCollections(go.AddComponent(type));
             return s_Prefabs[path] = go;
+        }
+
+        // A prefab's component is deserialized: its serialized arrays and lists are empty, never null.
+        static void EmptySerializedCollections(Component c)
+        {
+            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.GetValue(c) != null || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+                    if (f.FieldType.IsArray && f.FieldType.GetArrayRank() == 1) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                    else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+                }
         }
     }
 }

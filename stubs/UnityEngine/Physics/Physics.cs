@@ -141,7 +141,9 @@ namespace UnityEngine
                     now[Key(a, b)] = new Contact { a = a, b = b, trigger = trigger };
                 }
             }
-            var gone = s_Contacts.Where(kv => !now.ContainsKey(kv.Key)).Select(kv => kv.Value).ToList();
+            // As in Unity, a collider deactivated, disabled or destroyed inside another sends no exit.
+            var live = new HashSet<Collider>(cols);
+            var gone = s_Contacts.Where(kv => !now.ContainsKey(kv.Key) && live.Contains(kv.Value.a) && live.Contains(kv.Value.b)).Select(kv => kv.Value).ToList();
             var events = new List<(Contact, string)>();
             foreach (var kv in now)
             {

@@ -92,6 +92,36 @@ namespace StandIn
             return (Object)map[original];
         }
 
+        // Unity's serialization never leaves a serialized field of a script null: strings are empty,
+        // arrays and lists empty, [Serializable] classes (UnityEvents too) made new, as AddComponent gives them.
+        internal static void FillSerializedDefaults(object o, int depth = 0)
+        {
+            for (Type t = o.GetType(); t != null && !IsEngineBase(t) && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(Flags))
+                {
+                    if (f.IsNotSerialized || f.IsInitOnly || !f.IsPublic && !f.IsDefined(typeof(SerializeField)) || f.GetValue(o) != null) continue;
+                    object v = DefaultOf(f.FieldType, depth);
+                    if (v != null) f.SetValue(o, v);
+                }
+        }
+
+        static object DefaultOf(Type t, int depth)
+        {
+            if (t == typeof(string)) return "";
+            if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType()) ? Array.CreateInstance(t.GetElementType(), 0) : null;
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]) ? Activator.CreateInstance(t) : null;
+            if (depth >= 7 || t.IsValueType || typeof(Object).IsAssignableFrom(t) || !Serializable(t) || t.GetConstructor(Type.EmptyTypes) == null) return null;
+            object n = Activator.CreateInstance(t);
+            FillSerializedDefaults(n, depth + 1);
+            return n;
+        }
+
+        static bool Serializable(Type t)
+        {
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.IsValueType && t.Assembly == typeof(Object).Assembly
+                || t.IsSerializable && !t.IsAbstract && !t.IsGenericTypeDefinition && !typeof(Delegate).IsAssignableFrom(t) && !typeof(IDictionary).IsAssignableFrom(t);
+        }
+
         static bool IsEngineBase(Type t)
         {
             return t == typeof(object) || t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour)

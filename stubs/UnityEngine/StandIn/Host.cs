@@ -29,6 +29,7 @@ namespace StandIn
             Scheduler.Clear();
             SceneData.Reset();
             Physics.ResetState();
+            PresentationWorld.Reset();
             Time.Reset();
             Resources.s_Prefabs.Clear();
             Resources.s_Cache.Clear();

@@ -40,7 +40,23 @@ namespace UnityEngine.UI
             return true;
         }
 
-        internal virtual void Press()
+        // A tap; an exception in a handler is logged and the tap ends, as Unity's event system does.
+        internal void Press()
+        {
+            try
+            {
+                if (IsInteractable())
+                {
+                    OnPress();
+                }
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+
+        private protected virtual void OnPress()
         {
         }
     }
@@ -56,13 +72,7 @@ namespace UnityEngine.UI
 
         public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
 
-        internal override void Press()
-        {
-            if (IsInteractable())
-            {
-                onClick.Invoke();
-            }
-        }
+        private protected override void OnPress() => onClick.Invoke();
     }
 
     public class Toggle : Selectable
@@ -86,13 +96,7 @@ namespace UnityEngine.UI
 
         public void SetIsOnWithoutNotify(bool value) => Set(value, false);
 
-        internal override void Press()
-        {
-            if (IsInteractable())
-            {
-                isOn = !isOn;
-            }
-        }
+        private protected override void OnPress() => isOn = !isOn;
 
         protected override void OnEnable()
         {
