@@ -64,6 +64,7 @@ public class OodamaManager : MonoBehaviour
     public void Refresh()
     {
         StartTrigger.SetActive(true);
+        Checked = 0;
     }
 
     public void Hide()

@@ -77,7 +77,7 @@ public class SystemManager : MonoBehaviour
 	StringBuilder strb = new StringBuilder (100);
 	/// <summary>
 	/// Index into weekStr, from 0 to 6, where 0 is the first entry. Update and NextTime increment
-	/// it, and only Update wraps it from 6 back to 0.
+	/// it and wrap it from 6 back to 0.
 	/// </summary>
 	public int week = 1;
     /// <summary>
@@ -2953,8 +2953,8 @@ public class SystemManager : MonoBehaviour
         }
     }
     /// <summary>
-    /// Clears the door's slot and moves one later entry into the gap. This keeps the array packed
-    /// only while at most one gap exists.
+    /// Clears the door's slot and moves each later entry down into the gap, keeping the array
+    /// packed.
     /// </summary>
     public void DoorAnimeObjDestory(DoorOpen door)//扉消去
     {
@@ -2975,7 +2975,7 @@ public class SystemManager : MonoBehaviour
                 {
                     DoorAnimeObj[WorkContinue] = DoorAnimeObj[i];
                     DoorAnimeObj[i] = null;
-                    break;
+                    WorkContinue = i;
                 }
             }
         }
@@ -3880,7 +3880,7 @@ public class SystemManager : MonoBehaviour
                 if (m_CharaNum == 0 && Notice_Jugyou_Kateika_Ankou == false && !TrophyManager.Instance.MissionCheck(Trophy.ID.Jugyou_Kateika_Ankou))
                 {
 					Notice_Jugyou_Kateika_Ankou = true;
-					Instance.ShowEventNotice (Localize.Instance.FindEvent ("家庭科の授業") + "\n9:40-10:30");
+					Instance.ShowEventNotice (Localize.Instance.FindEvent ("家庭科の授業") + "\n8:40-9:30");
 				}
 
 				if (m_CharaNum == 1 && Notice_Jugyou_Kokugo == false && !TrophyManager.Instance.MissionCheck(Trophy.ID.Jugyou_Kokugo)) 
@@ -3894,7 +3894,7 @@ public class SystemManager : MonoBehaviour
                 if (m_CharaNum == 0 && Notice_Jugyou_PC == false && !TrophyManager.Instance.MissionCheck(Trophy.ID.Jugyou_PC))
                 {
 					Notice_Jugyou_PC = true;
-					Instance.ShowEventNotice (Localize.Instance.FindEvent ("ＰＣの授業") + "\n8:40-9:30");
+					Instance.ShowEventNotice (Localize.Instance.FindEvent ("ＰＣの授業") + "\n9:40-10:30");
 				}
 				if (m_CharaNum == 1 && Notice_Jugyou_Eigo == false && !TrophyManager.Instance.MissionCheck(Trophy.ID.Jugyou_Eigo)) 
 				{
@@ -4350,8 +4350,8 @@ public class SystemManager : MonoBehaviour
 
 	/// <summary>
 	/// Jumps to the next hour mark, or to a lesson start during the day, for example 31200 (08:40)
-	/// and 34800 (09:40). From 23:00 it jumps to 00:00 and advances day and week, without wrapping
-	/// week.
+	/// and 34800 (09:40). From 23:00 it jumps to 00:00 and advances day and week, wrapping week
+	/// from 6 back to 0.
 	/// </summary>
 	public void NextTime()
 	{
@@ -4405,6 +4405,9 @@ public class SystemManager : MonoBehaviour
 			GameTime = 0;
 			week++;
 			day++;
+			if (week > 6) {
+				week = 0;
+			}
 		}
 
 	}

@@ -30,7 +30,8 @@ public class YuenchiKikyuMove : MonoBehaviour
     public int[] Hits = new int[10];
     public GameObject[] hitChara = new GameObject[10];
     
-    void Start()
+    // Awake, not Start: the ride waits disabled, so Start would not have run for the first rider.
+    void Awake()
     {
         m_parent = transform;
     }

@@ -188,7 +188,8 @@ namespace UnityEngine
         // To the collider's object and, when different, its rigidbody's object, as Unity does.
         static void SendTo(Collider self, string message, object arg)
         {
-            if (self == null)
+            // As in Unity, no message goes to an inactive object (one an earlier message of this step deactivated).
+            if (self == null || !self.gameObject.activeInHierarchy)
             {
                 return;
             }

@@ -21,16 +21,29 @@ namespace Opsive.ThirdPersonController
 
     public class CharacterFootsteps : MonoBehaviour { }
 
-    /// <summary>Keeps the NavMeshAgent's simulated position on the character the controller moves.</summary>
+    /// <summary>While the agent does not move the transform itself, steers the controller along the agent's
+    /// desired velocity and keeps the agent's simulated position on the character the controller moves.</summary>
     public class NavMeshAgentBridge : MonoBehaviour
     {
         private NavMeshAgent m_Agent;
+        private RigidbodyCharacterController m_Controller;
 
-        private void Awake() { m_Agent = GetComponent<NavMeshAgent>(); }
+        private void Awake()
+        {
+            m_Agent = GetComponent<NavMeshAgent>();
+            m_Controller = GetComponent<RigidbodyCharacterController>();
+        }
 
         private void Update()
         {
-            if (m_Agent != null && m_Agent.enabled && !m_Agent.updatePosition) { m_Agent.nextPosition = transform.position; }
+            if (m_Agent == null || !m_Agent.enabled || m_Agent.updatePosition) { return; }
+            Vector3 desired = m_Agent.desiredVelocity;
+            desired.y = 0;
+            if (m_Controller != null && m_Controller.enabled && desired.sqrMagnitude > 0.0001f && m_Agent.remainingDistance > Mathf.Max(m_Agent.stoppingDistance, 0.1f))
+            {
+                m_Controller.Move(0, 1, Quaternion.LookRotation(desired));
+            }
+            m_Agent.nextPosition = transform.position;
         }
     }
 

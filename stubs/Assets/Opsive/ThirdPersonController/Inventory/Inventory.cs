@@ -8,12 +8,11 @@ namespace Opsive.ThirdPersonController
 {
     public class ItemType : ScriptableObject
     {
-        private static int s_NextID;
         private static readonly List<ItemType> s_All = new List<ItemType>();
 
         [SerializeField] protected int m_ID = -1;
 
-        public int ID { get { if (m_ID < 0) { m_ID = 1000 + s_NextID++; } return m_ID; } }
+        public int ID { get { if (m_ID < 0) { m_ID = 1000 + s_All.IndexOf(this); } return m_ID; } }
 
         public ItemType() { s_All.Add(this); }
 

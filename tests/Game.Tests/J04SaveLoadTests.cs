@@ -1,0 +1,109 @@
+using Game.Tests.Scenes;
+using Opsive.ThirdPersonController;
+using StandIn;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // J4: save a game slot (the "Save" touch button, ButtonSave1Game) and load it in a new world when
+    // LoadGameManager flags a load.
+    public class J04SaveLoadTests : GameTest
+    {
+        // The main scene plus the system message popup, two money pickups, two item pickups, the item
+        // table and a save button in the game menu.
+        static SystemManager Load(bool loadSave)
+        {
+            return MainScene.Load(() =>
+            {
+                SingletonMonoBehaviour<LoadGameManager>.Instance.LoadFlag = loadSave;
+                GameObject message = MainScene.Root("CanvasSystemMassage");
+                MainScene.Child("Text", message).AddComponent<Text>();
+                message.AddComponent<CanvasSystemMassageManager>();
+                GameObject moneys = MainScene.Root("Moneys");
+                MainScene.Set(moneys.AddComponent<MoneyActiveManager>(), "Moneys", new[] { MainScene.Child("Money0", moneys), MainScene.Child("Money1", moneys) });
+                GameObject items = MainScene.Root("Pickups");
+                MainScene.Set(items.AddComponent<PickupItemActiveManager>(), "Items", new[] { MainScene.Child("Item0", items), MainScene.Child("Item1", items) });
+                ItemSub yakisoba = Host.MakeTemplate("Yakisoba").AddComponent<ItemSub>();
+                yakisoba.Name = "焼きそば";
+                MainScene.Root("ItemManager").AddComponent<ItemManager>().itemsubs = new[] { yakisoba };
+                GameObject menu = MainScene.Root("CanvasMenu");
+                menu.AddComponent<Canvas>();
+                FlowScenes.Button(menu, "SaveButton", b => b.ButtonSave1Game());
+            });
+        }
+
+        static void PressSave()
+        {
+            HostInput.SetButton("Save", true);
+            Host.Step();
+            HostInput.SetButton("Save", false);
+        }
+
+        [Fact]
+        public void SavedSlotComesBackInANewWorld()
+        {
+            SystemManager sm = Load(false);
+            CharacterStatus me = sm.m_CharacterStatus;
+            me.Money = 12345;
+            me.ArmStrength = 7;
+            me.AddItem(ItemManager.Instance.itemsubs[0]);
+            sm.ChangeCharacter[0].GetComponent<CharacterStatus>().Intelligence = 9;
+            sm.day = 3;
+            SaveGameManager.Instance.Unlock_Chara[2] = true;
+            TrophyManager.Instance.trophys[2].Clear = true;
+            GameObject.Find("Money1").SetActive(false);
+            GameObject.Find("Item0").SetActive(false);
+            PrimaryItemType pistol = ScriptableObject.CreateInstance<PrimaryItemType>();
+            pistol.name = "Pistol";
+            sm.m_Character.GetComponent<Inventory>().PickupItem(pistol.ID, 12, false, true);
+
+            PressSave();
+            Assert.Equal(0f, Time.timeScale);
+            Assert.Equal("セーブ中", CanvasSystemMassageManager.Instance.textMes.text);
+            Host.Step(2);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal("セーブ完了", CanvasSystemMassageManager.Instance.textMes.text);
+            Assert.Equal(12, SaveGameManager.Instance.HasPistol[1]);
+
+            Host.Reset(DataFolder);
+            sm = Load(true);
+            Host.Step(2);
+            me = sm.m_CharacterStatus;
+            Assert.Equal(12345, me.Money);
+            Assert.Equal(7, me.ArmStrength);
+            Assert.Equal("焼きそば", Assert.Single(me.items).Name);
+            Assert.Equal(9, sm.ChangeCharacter[0].GetComponent<CharacterStatus>().Intelligence);
+            Assert.Equal(3, sm.day);
+            Assert.True(SaveGameManager.Instance.Unlock_Chara[2]);
+            Assert.True(TrophyManager.Instance.trophys[2].Clear);
+            Assert.True(Host.FindAny("Money0").activeSelf);
+            Assert.False(Host.FindAny("Money1").activeSelf);
+            Assert.False(Host.FindAny("Item0").activeSelf);
+            Assert.True(Host.FindAny("Item1").activeSelf);
+            Assert.Equal(new[] { true, false }, ES2.LoadArray<bool>("Saved"));
+        }
+
+        [Fact]
+        public void NewGameLeavesTheSlotUnreadButKeepsSettingsAndUnlocks()
+        {
+            SystemManager sm = Load(false);
+            sm.m_CharacterStatus.Money = 500;
+            SaveGameManager.Instance.FriendlyFire = false;
+            SaveGameManager.Instance.Unlock_Chara[3] = true;
+            GameObject.Find("Money0").SetActive(false);
+            Assert.True(Host.Tap("SaveButton"));
+            Host.Step(2);
+            Assert.Equal(1f, Time.timeScale);
+
+            Host.Reset(DataFolder);
+            sm = Load(false);
+            Host.Step(2);
+            Assert.NotEqual(500, sm.m_CharacterStatus.Money);
+            Assert.True(Host.FindAny("Money0").activeSelf);
+            Assert.False(SaveGameManager.Instance.FriendlyFire);
+            Assert.True(SaveGameManager.Instance.Unlock_Chara[3]);
+        }
+    }
+}

@@ -1,0 +1,385 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Game.Tests.Scenes;
+using Opsive.ThirdPersonController;
+using Opsive.ThirdPersonController.Abilities;
+using Opsive.ThirdPersonController.Input;
+using Opsive.ThirdPersonController.Integrations.EVP;
+using Photon.Pun;
+using Photon.Pun.Demo.PunBasics;
+using Photon.Realtime;
+using StandIn;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // J26: online play through the Photon stand-in (answers on later frames; its state is static,
+    // so every test ends disconnected).
+    public class J26OnlineTests : GameTest, IDisposable
+    {
+        GameObject m_Control, m_Rooms;
+        Text m_Feedback, m_Time;
+        Launcher m_Launcher;
+
+        public new void Dispose()
+        {
+            PhotonNetwork.Disconnect();
+            Host.Step(2);
+            base.Dispose();
+        }
+
+        // The title scene with the online panel: name field, connect button, room list.
+        void LoadTitleWithLauncher()
+        {
+            Start.TitleScene.Register();
+            Host.RegisterScene(MainScene.Name, () => { });
+            Host.Boot(typeof(Launcher).Assembly);
+            Host.LoadScene("Title");
+            Host.Step();
+            var root = new GameObject("CanvasPun");
+            root.SetActive(false);
+            m_Control = MainScene.Child("ControlPanel", root);
+            MainScene.Child("PlayerNameInput", m_Control).AddComponent<PlayerNameInputField>();
+            GameObject connect = MainScene.Child("ConnectButton", m_Control);
+            connect.AddComponent<Image>();
+            m_Rooms = MainScene.Child("JoinRoomPanel", root);
+            m_Rooms.SetActive(false);
+            m_Feedback = MainScene.Child("Feedback", root).AddComponent<Text>();
+            m_Time = MainScene.Child("ConnectTime", root).AddComponent<Text>();
+            GameObject button = Host.MakeTemplate("RoomButton");
+            button.AddComponent<Image>();
+            button.AddComponent<Button>();
+            MainScene.Child("RoomName", button).AddComponent<Text>();
+            MainScene.Child("RoomInfo", button).AddComponent<Text>();
+            m_Launcher = root.AddComponent<Launcher>();
+            MainScene.Set(m_Launcher, "controlPanel", m_Control);
+            MainScene.Set(m_Launcher, "joinroomPanel", m_Rooms);
+            MainScene.Set(m_Launcher, "RoomListContent", MainScene.Child("RoomList", m_Rooms).transform);
+            MainScene.Set(m_Launcher, "RoomListPrefab", button);
+            MainScene.Set(m_Launcher, "feedbackText", m_Feedback);
+            MainScene.Set(m_Launcher, "connectTimeText", m_Time);
+            MainScene.Set(m_Launcher, "loaderAnime", MainScene.Child("Loader", root).AddComponent<LoaderAnime>());
+            MainScene.Set(m_Launcher, "PunCanvasGroup", root.AddComponent<CanvasGroup>());
+            MainScene.Set(m_Launcher, "MenuCanvasGroup", GameObject.Find("Canvas").AddComponent<CanvasGroup>());
+            connect.AddComponent<Button>().onClick.AddListener(m_Launcher.Connect);
+            root.SetActive(true);
+            Host.Step();
+            m_Launcher.displayPun();
+        }
+
+        Button Room(int number)
+        {
+            return m_Launcher.RoomListInfo["樱花分校" + number].GetComponent<Button>();
+        }
+
+        string RoomInfo(int number)
+        {
+            return Room(number).transform.Find("RoomInfo").GetComponent<Text>().text;
+        }
+
+        [Fact]
+        public void ConnectWithANameReachesTheLobbyAndARoomStartsTheOnlineGame()
+        {
+            LoadTitleWithLauncher();
+            Assert.True(Host.Tap("ConnectButton"));
+            Assert.Contains("请输入用户昵称", m_Feedback.text);
+            Host.Step(2);
+            Assert.False(PhotonNetwork.IsConnected);
+
+            GameObject.Find("PlayerNameInput").GetComponent<InputField>().text = "Miku";
+            Assert.True(Host.Tap("ConnectButton"));
+            Assert.False(m_Control.activeSelf);
+            Assert.Equal("30s", m_Time.text);
+            Host.Step(3);
+            Assert.True(PhotonNetwork.InLobby);
+            Assert.True(m_Rooms.activeSelf);
+            Assert.Equal("", m_Time.text);
+            Assert.Equal(10, m_Launcher.RoomListInfo.Count);
+            Assert.Equal("樱花分校3", Room(3).transform.Find("RoomName").GetComponent<Text>().text);
+            Assert.Equal("0 / 50", RoomInfo(3));
+
+            Room(3).onClick.Invoke();
+            Assert.True(DestroyManager.Instance.isOnLine);
+            Host.Step(3);
+            Assert.Equal("樱花分校3", PhotonNetwork.CurrentRoom.Name);
+            Assert.Equal(50, PhotonNetwork.CurrentRoom.MaxPlayers);
+            Assert.Equal("Miku", PhotonNetwork.NickName);
+            Assert.Equal("Miku", PlayerPrefs.GetString("PlayerName"));
+            Assert.Equal(MainScene.Name, SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void RoomListDisablesFullRoomsAndALostConnectionReturnsToTheNamePanel()
+        {
+            LoadTitleWithLauncher();
+            GameObject.Find("PlayerNameInput").GetComponent<InputField>().text = "Miku";
+            Host.Tap("ConnectButton");
+            Host.Step(3);
+            var full = new Room("樱花分校2", new RoomOptions { MaxPlayers = 50 });
+            var some = new Room("樱花分校4", new RoomOptions { MaxPlayers = 50 });
+            for (int i = 1; i <= 50; i++) full.Players[i] = new Player();
+            for (int i = 1; i <= 7; i++) some.Players[i] = new Player();
+            m_Launcher.OnRoomListUpdate(new List<RoomInfo> { full, some, new Room("other", null) });
+            Assert.Equal("50 / 50", RoomInfo(2));
+            Assert.False(Room(2).interactable);
+            Assert.Equal("7 / 50", RoomInfo(4));
+            Assert.True(Room(4).interactable);
+            full.Players.Remove(1);
+            m_Launcher.OnRoomListUpdate(new List<RoomInfo> { full });
+            Assert.True(Room(2).interactable);
+
+            PhotonNetwork.Disconnect();
+            Host.Step(2);
+            Assert.True(m_Control.activeSelf);
+            Assert.False(m_Rooms.activeSelf);
+            Assert.Contains("连接失败", m_Feedback.text);
+            Assert.False(DestroyManager.Instance.isOnLine);
+            Room(3).onClick.Invoke();
+            Host.Step(2);
+            Assert.False(PhotonNetwork.InRoom);
+            Assert.False(DestroyManager.Instance.isOnLine);
+        }
+
+        static GameObject Ui(string name, GameObject parent, bool active = true)
+        {
+            GameObject go = MainScene.Child(name, parent);
+            go.SetActive(active);
+            return go;
+        }
+
+        static Button UiButton(string name, GameObject parent, UnityEngine.Events.UnityAction onClick)
+        {
+            GameObject go = Ui(name, parent);
+            go.AddComponent<Image>();
+            Button b = go.AddComponent<Button>();
+            b.onClick.AddListener(onClick);
+            return b;
+        }
+
+        [Fact]
+        public void InARoomTheGameCountsPlayersChatsKeepsPlayTimeAndGoesToTitleWhenDropped()
+        {
+            SystemManager sm = MainScene.Load(() => Host.FindAny("SystemManager").GetComponent<SystemManager>().ChangeCharacter[0].AddComponent<Opsive.ThirdPersonController.Input.ControlFreak2Input>());
+            DestroyManager.Instance.isOnLine = true;
+            PlayerPrefs.SetString("PlayerName", "Miku");
+            PhotonNetwork.NickName = "Miku";
+            PhotonNetwork.ConnectUsingSettings();
+            Host.Step(2);
+            PhotonNetwork.JoinOrCreateRoom("樱花分校1", new RoomOptions { MaxPlayers = 50 }, null);
+            Host.Step(2);
+
+            var root = new GameObject("CanvasOnline");
+            root.SetActive(false);
+            PhotonManager photon = root.AddComponent<PhotonManager>();
+            photon._CurrentPlayerText = Ui("PlayerCount", root).AddComponent<Text>();
+            Ui("TitleButton", root).AddComponent<ButtonSetting>();
+            GameObject chatRoot = Ui("UIChat", root);
+            UIChat chat = chatRoot.AddComponent<UIChat>();
+            chat.chat = Ui("ChatPanel", chatRoot, false);
+            chat.send = Ui("SendPanel", chatRoot, false);
+            chat.detail = Ui("Detail", chat.chat).AddComponent<Text>();
+            chat.scrollRect = chat.chat.AddComponent<ScrollRect>();
+            chat.myInput = Ui("ChatInput", chat.send).AddComponent<InputField>();
+            chat.sendButton = UiButton("SendButton", chat.send, chat.SendButton);
+            chat.worldButton = UiButton("WorldButton", Ui("WorldBar", chatRoot, false), chat.WorldButton);
+            chat.worldButton.gameObject.SetActive(false);
+            chat.inputError = Ui("InputError", chatRoot, false);
+            chat.minError = Ui("MinError", chat.inputError, false);
+            chat.maxError = Ui("MaxError", chat.inputError, false);
+            chat.TipsError = Ui("TipsError", chat.inputError, false);
+            chat.ChatTipsInfo = Ui("ChatTips", chatRoot, false);
+            chat.Speaker1Obj = Ui("Speaker1", chatRoot, false);
+            chat.Speaker2Obj = Ui("Speaker2", chatRoot, false);
+            chat.Speaker3Obj = Ui("Speaker3", chatRoot, false);
+            root.SetActive(true);
+            Host.Step(3);
+            Assert.Equal("房间人数：1/50", photon._CurrentPlayerText.text);
+            Assert.True(chat.isSubscribe);
+
+            Assert.True(Host.Tap("WorldButton"));
+            Assert.True(chat.chat.activeSelf);
+            Assert.True(Host.Tap("SendButton"));
+            Assert.True(chat.minError.activeSelf);
+            Host.RunSeconds(1.1f);
+            Assert.False(chat.inputError.activeSelf);
+            chat.myInput.text = new string('a', 21);
+            Assert.True(Host.Tap("SendButton"));
+            Assert.True(chat.maxError.activeSelf);
+            chat.myInput.text = "Hello";
+            Assert.True(Host.Tap("SendButton"));
+            Host.Step(2);
+            Assert.Equal("", chat.myInput.text);
+            Assert.Equal("<color=yellow>Miku</color> : \nHello", chat.detail.text);
+            chat.OnGetMessages("世界频道", new[] { "Rin" }, new object[] { "Hi" });
+            Assert.EndsWith("Hello\n<color=lime>Rin</color> : \nHi", chat.detail.text);
+
+            Host.RunSeconds(2f);
+            Host.Pause(true);
+            Assert.Equal("True", PlayerPrefs.GetString("CanSend"));
+            Assert.True(PlayerPrefs.GetFloat("SendTime") >= 2f);
+            Host.Pause(false);
+            Assert.Equal("False", PlayerPrefs.GetString("CanSend"));
+            Assert.Equal(0f, PlayerPrefs.GetFloat("SendTime"));
+
+            PhotonNetwork.Disconnect();
+            Host.Step(2);
+            Assert.False(DestroyManager.Instance.isOnLine);
+            Assert.False(chat.isOnLine);
+            Host.RunSeconds(1.5f);
+            Assert.Equal("Title", SceneManager.GetActiveScene().name);
+            Assert.False(PhotonNetwork.IsConnected);
+        }
+
+        static GameObject Template(string path, string name)
+        {
+            GameObject t = Host.MakeTemplate(name);
+            t.AddComponent<PhotonView>();
+            Host.RegisterPrefab(path, t);
+            return t;
+        }
+
+        [Fact]
+        public void OnlineAvatarPartsFindEachOtherByOwnerAndSitOnTheHead()
+        {
+            Host.Boot(typeof(Launcher).Assembly);
+            DestroyManager dm = new GameObject("DestroyManager").AddComponent<DestroyManager>();
+            dm.isOnLine = true;
+            PhotonNetwork.NickName = "Miku";
+            PhotonNetwork.ConnectUsingSettings();
+            Host.Step(2);
+            PhotonNetwork.JoinOrCreateRoom("樱花分校1", new RoomOptions { MaxPlayers = 50 }, null);
+            Host.Step(2);
+            Template("Hair/Girl_HairPonyB", "Girl_HairPonyB").AddComponent<HairPositionController>().m_Type = HairPositionController.SexType.girl;
+            Template("Hair/Girl_Hair_Fumitsu", "Girl_Hair_Fumitsu").AddComponent<HairPositionController>().m_Type = HairPositionController.SexType.girl;
+            GameObject faceT = Template("Face/face", "face");
+            FacePositionController fc = faceT.AddComponent<FacePositionController>();
+            fc.m_Type = FacePositionController.SexType.girl;
+            fc.facePosition = new Vector3(0f, 0.05f, 0.02f);
+            fc.faceRotation = Quaternion.identity;
+            fc.faceScale = Vector3.one;
+            fc.playerName = MainScene.Child("Name", faceT).AddComponent<Text>();
+            GameObject bodyT = Template("CharaPlayerGirl/Girl_Body", "Girl_Body");
+            bodyT.AddComponent<Animator>();
+            MainScene.Child("Head", bodyT);
+            bodyT.AddComponent<PlayerPositionController>().m_Type = PlayerPositionController.SexType.girl;
+            string idx = dm.PlayerIndex.ToString();
+
+            GameObject hair = PhotonNetwork.Instantiate("Hair/Girl_HairPonyB", Vector3.zero, Quaternion.identity, 0, new object[] { "No" });
+            GameObject face = PhotonNetwork.Instantiate("Face/face", Vector3.zero, Quaternion.identity, 0, new object[] { "No" });
+            GameObject body = PhotonNetwork.Instantiate("CharaPlayerGirl/Girl_Body", Vector3.one, Quaternion.identity, 0, new object[] { 1, dm.PlayerIndex });
+            Host.Step();
+            Assert.Equal("Miku_girl_hair_No_" + idx, hair.name);
+            Assert.Equal("Miku_girl_face_No_" + idx, face.name);
+            Assert.Equal("Miku|Girl_Body(Clone)|" + idx, body.name);
+            Assert.Equal("Miku", face.GetComponentInChildren<Text>().text);
+            Assert.Same(face.transform, hair.transform.parent);
+            Assert.Equal(new Vector3(-0.003f, 0.0538f, -0.0041f), hair.transform.localPosition);
+            Assert.Same(body.transform.Find("Head"), face.transform.parent);
+            Assert.Equal(new Vector3(0f, 0.05f, 0.02f), face.transform.localPosition);
+            Assert.Equal(body.name, dm.CurrentPlayerName);
+            Assert.Equal("girl", dm.CurrentPlayerSix);
+
+            GameObject chosen = PhotonNetwork.Instantiate("Hair/Girl_Hair_Fumitsu", Vector3.zero, Quaternion.identity, 0, new object[] { "Yes" });
+            Host.Step();
+            Assert.Equal("Miku_girl_hair_" + idx, chosen.name);
+            Assert.Same(face.transform, chosen.transform.parent);
+            Assert.False(hair.activeSelf);
+
+            var launchObj = new GameObject("LoadGameLaunchNew");
+            launchObj.AddComponent<LoadGameLaunchNew>();
+            CharaMakeManager make = new GameObject("CharaMakeManager").AddComponent<CharaMakeManager>();
+            Host.Step(2);
+            Assert.Equal(0, make.CharaNum);
+            Assert.False(launchObj.GetComponent<LoadGameLaunchNew>().enabled);
+            dm.isOnLine = false;
+            var offline = new GameObject("LoadGameLaunchNew2").AddComponent<LoadGameLaunchNew>();
+            Host.Step();
+            Assert.False(offline.gameObject.activeSelf);
+        }
+
+        // A playable body with the parts a cloth change hands over (as in J03's character switch).
+        static readonly Type[] BodyParts =
+        {
+            typeof(Animator), typeof(Rigidbody), typeof(CapsuleCollider), typeof(SphereCollider), typeof(AnimatorMonitor),
+            typeof(RigidbodyCharacterController), typeof(CharacterHealth), typeof(CharacterRespawner), typeof(Inventory),
+            typeof(InventoryHandler), typeof(ControllerHandler), typeof(ControlFreak2Input), typeof(CharacterIK),
+            typeof(CharacterStatus), typeof(RagdollGenerater), typeof(ChatEvent), typeof(NavMeshAgent), typeof(NavMeshAgentBridge),
+            typeof(CharacterAI_Time), typeof(CharacterAI), typeof(Sit), typeof(Swim), typeof(Dive), typeof(Fly), typeof(PickupItem),
+            typeof(Ride), typeof(DriveEdyVehicle), typeof(GenericAction), typeof(SegwayRide), typeof(Sleep), typeof(Carry),
+            typeof(Die), typeof(EnemyHitTrigger),
+        };
+
+        static GameObject Body(GameObject go)
+        {
+            foreach (Type t in BodyParts)
+                if (go.GetComponent(t) == null) go.AddComponent(t);
+            go.GetComponent<SphereCollider>().isTrigger = true;
+            Transform hips = go.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Hips) ?? MainScene.Child("Hips", MainScene.Child("root", go)).transform;
+            GameObject spine = MainScene.Child("Spine", hips.gameObject);
+            if (go.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Head) == null)
+            {
+                GameObject chest = MainScene.Child("Chest", spine);
+                MainScene.Child("Head", chest);
+                MainScene.Child("RightHand", chest);
+                GameObject body = MainScene.Child("Body", MainScene.Child("Mesh", go));
+                body.AddComponent<SkinnedMeshRenderer>();
+                body.AddComponent<IsRendered>();
+            }
+            return go;
+        }
+
+        [Fact]
+        public void ChangingRoomDressesThePlayerOnceAndLeavingOpensTheNextRoom()
+        {
+            GameObject room = null, next = null, hide = null;
+            SystemManager sm = MainScene.Load(() =>
+            {
+                SystemManager s = Host.FindAny("SystemManager").GetComponent<SystemManager>();
+                for (int i = 0; i < 2; i++)
+                {
+                    GameObject jet = MainScene.Child("JetPack", Body(s.ChangeCharacter[i]).GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Spine).gameObject);
+                    MainScene.Child("JetPackFire", jet).AddComponent<JetPackFireN.JetPackFire>();
+                    MainScene.Child("JetPack", jet).AddComponent<JetPackOpenClose>();
+                }
+                MainScene.Child("face(Clone)", s.m_Character.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Head).gameObject);
+                MainScene.Root("Scheduler").AddComponent<Scheduler>();
+                MainScene.Root("MaterialManager").AddComponent<MaterialManager>();
+                Host.RegisterPrefab("CharaPlayerGirl/Girl_Seifuku", Body(Host.MakeTemplate("Girl_Seifuku")));
+                room = MainScene.Root("ChangingRoom");
+                room.transform.position = MainScene.PlayerStart + new Vector3(0f, 0f, 5f);
+                room.AddComponent<BoxCollider>().isTrigger = true;
+                next = MainScene.Root("NextRoom");
+                next.SetActive(false);
+                hide = MainScene.Root("OtherRoom");
+                ChangeClothTrigger cloth = room.AddComponent<ChangeClothTrigger>();
+                MainScene.Set(cloth, "ObjFileName", new[] { "CharaPlayerBoy/Boy_Gakuran", "CharaPlayerGirl/Girl_Seifuku" });
+                MainScene.Set(cloth, "NextTrigger", new[] { next });
+                MainScene.Set(cloth, "HideTrigger", new[] { hide });
+            });
+            GameObject old = MainScene.Player;
+            old.transform.position = room.transform.position;
+            Host.Step(2);
+            GameObject dressed = MainScene.Player;
+            Assert.NotSame(old, dressed);
+            Assert.Equal("Girl_Seifuku(Clone)", dressed.name);
+            Assert.Equal("Player", dressed.tag);
+            Assert.Same(dressed, sm.ChangeCharacter[1]);
+            Assert.Equal("Character 1", old.tag);
+            Assert.NotNull(dressed.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Head).Find("face(Clone)"));
+            Host.Step(2);
+            Assert.Same(dressed, MainScene.Player);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<CharacterStatus>(), c => c.name.StartsWith("Girl_Seifuku"));
+
+            dressed.transform.position = MainScene.PlayerStart;
+            Host.Step(2);
+            Assert.False(room.activeSelf);
+            Assert.True(next.activeSelf);
+            Assert.False(hide.activeSelf);
+        }
+    }
+}
