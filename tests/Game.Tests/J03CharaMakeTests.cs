@@ -84,7 +84,7 @@ namespace Game.Tests
             GameObject root = MainScene.Child(name, parent);
             var c = new CharaMakeManager.MakeChara { Root = root, Faces = Parts(root, "face", 1), Hairs = Parts(root, "hair", 3), Cloths = Parts(root, "cloth", 3) };
             c.Cloths[2].AddComponent<MaterialChangeColorInfo>().Mask = MainScene.Child("Mask", c.Cloths[2]);
-            GameObject tpc = Body(Host.MakeTemplate(name + "_TPC"));
+            GameObject tpc = FlowScenes.Body(Host.MakeTemplate(name + "_TPC"));
             tpc.GetComponent<CharacterStatus>().ID = name == "Boy" ? 48 : 8;
             c.TPC = new[] { tpc, tpc, tpc };
             c.LockCloth = new[] { false, true, false };
@@ -105,44 +105,13 @@ namespace Game.Tests
             return panel;
         }
 
-        // A playable body: bones (root/Hips/Spine/Chest/Head, RightHand), a body mesh and the parts a
-        // character switch hands over; missing ones are added to an existing character.
-        static readonly Type[] BodyParts =
-        {
-            typeof(Animator), typeof(Rigidbody), typeof(CapsuleCollider), typeof(SphereCollider), typeof(AnimatorMonitor),
-            typeof(RigidbodyCharacterController), typeof(CharacterHealth), typeof(CharacterRespawner), typeof(Inventory),
-            typeof(InventoryHandler), typeof(ControllerHandler), typeof(ControlFreak2Input), typeof(CharacterIK),
-            typeof(CharacterStatus), typeof(RagdollGenerater), typeof(ChatEvent), typeof(NavMeshAgent), typeof(NavMeshAgentBridge),
-            typeof(CharacterAI_Time), typeof(CharacterAI), typeof(Sit), typeof(Swim), typeof(Dive), typeof(Fly), typeof(PickupItem),
-            typeof(Ride), typeof(DriveEdyVehicle), typeof(GenericAction), typeof(SegwayRide), typeof(Sleep), typeof(Carry),
-            typeof(Die), typeof(EnemyHitTrigger),
-        };
-
-        static GameObject Body(GameObject go)
-        {
-            foreach (Type t in BodyParts)
-                if (go.GetComponent(t) == null) go.AddComponent(t);
-            Transform hips = go.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Hips) ?? MainScene.Child("Hips", MainScene.Child("root", go)).transform;
-            GameObject spine = MainScene.Child("Spine", hips.gameObject);
-            if (go.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Head) == null)
-            {
-                GameObject chest = MainScene.Child("Chest", spine);
-                MainScene.Child("Head", chest);
-                MainScene.Child("RightHand", chest);
-                GameObject body = MainScene.Child("Body", MainScene.Child("Mesh", go));
-                body.AddComponent<SkinnedMeshRenderer>();
-                body.AddComponent<IsRendered>();
-            }
-            return go;
-        }
-
         // The town's placeholders of the two made characters hold CharaMakeDummy and the jetpack.
         static void MainExtra()
         {
             SystemManager sm = Host.FindAny("SystemManager").GetComponent<SystemManager>();
             for (int i = 0; i < 2; i++)
             {
-                GameObject d = Body(sm.ChangeCharacter[i]);
+                GameObject d = FlowScenes.Body(sm.ChangeCharacter[i]);
                 GameObject jet = MainScene.Child("JetPack", d.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Spine).gameObject);
                 MainScene.Child("JetPackFire", jet).AddComponent<JetPackFireN.JetPackFire>();
                 MainScene.Child("JetPack", jet).AddComponent<JetPackOpenClose>();

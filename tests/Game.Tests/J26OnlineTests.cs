@@ -302,35 +302,11 @@ namespace Game.Tests
             Assert.False(offline.gameObject.activeSelf);
         }
 
-        // A playable body with the parts a cloth change hands over (as in J03's character switch).
-        static readonly Type[] BodyParts =
+        // A body with the parts a cloth change hands over (FlowScenes.Body), its sphere a trigger.
+        static GameObject Trigger(GameObject body)
         {
-            typeof(Animator), typeof(Rigidbody), typeof(CapsuleCollider), typeof(SphereCollider), typeof(AnimatorMonitor),
-            typeof(RigidbodyCharacterController), typeof(CharacterHealth), typeof(CharacterRespawner), typeof(Inventory),
-            typeof(InventoryHandler), typeof(ControllerHandler), typeof(ControlFreak2Input), typeof(CharacterIK),
-            typeof(CharacterStatus), typeof(RagdollGenerater), typeof(ChatEvent), typeof(NavMeshAgent), typeof(NavMeshAgentBridge),
-            typeof(CharacterAI_Time), typeof(CharacterAI), typeof(Sit), typeof(Swim), typeof(Dive), typeof(Fly), typeof(PickupItem),
-            typeof(Ride), typeof(DriveEdyVehicle), typeof(GenericAction), typeof(SegwayRide), typeof(Sleep), typeof(Carry),
-            typeof(Die), typeof(EnemyHitTrigger),
-        };
-
-        static GameObject Body(GameObject go)
-        {
-            foreach (Type t in BodyParts)
-                if (go.GetComponent(t) == null) go.AddComponent(t);
-            go.GetComponent<SphereCollider>().isTrigger = true;
-            Transform hips = go.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Hips) ?? MainScene.Child("Hips", MainScene.Child("root", go)).transform;
-            GameObject spine = MainScene.Child("Spine", hips.gameObject);
-            if (go.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Head) == null)
-            {
-                GameObject chest = MainScene.Child("Chest", spine);
-                MainScene.Child("Head", chest);
-                MainScene.Child("RightHand", chest);
-                GameObject body = MainScene.Child("Body", MainScene.Child("Mesh", go));
-                body.AddComponent<SkinnedMeshRenderer>();
-                body.AddComponent<IsRendered>();
-            }
-            return go;
+            body.GetComponent<SphereCollider>().isTrigger = true;
+            return body;
         }
 
         [Fact]
@@ -342,14 +318,14 @@ namespace Game.Tests
                 SystemManager s = Host.FindAny("SystemManager").GetComponent<SystemManager>();
                 for (int i = 0; i < 2; i++)
                 {
-                    GameObject jet = MainScene.Child("JetPack", Body(s.ChangeCharacter[i]).GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Spine).gameObject);
+                    GameObject jet = MainScene.Child("JetPack", Trigger(FlowScenes.Body(s.ChangeCharacter[i])).GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Spine).gameObject);
                     MainScene.Child("JetPackFire", jet).AddComponent<JetPackFireN.JetPackFire>();
                     MainScene.Child("JetPack", jet).AddComponent<JetPackOpenClose>();
                 }
                 MainScene.Child("face(Clone)", s.m_Character.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Head).gameObject);
                 MainScene.Root("Scheduler").AddComponent<Scheduler>();
                 MainScene.Root("MaterialManager").AddComponent<MaterialManager>();
-                Host.RegisterPrefab("CharaPlayerGirl/Girl_Seifuku", Body(Host.MakeTemplate("Girl_Seifuku")));
+                Host.RegisterPrefab("CharaPlayerGirl/Girl_Seifuku", Trigger(FlowScenes.Body(Host.MakeTemplate("Girl_Seifuku"))));
                 room = MainScene.Root("ChangingRoom");
                 room.transform.position = MainScene.PlayerStart + new Vector3(0f, 0f, 5f);
                 room.AddComponent<BoxCollider>().isTrigger = true;

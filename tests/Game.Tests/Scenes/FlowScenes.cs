@@ -7,8 +7,13 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Opsive.ThirdPersonController;
+using Opsive.ThirdPersonController.Abilities;
+using Opsive.ThirdPersonController.Input;
+using Opsive.ThirdPersonController.Integrations.EVP;
 using StandIn;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -68,6 +73,37 @@ namespace Game.Tests.Scenes
             go.AddComponent<Image>();
             ButtonSetting setting = go.AddComponent<ButtonSetting>();
             go.AddComponent<Button>().onClick.AddListener(() => handler(setting));
+            return go;
+        }
+
+        // A playable body: bones (root/Hips/Spine/Chest/Head, RightHand), a body mesh and the parts a
+        // character switch hands over; missing ones are added to an existing character.
+        static readonly Type[] BodyParts =
+        {
+            typeof(Animator), typeof(Rigidbody), typeof(CapsuleCollider), typeof(SphereCollider), typeof(AnimatorMonitor),
+            typeof(RigidbodyCharacterController), typeof(CharacterHealth), typeof(CharacterRespawner), typeof(Inventory),
+            typeof(InventoryHandler), typeof(ControllerHandler), typeof(ControlFreak2Input), typeof(CharacterIK),
+            typeof(CharacterStatus), typeof(RagdollGenerater), typeof(ChatEvent), typeof(NavMeshAgent), typeof(NavMeshAgentBridge),
+            typeof(CharacterAI_Time), typeof(CharacterAI), typeof(Sit), typeof(Swim), typeof(Dive), typeof(Fly), typeof(PickupItem),
+            typeof(Ride), typeof(DriveEdyVehicle), typeof(GenericAction), typeof(SegwayRide), typeof(Sleep), typeof(Carry),
+            typeof(Die), typeof(EnemyHitTrigger),
+        };
+
+        public static GameObject Body(GameObject go)
+        {
+            foreach (Type t in BodyParts)
+                if (go.GetComponent(t) == null) go.AddComponent(t);
+            Transform hips = go.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Hips) ?? MainScene.Child("Hips", MainScene.Child("root", go)).transform;
+            GameObject spine = MainScene.Child("Spine", hips.gameObject);
+            if (go.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Head) == null)
+            {
+                GameObject chest = MainScene.Child("Chest", spine);
+                MainScene.Child("Head", chest);
+                MainScene.Child("RightHand", chest);
+                GameObject body = MainScene.Child("Body", MainScene.Child("Mesh", go));
+                body.AddComponent<SkinnedMeshRenderer>();
+                body.AddComponent<IsRendered>();
+            }
             return go;
         }
     }
