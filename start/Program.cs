@@ -1,6 +1,8 @@
 // The start: does the host's part of Unity for the game. It boots the engine stand-in, calls the
-// game's BeforeSceneLoad initializers, loads the Title scene and runs frames of 1/30 s. Each line on
-// standard input names a GameObject whose Button is tapped; the game then runs on for a second.
+// game's BeforeSceneLoad initializers, registers the scenes the game loads by name, loads the Title
+// scene and runs frames of 1/30 s. Each line on standard input names a GameObject whose Button is
+// tapped, or a touch-control button the game reads, pressed for a frame; the game then runs on for a
+// second, and on while scenes load.
 using System;
 using System.IO;
 using System.Threading;
@@ -16,7 +18,8 @@ namespace Start
                 : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "town-life", "data");
             bool live = !Console.IsInputRedirected;
             Host.SetDataFolder(data);
-            TitleScene.Register();
+            FlowScenes.Register(MainScene.Town);
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => s_ScenesLoaded++;
             Host.Boot(typeof(TitleManager).Assembly);
             UnityEngine.SceneManagement.SceneManager.LoadScene("Title");
             Run(live);
@@ -25,20 +28,38 @@ namespace Start
             {
                 line = line.Trim();
                 if (line.Length == 0) continue;
-                if (!Host.Tap(line)) Console.WriteLine("[tap] nothing to tap named " + line);
+                if (Host.Tap(line)) { }
+                else if (HostInput.IsButtonRead(line)) Press(line);
+                else Console.WriteLine("[tap] nothing to tap or press named " + line);
                 Run(live);
             }
             Run(live);
             return 0;
         }
 
-        // One second of frames; paced at 30 a second when a player types at a terminal.
+        // A touch-control button held for one frame.
+        static void Press(string button)
+        {
+            HostInput.SetButton(button, true);
+            Host.Step();
+            HostInput.SetButton(button, false);
+        }
+
+        static int s_ScenesLoaded;
+
+        // One second of frames, and a second more while scenes go on loading (the way from the title
+        // into the town passes several); paced at 30 a second when a player types at a terminal.
         static void Run(bool live)
         {
-            for (int i = 0; i < 30 && !Host.QuitRequested; i++)
+            for (int seconds = 0; seconds < 10; seconds++)
             {
-                Host.Step();
-                if (live) Thread.Sleep(33);
+                int loaded = s_ScenesLoaded;
+                for (int i = 0; i < 30 && !Host.QuitRequested; i++)
+                {
+                    Host.Step();
+                    if (live) Thread.Sleep(33);
+                }
+                if (loaded == s_ScenesLoaded) return;
             }
         }
     }

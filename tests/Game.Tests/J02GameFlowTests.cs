@@ -1,4 +1,4 @@
-using Game.Tests.Scenes;
+using Start;
 using Opsive.ThirdPersonController.Input;
 using StandIn;
 using UnityEngine;
@@ -29,7 +29,7 @@ namespace Game.Tests
         [Fact]
         public void NewGameRunsFromTitleThroughLaunchToTheTownAndBackToTitle()
         {
-            FlowScenes.StartGame(MainExtra);
+            StartGame(MainExtra);
             Assert.True(Host.Tap("StartButton"));
             Host.Step();
             Assert.True(CanvasPlayVideoAd.Instance.gameObject.activeSelf);
@@ -37,7 +37,7 @@ namespace Game.Tests
             Assert.True(Host.Tap("PlayButton"));
             Host.RunSeconds(4);
 
-            Assert.Equal(new[] { "Title", "LoadGameLaunch", "Launch", MainScene.Name }, FlowScenes.Loaded);
+            Assert.Equal(new[] { "Title", "LoadGameLaunch", "Launch", MainScene.Name }, Loaded);
             Assert.True(SettingManager.Instance.Started && ES2.Load<bool>("Started"));
             Assert.True(SettingManager.Instance.JoystickSetFlag);
             Assert.False(SaveGameManager.Instance.LoadFlag);
@@ -59,7 +59,7 @@ namespace Game.Tests
             ES2.Save("Japanese", "CurrentLanguage");
             ES2.Save(new[] { true, false }, "Saved");
             ES2.Save(5, "day_Slot0");
-            FlowScenes.StartGame(MainExtra);
+            StartGame(MainExtra);
             Assert.True(TitleManager.Instance.LoadButton.activeSelf);
             Assert.True(Host.Tap("LoadButton"));
             Host.Step();

@@ -1,4 +1,4 @@
-using Game.Tests.Scenes;
+using Start;
 using Opsive.ThirdPersonController;
 using StandIn;
 using UnityEngine;
@@ -15,19 +15,11 @@ namespace Game.Tests
         // table and a save button in the game menu.
         static SystemManager Load(bool loadSave)
         {
-            return MainScene.Load(() =>
+            return LoadMainScene(() =>
             {
                 SingletonMonoBehaviour<LoadGameManager>.Instance.LoadFlag = loadSave;
-                GameObject message = MainScene.Root("CanvasSystemMassage");
-                MainScene.Child("Text", message).AddComponent<Text>();
-                message.AddComponent<CanvasSystemMassageManager>();
-                GameObject moneys = MainScene.Root("Moneys");
-                MainScene.Set(moneys.AddComponent<MoneyActiveManager>(), "Moneys", new[] { MainScene.Child("Money0", moneys), MainScene.Child("Money1", moneys) });
-                GameObject items = MainScene.Root("Pickups");
-                MainScene.Set(items.AddComponent<PickupItemActiveManager>(), "Items", new[] { MainScene.Child("Item0", items), MainScene.Child("Item1", items) });
-                ItemSub yakisoba = Host.MakeTemplate("Yakisoba").AddComponent<ItemSub>();
-                yakisoba.Name = "焼きそば";
-                MainScene.Root("ItemManager").AddComponent<ItemManager>().itemsubs = new[] { yakisoba };
+                MainScene.SystemMessage();
+                MainScene.Pickups();
                 GameObject menu = MainScene.Root("CanvasMenu");
                 menu.AddComponent<Canvas>();
                 FlowScenes.Button(menu, "SaveButton", b => b.ButtonSave1Game());

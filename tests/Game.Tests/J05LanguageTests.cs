@@ -1,4 +1,4 @@
-using Game.Tests.Scenes;
+using Start;
 using StandIn;
 using UnityEngine;
 using UnityEngine.UI;
@@ -70,7 +70,7 @@ namespace Game.Tests
             RegisterLocalizePrefab();
             Sprite en = Resources.Load<Sprite>("UI/TitleEnglish"), ja = Resources.Load<Sprite>("UI/TitleJapanese");
             Image image = null;
-            SystemManager sm = MainScene.Load(() =>
+            SystemManager sm = LoadMainScene(() =>
             {
                 image = MainScene.Child("TitleImage", Host.FindAny("CanvasSystemSetting")).AddComponent<Image>();
                 LocalizeUI ui = image.gameObject.AddComponent<LocalizeUI>();

@@ -1,5 +1,5 @@
 using System.Linq;
-using Game.Tests.Scenes;
+using Start;
 using Opsive.ThirdPersonController;
 using StandIn;
 using UnityEngine;
@@ -45,7 +45,7 @@ namespace Game.Tests
         [Fact]
         public void SettingsPauseShowTheCurrentValuesAndBackResumesWithTheHeldMessage()
         {
-            SystemManager sm = MainScene.Load(Screens);
+            SystemManager sm = LoadMainScene(Screens);
             Down(sm.ChangeCharacter[0]);
             SoundManager.Instance.volume.bgm = 0.3f;
 
@@ -98,7 +98,7 @@ namespace Game.Tests
         [Fact]
         public void FarClipStepsAlongItsLadderAndAWarpFromTheMenuReturnsToPlay()
         {
-            SystemManager sm = MainScene.Load(Screens);
+            SystemManager sm = LoadMainScene(Screens);
             sm.ShowSystemSetting();
             // Only a distance on the ladder steps out; the top stays.
             Camera.main.farClipPlane = 120f;

@@ -1,5 +1,5 @@
 using System.Linq;
-using Game.Tests.Scenes;
+using Start;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -11,7 +11,7 @@ namespace Game.Tests
     {
         static SystemManager Load()
         {
-            return MainScene.Load(() => MainScene.Button("NextTimeButton", b => b.OnClickNextTime()));
+            return LoadMainScene(() => MainScene.Button("NextTimeButton", b => b.OnClickNextTime()));
         }
 
         static void Skip(int taps)

@@ -1,9 +1,9 @@
-using Game.Tests.Scenes;
+using Start;
 using Opsive.ThirdPersonController;
 using StandIn;
 using UnityEngine;
 using Xunit;
-using static Game.Tests.Scenes.ChoiceMenus;
+using static Game.Tests.Taps;
 
 namespace Game.Tests
 {
@@ -14,7 +14,7 @@ namespace Game.Tests
         // The main scene with its menus and an NPC (ID 20) standing just in front of the player.
         static GameObject Setup(out SystemManager sm, string talkOther = "")
         {
-            sm = MainScene.Load(ChoiceMenus.Build);
+            sm = LoadMainScene(ChoiceMenus.Build);
             GameObject npc = MainScene.AddCharacter("Mika", 20, MainScene.PlayerStart + new Vector3(0f, 0f, 1.2f));
             npc.GetComponent<ChatEvent>().TalkOther = talkOther;
             Host.Step(31);

@@ -1,10 +1,10 @@
 using System;
-using Game.Tests.Scenes;
+using Start;
 using Opsive.ThirdPersonController;
 using StandIn;
 using UnityEngine;
 using Xunit;
-using static Game.Tests.Scenes.ChoiceMenus;
+using static Game.Tests.Taps;
 
 namespace Game.Tests
 {
@@ -44,7 +44,7 @@ namespace Game.Tests
         [Fact]
         public void PickUpMoneyArmourAndFoodThenEatItFromTheItemMenu()
         {
-            SystemManager sm = MainScene.Load(ChoiceMenus.Build);
+            SystemManager sm = LoadMainScene(ChoiceMenus.Build);
             GameObject player = sm.m_Character;
             CharacterStatus me = sm.m_CharacterStatus;
             CharacterHealth health = player.GetComponent<CharacterHealth>();
@@ -98,7 +98,7 @@ namespace Game.Tests
         [Fact]
         public void PricedItemsArePaidAndOneBagFitsTheShoulder()
         {
-            SystemManager sm = MainScene.Load(ChoiceMenus.Build);
+            SystemManager sm = LoadMainScene(ChoiceMenus.Build);
             GameObject player = sm.m_Character;
             CharacterStatus me = sm.m_CharacterStatus;
             me.Money = 1000;
@@ -139,7 +139,7 @@ namespace Game.Tests
         [Fact]
         public void GiveFoodToAHungryCharacterAndDropAMine()
         {
-            SystemManager sm = MainScene.Load(ChoiceMenus.Build);
+            SystemManager sm = LoadMainScene(ChoiceMenus.Build);
             GameObject player = sm.m_Character;
             CharacterStatus me = sm.m_CharacterStatus;
             GameObject npc = MainScene.AddCharacter("Mika", 20, MainScene.PlayerStart + new Vector3(0f, 0f, 1.2f));
@@ -185,7 +185,7 @@ namespace Game.Tests
         [Fact]
         public void BazookaHidesWhenSeenWhileALauncherIsHeld()
         {
-            SystemManager sm = MainScene.Load(ChoiceMenus.Build);
+            SystemManager sm = LoadMainScene(ChoiceMenus.Build);
             GameObject bazooka = new GameObject("Bazooka");
             MeshRenderer mesh = bazooka.AddComponent<MeshRenderer>();
             mesh.enabled = false;

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
-using Game.Tests.Scenes;
+using Start;
 using Opsive.ThirdPersonController;
 using Opsive.ThirdPersonController.Abilities;
 using StandIn;
 using UnityEngine;
 using Xunit;
-using static Game.Tests.Scenes.ChoiceMenus;
+using static Game.Tests.Taps;
 
 namespace Game.Tests
 {
@@ -46,7 +46,7 @@ namespace Game.Tests
         [Fact]
         public void WalkInPressBuyAndPayForFood()
         {
-            SystemManager sm = MainScene.Load(ChoiceMenus.Build);
+            SystemManager sm = LoadMainScene(ChoiceMenus.Build);
             CharacterStatus me = sm.m_CharacterStatus;
             me.Money = 1000;
             GameObject clerk = Shop(sm, Ware("Bread", "Bread", ItemSub.Type.Eat, 150));
@@ -75,7 +75,7 @@ namespace Game.Tests
         [Fact]
         public void MoneyIsCheckedAndEachKindOfWareIsGiven()
         {
-            SystemManager sm = MainScene.Load(ChoiceMenus.Build);
+            SystemManager sm = LoadMainScene(ChoiceMenus.Build);
             CharacterStatus me = sm.m_CharacterStatus;
             PrimaryItemType pistol = ScriptableObject.CreateInstance<PrimaryItemType>();
             pistol.name = "Pistol";
@@ -118,7 +118,7 @@ namespace Game.Tests
         [Fact]
         public void CafeOrderServesTheDishOnTheSeatTaken()
         {
-            SystemManager sm = MainScene.Load(ChoiceMenus.Build);
+            SystemManager sm = LoadMainScene(ChoiceMenus.Build);
             CharacterStatus me = sm.m_CharacterStatus;
             me.Money = 1000;
             GameObject curry = Host.MakeTemplate("CurryAndRice");

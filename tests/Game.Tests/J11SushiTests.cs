@@ -1,10 +1,10 @@
-using Game.Tests.Scenes;
+using Start;
 using Opsive.ThirdPersonController;
 using Opsive.ThirdPersonController.Abilities;
 using StandIn;
 using UnityEngine;
 using Xunit;
-using static Game.Tests.Scenes.ChoiceMenus;
+using static Game.Tests.Taps;
 
 namespace Game.Tests
 {
@@ -24,7 +24,7 @@ namespace Game.Tests
         // The main scene with its menus and the trophy popup the surprise set clears a trophy on.
         static SystemManager Load()
         {
-            return MainScene.Load(() =>
+            return LoadMainScene(() =>
             {
                 ChoiceMenus.Build();
                 GameObject popup = MainScene.Root("CanvasTrophyMessage");

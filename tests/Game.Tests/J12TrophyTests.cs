@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Game.Tests.Scenes;
+using Start;
 using Opsive.ThirdPersonController.Abilities;
 using Opsive.ThirdPersonController.Integrations.EVP;
 using StandIn;
@@ -19,7 +19,7 @@ namespace Game.Tests
         // the system message canvas and the trophy button of the game menu.
         static SystemManager Load(bool loadSave = false)
         {
-            SystemManager sm = MainScene.Load(() =>
+            SystemManager sm = LoadMainScene(() =>
             {
                 SingletonMonoBehaviour<LoadGameManager>.Instance.LoadFlag = loadSave;
                 GameObject popup = MainScene.Root("CanvasTrophyMessage");

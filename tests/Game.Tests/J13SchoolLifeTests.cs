@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Game.Tests.Scenes;
+using Start;
 using Opsive.ThirdPersonController;
 using StandIn;
 using UnityEngine;
@@ -51,7 +51,7 @@ namespace Game.Tests
         static SystemManager Load(Func<(CharacterAI_Set commute, CharacterAI_Set lessons)> sets, out GameObject student)
         {
             GameObject sato = null;
-            SystemManager sm = MainScene.Load(() =>
+            SystemManager sm = LoadMainScene(() =>
             {
                 if (TSVReader.tsvDatas == null) TSVReader.tsvDatas = new System.Collections.Generic.List<string[]>();
                 ChairManager chairs = MainScene.Root("ChairManager").AddComponent<ChairManager>();

@@ -1,5 +1,5 @@
 using System.Linq;
-using Game.Tests.Scenes;
+using Start;
 using Opsive.ThirdPersonController;
 using Opsive.ThirdPersonController.UI;
 using StandIn;
@@ -24,7 +24,7 @@ namespace Game.Tests
         // its health slider, awake at the start as the scene's bubbles are.
         static SystemManager Load()
         {
-            return MainScene.Load(() =>
+            return LoadMainScene(() =>
             {
                 if (TSVReader.tsvDatas == null) TSVReader.tsvDatas = new System.Collections.Generic.List<string[]>();
                 MainScene.Root("ChairManager").AddComponent<ChairManager>();

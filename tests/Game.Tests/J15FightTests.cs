@@ -1,5 +1,5 @@
 using System.Linq;
-using Game.Tests.Scenes;
+using Start;
 using Opsive.ThirdPersonController;
 using Opsive.ThirdPersonController.UI;
 using StandIn;
@@ -60,7 +60,7 @@ namespace Game.Tests
         [Fact]
         public void HitCharacterFleesToThePoliceBoxAlertsOthersAndPoliceCome()
         {
-            MainScene.Load();
+            LoadMainScene();
             GameObject player = MainScene.Player;
             var movePoints = new GameObject("AI_MovePointManager").AddComponent<AI_MovePointManager>();
             MainScene.Set(movePoints, "m_movePoints", new MovePoints[0]);
@@ -109,7 +109,7 @@ namespace Game.Tests
         [Fact]
         public void ArmedHotheadFightsBackWithBattleMusicButSparesAFriend()
         {
-            MainScene.Load();
+            LoadMainScene();
             GameObject player = MainScene.Player;
             GameObject yankee = Npc("Yankee", 122, new Vector3(2f, 0f, 0f));
             GameObject friend = Npc("Friend", 123, new Vector3(-30f, 0f, 0f));
@@ -154,7 +154,7 @@ namespace Game.Tests
         [Fact]
         public void KilledOfficerRagdollsCallsLimitedReinforcementsAndRespawns()
         {
-            MainScene.Load();
+            LoadMainScene();
             GameObject player = MainScene.Player;
             GameObject car = SetUpPolice();
             GameObject officer = Npc("KeikanLive", 124, new Vector3(3f, 0f, 0f));
@@ -193,7 +193,7 @@ namespace Game.Tests
         [Fact]
         public void KickKnockbackAndShopAttackHurtOrAngerTheirTargets()
         {
-            MainScene.Load();
+            LoadMainScene();
             GameObject player = MainScene.Player;
             CharacterStatus me = MainScene.System.m_CharacterStatus;
             me.LegStrength = 50;
@@ -242,7 +242,7 @@ namespace Game.Tests
         [Fact]
         public void PoliceBoxReportSendsALivingOfficerElseReinforcementsAtMostEveryThreeSeconds()
         {
-            MainScene.Load();
+            LoadMainScene();
             GameObject player = MainScene.Player;
             GameObject car = SetUpPolice();
             GameObject officer = Npc("Omawari", 127, new Vector3(-10f, 0f, 0f));

@@ -1,5 +1,5 @@
 using System.Linq;
-using Game.Tests.Scenes;
+using Start;
 using Opsive.ThirdPersonController;
 using Opsive.ThirdPersonController.Abilities;
 using StandIn;
@@ -77,7 +77,7 @@ namespace Game.Tests
         [Fact]
         public void PlayerSitsDownFromSitTriggerAndStandsUpBySteppingBack()
         {
-            SystemManager sm = MainScene.Load();
+            SystemManager sm = LoadMainScene();
             GameObject player = MainScene.Player;
             Sit sit = Ability<Sit>(player);
             SitObject seat = Seat("Chair", MainScene.PlayerStart + new Vector3(0, 0, 1.5f), new Vector3(0, 0.4f, 0));
@@ -109,7 +109,7 @@ namespace Game.Tests
         [Fact]
         public void FriendTakesTheOtherBenchSeatAndEachSeatIsFreedOnItsOwn()
         {
-            MainScene.Load();
+            LoadMainScene();
             GameObject player = MainScene.Player;
             Sit sit = Ability<Sit>(player);
             GameObject friend = MainScene.AddCharacter("Friend", 30, MainScene.PlayerStart + new Vector3(1, 0, 0));
@@ -146,7 +146,7 @@ namespace Game.Tests
         [Fact]
         public void EatAndPianoTriggersSetTheActionTheActionButtonStarts()
         {
-            MainScene.Load();
+            LoadMainScene();
             GameObject player = MainScene.Player;
             GenericAction action = PlayerAction(player);
             var health = player.GetComponent<Health>();
@@ -188,7 +188,7 @@ namespace Game.Tests
         [Fact]
         public void DumbbellsBuildArmsAndTireFromTheFourthSetOn()
         {
-            MainScene.Load();
+            LoadMainScene();
             GameObject player = MainScene.Player;
             GenericAction action = PlayerAction(player);
             var status = player.GetComponent<CharacterStatus>();
@@ -221,7 +221,7 @@ namespace Game.Tests
         [Fact]
         public void BedHandedOverIsSleptInWithTheFriendAndHealsUntilSteppingBack()
         {
-            SystemManager sm = MainScene.Load();
+            SystemManager sm = LoadMainScene();
             GameObject player = MainScene.Player;
             player.AddComponent<Fall>();
             Sleep sleep = Ability<Sleep>(player);
@@ -269,7 +269,7 @@ namespace Game.Tests
         [Fact]
         public void KnockedOutCharacterIsCarriedOnTheShoulderAndDroppedAhead()
         {
-            SystemManager sm = MainScene.Load();
+            SystemManager sm = LoadMainScene();
             GameObject player = MainScene.Player;
             player.GetComponent<RagdollGenerater>().ShoulderR_T = MainScene.Child("RightShoulder", player.transform.Find("root/Hips/Chest").gameObject).transform;
             Camera.main.transform.rotation = Quaternion.identity;

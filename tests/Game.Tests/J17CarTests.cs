@@ -1,5 +1,5 @@
 using EVP;
-using Game.Tests.Scenes;
+using Start;
 using Opsive.ThirdPersonController;
 using Opsive.ThirdPersonController.Abilities;
 using Opsive.ThirdPersonController.Integrations.EVP;
@@ -76,7 +76,7 @@ namespace Game.Tests
         [Fact]
         public void PlayerGetsInDrivesWithTheStickAndGetsOut()
         {
-            SystemManager sm = MainScene.Load();
+            SystemManager sm = LoadMainScene();
             GameObject player = MainScene.Player;
             DriveEdyVehicle drive = Driver(player);
             GameObject car = Car(MainScene.PlayerStart + new Vector3(2, 0, 0));
@@ -116,7 +116,7 @@ namespace Game.Tests
         [Fact]
         public void CarHitsPeopleBurnsOutIsRepairedForMoneySinksAndIsReset()
         {
-            SystemManager sm = MainScene.Load();
+            SystemManager sm = LoadMainScene();
             GameObject player = MainScene.Player;
             DriveEdyVehicle drive = Driver(player);
             GameObject car = Car(MainScene.PlayerStart + new Vector3(2, 0, 0));
@@ -244,7 +244,7 @@ namespace Game.Tests
         [Fact]
         public void KartIsRiddenByActionDrivenAndLeftWithAShortRemountBlock()
         {
-            SystemManager sm = MainScene.Load();
+            SystemManager sm = LoadMainScene();
             GameObject player = MainScene.Player;
             var vehicleCamera = new GameObject("KartCamera").AddComponent<Camera>();
             vehicleCamera.enabled = false;

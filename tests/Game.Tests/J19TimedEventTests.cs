@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Game.Tests.Scenes;
+using Start;
 using Opsive.ThirdPersonController;
 using Opsive.ThirdPersonController.Abilities;
 using StandIn;
@@ -15,7 +15,7 @@ namespace Game.Tests
         // The main scene with its enemy group on, plus the UFO's Health and the trophy popup.
         static void LoadScene()
         {
-            MainScene.Load(() =>
+            LoadMainScene(() =>
             {
                 Host.FindAny("UFO").AddComponent<Health>();
                 GameObject popup = MainScene.Root("CanvasTrophyMessage");

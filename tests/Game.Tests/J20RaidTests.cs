@@ -1,5 +1,5 @@
 using System.Linq;
-using Game.Tests.Scenes;
+using Start;
 using Opsive.ThirdPersonController;
 using Opsive.ThirdPersonController.Abilities;
 using StandIn;
@@ -16,7 +16,7 @@ namespace Game.Tests
         // The main scene with its enemy group switched on.
         static void LoadScene()
         {
-            MainScene.Load();
+            LoadMainScene();
             MainScene.System.CharacterEnemy.SetActive(true);
         }
 

@@ -1,5 +1,5 @@
 using System.Linq;
-using Game.Tests.Scenes;
+using Start;
 using Opsive.ThirdPersonController;
 using Opsive.ThirdPersonController.Abilities;
 using StandIn;
@@ -87,7 +87,7 @@ namespace Game.Tests
         public void AnglerfishChaseThePlayerAndKillingThemAllClearsTheEvent()
         {
             GameObject[] fish = null;
-            MainScene.Load(() => fish = Ankous());
+            LoadMainScene(() => fish = Ankous());
             Vector3 start = fish[0].transform.position;
             MovePlayer(new Vector3(80f, 0f, 97.5f));
             Host.RunSeconds(1f);
@@ -108,7 +108,7 @@ namespace Game.Tests
         public void AnglerfishKilledByTheLessonResetOrOnlyInPartDoNotClear()
         {
             GameObject[] fish = null;
-            MainScene.Load(() => fish = Ankous());
+            LoadMainScene(() => fish = Ankous());
             Vector3 home = fish[1].transform.localPosition;
             Kill(fish[1]);
             Assert.False(KateikaManager.Instance.AnkouClearFlag);
@@ -133,7 +133,7 @@ namespace Game.Tests
         public void DancersOnTheFloorDanceToItsMusicUntilTheDanceEnds()
         {
             var floor = new Vector3(100f, 0f, 70f);
-            MainScene.Load(() => Box("DanceFloor", floor, null, 4f).AddComponent<DanceTrigger>());
+            LoadMainScene(() => Box("DanceFloor", floor, null, 4f).AddComponent<DanceTrigger>());
             GameObject a = MainScene.AddCharacter("DancerA", 30, new Vector3(60f, 0f, 60f));
             GameObject b = MainScene.AddCharacter("DancerB", 31, new Vector3(62f, 0f, 60f));
             Host.Step();
@@ -163,7 +163,7 @@ namespace Game.Tests
         public void ShrineOfferingNeedsHundredYenAndActionPaysIt()
         {
             var shrine = new Vector3(100f, 0f, 60f);
-            SystemManager sm = MainScene.Load(() => Box("Saisen", shrine).AddComponent<SaisenTrigger>());
+            SystemManager sm = LoadMainScene(() => Box("Saisen", shrine).AddComponent<SaisenTrigger>());
             GameObject prompt = sm.m_AbilityIndicatorTexts.transform.Find("AbilityIndicatorShare").gameObject;
             sm.m_CharacterStatus.Money = 99;
             MovePlayer(shrine);
@@ -188,7 +188,7 @@ namespace Game.Tests
         {
             OodamaManager oodama = null;
             GameObject startTrigger = null, start0 = null, start1 = null;
-            SystemManager sm = MainScene.Load(() =>
+            SystemManager sm = LoadMainScene(() =>
             {
                 GameObject go = MainScene.Root("Oodama");
                 startTrigger = MainScene.Child("StartTrigger", go);
@@ -236,7 +236,7 @@ namespace Game.Tests
             SyogaibutuManager course = null;
             GameObject startTrigger = null, start0 = null, segway = null;
             GameObject[] baria = null, check = null;
-            MainScene.Load(() =>
+            LoadMainScene(() =>
             {
                 GameObject go = MainScene.Root("Syogaibutu");
                 startTrigger = Box("StartTrigger", new Vector3(100f, 0f, 220f), go);
@@ -368,7 +368,7 @@ namespace Game.Tests
         public void BijuuMikeGivesTheScrubQuestAndPaysWhenAllTenAreCollected()
         {
             ScrubManager scrubs = null;
-            SystemManager sm = MainScene.Load(() => scrubs = ScrubQuest());
+            SystemManager sm = LoadMainScene(() => scrubs = ScrubQuest());
             GameObject mike = MainScene.AddCharacter("BijuuMike", 40, MainScene.PlayerStart + new Vector3(0f, 0f, 1f));
             mike.AddComponent<ChatLongSetting>();
             sm.m_CharacterStatus.Money = 0;

@@ -1,4 +1,4 @@
-using Game.Tests.Scenes;
+using Start;
 using Opsive.ThirdPersonController;
 using Opsive.ThirdPersonController.Abilities;
 using StandIn;
@@ -68,7 +68,7 @@ namespace Game.Tests
         [Fact]
         public void SpeedSwitchMenuStepsTheRideWithinItsLimits()
         {
-            SystemManager sm = MainScene.Load(ChoiceMenus.Build);
+            SystemManager sm = LoadMainScene(ChoiceMenus.Build);
             var ride = new GameObject("CupRide");
             AnimeRotate rotate = ride.AddComponent<AnimeRotate>();
             rotate.speed = 1f;
@@ -183,7 +183,7 @@ namespace Game.Tests
         public void SwansComeOutWhileThePlayerIsAtThePondAndRiddenOnesStay()
         {
             var swans = new GameObject[3];
-            SystemManager sm = MainScene.Load(() =>
+            SystemManager sm = LoadMainScene(() =>
             {
                 for (int i = 0; i < 3; i++)
                 {

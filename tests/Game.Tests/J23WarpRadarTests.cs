@@ -1,5 +1,5 @@
 using System.Linq;
-using Game.Tests.Scenes;
+using Start;
 using Opsive.ThirdPersonController.Abilities;
 using StandIn;
 using UnityEngine;
@@ -36,7 +36,7 @@ namespace Game.Tests
         [Fact]
         public void WarpButtonMovesThePlayerAndTheRadarMarksEnemiesAndLovers()
         {
-            SystemManager sm = MainScene.Load(MenuAndMap);
+            SystemManager sm = LoadMainScene(MenuAndMap);
             GameObject player = MainScene.Player;
             sm.WarpPointSchlGate.SetPositionAndRotation(new Vector3(30f, 0f, 20f), Quaternion.Euler(0f, 90f, 0f));
             Press("Setting");
@@ -86,7 +86,7 @@ namespace Game.Tests
         [Fact]
         public void WarpEndsSwimmingAndTheBehindViewAndLeavesTheRideItWasOn()
         {
-            SystemManager sm = MainScene.Load(MenuAndMap);
+            SystemManager sm = LoadMainScene(MenuAndMap);
             GameObject player = MainScene.Player;
             GameObject boat = new GameObject("Boat");
             player.transform.SetParent(boat.transform);

@@ -1,4 +1,4 @@
-using Game.Tests.Scenes;
+using Start;
 using Opsive.ThirdPersonController;
 using Opsive.ThirdPersonController.Input;
 using StandIn;
@@ -9,26 +9,9 @@ using Xunit;
 namespace Game.Tests
 {
     // J24: the game menu's character buttons switch the playable character; locked ones open the ad
-    // window instead and stay locked unless an ad rewards them.
+    // window instead and stay locked unless an ad rewards them (the menu as MainScene builds it).
     public class J24CharaChangeTests : GameTest
     {
-        static void Menu()
-        {
-            GameObject game = Host.FindAny("CanvasGameSetting");
-            for (int i = 0; i < 5; i++)
-            {
-                int n = i;
-                GameObject button = Host.FindAny("CharaButton" + i);
-                ButtonSetting setting = button.AddComponent<ButtonSetting>();
-                button.GetComponent<Button>().onClick.AddListener(() => setting.ButtonShowUnlockCharaChange(n));
-            }
-            MainScene.Button("BackButton", b => b.OnClickBack(), game);
-            GameObject unlock = MainScene.Root("CanvasAdsUnlock");
-            unlock.AddComponent<Canvas>();
-            MainScene.Set(unlock.AddComponent<CanvasAdsUnlockManager>(), "UnActiveOnStart", true);
-            MainScene.Button("PlayMovieButton", b => b.ButtonPlayMovieAndUnLock(), unlock);
-        }
-
         static void Press(string button)
         {
             HostInput.SetButton(button, true);
@@ -39,7 +22,7 @@ namespace Game.Tests
         [Fact]
         public void CharacterButtonSwitchesThePlayerAndALockedOneWaitsForAnAdReward()
         {
-            SystemManager sm = MainScene.Load(Menu);
+            SystemManager sm = LoadMainScene();
             GameObject boy = sm.ChangeCharacter[0], girl = sm.ChangeCharacter[1], child = sm.ChangeCharacter[2];
             DestroyManager.Instance.BoyName = "Taro";
             Press("Setting");
@@ -91,7 +74,7 @@ namespace Game.Tests
         [Fact]
         public void TakingOverADownCharacterHidesTheControlsAndTheAiSettingDecidesWhoWalksOn()
         {
-            SystemManager sm = MainScene.Load(Menu);
+            SystemManager sm = LoadMainScene();
             GameObject girl = sm.ChangeCharacter[1], tomo = sm.ChangeCharacter[3];
             tomo.GetComponent<Health>().Damage(1000f, tomo.transform.position, Vector3.zero, 0f, new GameObject("Trap"), tomo);
 

@@ -1,5 +1,5 @@
 using System;
-using Game.Tests.Scenes;
+using Start;
 using StandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -37,7 +37,7 @@ namespace Game.Tests
         [Fact]
         public void FreeMoneyAndDailyAwardPayOnlyThroughTheDebugHandlerPurchasesNeverAndTheAwardOnceADay()
         {
-            MainScene.Load(AwardCanvas);
+            LoadMainScene(AwardCanvas);
             Assert.False(GameObject.Find("dayaward"));
             Host.RunSeconds(3.1f);
             int money = Money;
@@ -64,7 +64,7 @@ namespace Game.Tests
 
             PlayerPrefs.Save();
             Host.Reset(DataFolder);
-            MainScene.Load(AwardCanvas);
+            LoadMainScene(AwardCanvas);
             Host.RunSeconds(4);
             Assert.False(Host.Tap("DayAwardNotice"));
         }
@@ -72,7 +72,7 @@ namespace Game.Tests
         [Fact]
         public void WatchingTheAdToStartGivesMoneyInTownOnlyThroughTheDebugHandler()
         {
-            FlowScenes.StartGame(AwardCanvas);
+            StartGame(AwardCanvas);
             Assert.True(Host.Tap("StartButton"));
             FlowScenes.Button(CanvasPlayVideoAd.Instance.gameObject, "PlayMovieStartButton", b => b.OnCanvasPlayMovieStartBtnClick());
             Assert.True(Host.Tap("PlayMovieStartButton"));

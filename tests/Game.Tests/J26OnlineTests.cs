@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Game.Tests.Scenes;
+using Start;
 using Opsive.ThirdPersonController;
 using Opsive.ThirdPersonController.Abilities;
 using Opsive.ThirdPersonController.Input;
@@ -164,7 +164,7 @@ namespace Game.Tests
         [Fact]
         public void InARoomTheGameCountsPlayersChatsKeepsPlayTimeAndGoesToTitleWhenDropped()
         {
-            SystemManager sm = MainScene.Load(() => Host.FindAny("SystemManager").GetComponent<SystemManager>().ChangeCharacter[0].AddComponent<Opsive.ThirdPersonController.Input.ControlFreak2Input>());
+            SystemManager sm = LoadMainScene(() => Host.FindAny("SystemManager").GetComponent<SystemManager>().ChangeCharacter[0].AddComponent<Opsive.ThirdPersonController.Input.ControlFreak2Input>());
             DestroyManager.Instance.isOnLine = true;
             PlayerPrefs.SetString("PlayerName", "Miku");
             PhotonNetwork.NickName = "Miku";
@@ -313,7 +313,7 @@ namespace Game.Tests
         public void ChangingRoomDressesThePlayerOnceAndLeavingOpensTheNextRoom()
         {
             GameObject room = null, next = null, hide = null;
-            SystemManager sm = MainScene.Load(() =>
+            SystemManager sm = LoadMainScene(() =>
             {
                 SystemManager s = Host.FindAny("SystemManager").GetComponent<SystemManager>();
                 for (int i = 0; i < 2; i++)

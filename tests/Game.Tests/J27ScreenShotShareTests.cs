@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using Game.Tests.Scenes;
+using Start;
 using SocialConnector;
 using StandIn;
 using UnityEngine;
@@ -14,7 +14,7 @@ namespace Game.Tests
         [Fact]
         public void CameraButtonCapturesPngSharesItAndBringsControlsBack()
         {
-            SystemManager sm = MainScene.Load(() => MainScene.Root("ScreenShotShare").AddComponent<ScreenShotShare>());
+            SystemManager sm = LoadMainScene(() => MainScene.Root("ScreenShotShare").AddComponent<ScreenShotShare>());
             string png = Path.Combine(Application.persistentDataPath, "image.png");
             File.WriteAllText(png, "old");
             var log = new StringWriter();

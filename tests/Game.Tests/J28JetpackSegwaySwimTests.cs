@@ -1,4 +1,4 @@
-using Game.Tests.Scenes;
+using Start;
 using JetPackFireN;
 using Opsive.ThirdPersonController;
 using Opsive.ThirdPersonController.Abilities;
@@ -39,7 +39,7 @@ namespace Game.Tests
         [Fact]
         public void JetpackButtonOpensPackLightsFireFliesAndClosesAgain()
         {
-            MainScene.Load();
+            LoadMainScene();
             GameObject player = MainScene.Player;
             Camera.main.transform.rotation = Quaternion.identity;
             Camera.main.GetComponent<CameraController>().ImmediatePosition();

@@ -1,4 +1,4 @@
-using Game.Tests.Scenes;
+using Start;
 using StandIn;
 using UnityEngine;
 using UnityEngine.UI;
@@ -38,7 +38,7 @@ namespace Game.Tests
         [Fact]
         public void MessagesAndNoticesShowForTheirTimeAndHelpTurnsItsPages()
         {
-            SystemManager sm = MainScene.Load(Hud);
+            SystemManager sm = LoadMainScene(Hud);
             // A second in, the hint to the weapon shop shows for 3 s plus 3 s more.
             Host.RunSeconds(1.1f);
             Assert.True(sm.m_Message.activeSelf);
@@ -96,7 +96,7 @@ namespace Game.Tests
         [Fact]
         public void PausedNoticeWaitsMessageTimeIsCappedAndCountersFollowThePopularityPass()
         {
-            SystemManager sm = MainScene.Load(Hud);
+            SystemManager sm = LoadMainScene(Hud);
             Time.timeScale = 0f;
             sm.ShowEventNotice("First");
             Assert.False(sm.m_CanvasEventNotice.activeSelf);

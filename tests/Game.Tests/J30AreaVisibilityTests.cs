@@ -1,4 +1,4 @@
-using Game.Tests.Scenes;
+using Start;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -13,7 +13,7 @@ namespace Game.Tests
         [Fact]
         public void CameraEnteringAnAreaShowsItsFurnitureAndLeavingHidesIt()
         {
-            SystemManager sm = MainScene.Load(() =>
+            SystemManager sm = LoadMainScene(() =>
             {
                 GameObject camera = Host.FindAny("Main Camera");
                 camera.AddComponent<SphereCollider>().radius = 0.3f;
@@ -40,7 +40,7 @@ namespace Game.Tests
         [Fact]
         public void CharacterOutOfSightSleepsAndWalksOnFasterUntilSeenAgain()
         {
-            MainScene.Load();
+            LoadMainScene();
             GameObject npc = MainScene.AddCharacter("Npc", 20, new Vector3(120f, 0f, 50f));
             var body = npc.GetComponentInChildren<SkinnedMeshRenderer>();
             body.GetComponent<IsRendered>().AnimatorStop = true;

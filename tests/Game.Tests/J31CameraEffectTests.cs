@@ -1,5 +1,5 @@
 using System.Linq;
-using Game.Tests.Scenes;
+using Start;
 using StandIn;
 using UnityEngine;
 using Xunit;

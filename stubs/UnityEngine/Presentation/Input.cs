@@ -35,9 +35,9 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
-        public static bool GetButton(string buttonName) { return HostInput.Held("b" + buttonName) || HostInput.ButtonKeys(buttonName, GetKey); }
-        public static bool GetButtonDown(string buttonName) { return HostInput.Edge("b" + buttonName, true) || HostInput.ButtonKeys(buttonName, GetKeyDown); }
-        public static bool GetButtonUp(string buttonName) { return HostInput.Edge("b" + buttonName, false) || HostInput.ButtonKeys(buttonName, GetKeyUp); }
+        public static bool GetButton(string buttonName) { return HostInput.Read(buttonName) && HostInput.Held("b" + buttonName) || HostInput.ButtonKeys(buttonName, GetKey); }
+        public static bool GetButtonDown(string buttonName) { return HostInput.Read(buttonName) && HostInput.Edge("b" + buttonName, true) || HostInput.ButtonKeys(buttonName, GetKeyDown); }
+        public static bool GetButtonUp(string buttonName) { return HostInput.Read(buttonName) && HostInput.Edge("b" + buttonName, false) || HostInput.ButtonKeys(buttonName, GetKeyUp); }
 
         public static float GetAxis(string axisName)
         {
@@ -101,6 +101,11 @@ namespace StandIn
             if (down ? !s_Held.Add(id) : !s_Held.Remove(id)) { return; }
             s_Edges[id] = (down, -1);
         }
+
+        // The names of the buttons the game has read: the touch-control buttons the host can press.
+        static readonly HashSet<string> s_Read = new HashSet<string>();
+        internal static bool Read(string buttonName) { s_Read.Add(buttonName); return true; }
+        public static bool IsButtonRead(string buttonName) { return s_Read.Contains(buttonName); }
 
         internal static bool Held(string id) { return s_Held.Contains(id); }
         internal static bool Edge(string id, bool down)

@@ -1,6 +1,6 @@
 // The main scene ("wsimulator") as the host would build it, kept to what the code needs (scenes are
-// Unity assets and are not in the repository). Load() boots the persistent managers, builds and loads
-// the scene and runs its first frame. It builds:
+// Unity assets and are not in the repository). Register() registers it, with an extra build step;
+// the scene is built when the game loads it. It builds:
 // - SystemManager with every object its Awake/Start/Update touch: the touch-control buttons (CF2_*),
 //   the HUD and settings canvases, the lights, the area meshes it shows and hides, speech bubbles;
 // - the managers its Update reaches: SaveGameManager, StudentManager (no students), CarManager,
@@ -8,7 +8,8 @@
 //   managers (their events stay away: the player stands outside their areas and the enemy group is
 //   off), SusiyaManager, DeskObjManager, YakuzaEventManager (disabled: its hideout gang is not built),
 //   CanvasInfoManager, SystemSettingManager and CanvasGameSettingManager;
-// - the main camera (Opsive CameraController) and the behind camera;
+// - the main camera (Opsive CameraController) and the behind camera; the DestroyManager object with
+//   the ButtonSetting that takes an ad's answer;
 // - the five playable characters of ChangeCharacter: 0 the boy "Boku" (ID 48), 1 the girl "Aoi" (ID 8,
 //   the player, m_CharaNum 1), 2 "Child" (ID 97, age 8), 3 "Tomo" (ID 98), 4 "nekoS" (ID 99), each
 //   with CharacterStatus, the Opsive controller and abilities, CharacterHealth, Inventory, Animator,
@@ -29,7 +30,7 @@ using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;
 
-namespace Game.Tests.Scenes
+namespace Start
 {
     public static class MainScene
     {
@@ -43,45 +44,12 @@ namespace Game.Tests.Scenes
         public static SystemManager System { get { return SystemManager.Instance; } }
         public static GameObject Player { get { return SystemManager.Instance.m_Character; } }
 
-        // A fresh start of the game (statics at their first values), then the main scene loaded and
-        // one frame run. extra runs inside the build, before the roots are activated: objects made
-        // there with Root() wake with the scene.
-        public static SystemManager Load(Action extra = null)
+        // extra runs inside the build, before the roots are activated: objects made there with Root()
+        // wake with the scene.
+        public static void Register(Action extra = null)
         {
-            ResetStatics();
-            Host.Boot(typeof(SystemManager).Assembly);
             s_Extra = extra;
             Host.RegisterScene(Name, Build);
-            Host.LoadScene(Name);
-            Host.Step();
-            return SystemManager.Instance;
-        }
-
-        // Unity starts a fresh process with every static at its first value; the tests share one, so
-        // the game's statics are noted when the test assembly loads and put back on each Load.
-        static readonly List<(FieldInfo Field, object Value)> s_Statics = new List<(FieldInfo, object)>();
-
-        [System.Runtime.CompilerServices.ModuleInitializer]
-        internal static void NoteStatics()
-        {
-            const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            foreach (Type t in typeof(SystemManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-                foreach (FieldInfo f in t.GetFields(statics).Where(f => !f.IsLiteral && !f.IsInitOnly))
-                    s_Statics.Add((f, Copy(f.GetValue(null))));
-        }
-
-        static void ResetStatics()
-        {
-            foreach ((FieldInfo field, object value) in s_Statics) field.SetValue(null, Copy(value));
-        }
-
-        // Arrays and collections are copied, so a test's changes stay out of the first values.
-        static object Copy(object value)
-        {
-            if (value is Array array) return array.Clone();
-            Type t = value?.GetType();
-            if (t != null && t.IsGenericType && t.Namespace == "System.Collections.Generic") return Activator.CreateInstance(t, value);
-            return value;
         }
 
         public static void Build()
@@ -101,7 +69,9 @@ namespace Game.Tests.Scenes
             s_Roots.Remove(behind);
             Light light = Root("Directional Light").AddComponent<Light>();
             var eventSystem = Root("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
-            Root("DestroyManager").AddComponent<DestroyManager>();
+            GameObject destroy = Root("DestroyManager");
+            destroy.AddComponent<DestroyManager>();
+            destroy.AddComponent<ButtonSetting>();
             GameObject enemyUi = Root("CanvasEnemyUI");
             Canvas enemyCanvas = enemyUi.AddComponent<Canvas>();
 
@@ -208,7 +178,7 @@ namespace Game.Tests.Scenes
             // The system settings canvas: BGM, SE and voice sliders first, the switches as ON/OFF texts.
             GameObject system = Canvas("CanvasSystemSetting");
             sm.m_CanvasSystemSetting = system;
-            foreach (string s in new[] { "BGMSlider", "SESlider", "VoiceSlider" }) Child(s, system).AddComponent<Slider>();
+            VolumeSliders(new[] { "BGMSlider", "SESlider", "VoiceSlider" }.Select(s => Child(s, system).AddComponent<Slider>()).ToArray());
             foreach (string s in new[] { "Boy", "Girl", "Teacher", "Shop", "Police", "Car", "Enemy" })
             {
                 GameObject t = Child("Text" + s, system);
@@ -230,7 +200,8 @@ namespace Game.Tests.Scenes
             s_StudentNumText = Child("StudentNumText", ssm.StudentNumPanel).AddComponent<Text>();
 
             // The game settings canvas (CanvasGameSettingManager hides it in its Awake): one button
-            // per playable character, each with its down mark.
+            // per playable character, each with its down mark (a locked one opens the ad unlock
+            // window), and the back button.
             GameObject game = Canvas("CanvasGameSetting");
             sm.m_CanvasGameSetting = game;
             CanvasGameSettingManager gm = game.AddComponent<CanvasGameSettingManager>();
@@ -238,16 +209,84 @@ namespace Game.Tests.Scenes
             gm.MarkDown = new GameObject[5];
             for (int i = 0; i < 5; i++)
             {
-                GameObject button = Child("CharaButton" + i, game);
-                button.AddComponent<Image>();
-                button.AddComponent<Button>();
+                int n = i;
+                GameObject button = Button("CharaButton" + i, b => b.ButtonShowUnlockCharaChange(n), game);
                 gm.MarkDown[i] = Child("MarkDown", button);
                 gm.MarkDown[i].SetActive(false);
             }
+            Button("BackButton", b => b.OnClickBack(), game);
+            GameObject unlock = Root("CanvasAdsUnlock");
+            unlock.AddComponent<Canvas>();
+            Set(unlock.AddComponent<CanvasAdsUnlockManager>(), "UnActiveOnStart", true);
+            Button("PlayMovieButton", b => b.ButtonPlayMovieAndUnLock(), unlock);
             gm.AdsMark_Child = AdsMark("AdsMark_Child", game);
             gm.AdsMark_Cat = AdsMark("AdsMark_Cat", game);
             gm.AdsMark_Car1 = AdsMark("AdsMark_Car1", game);
             gm.AdsMark_Car2 = AdsMark("AdsMark_Car2", game);
+        }
+
+        // The town as the start shows it: the main scene with its choice menus, the system message
+        // panel, the trophy popup, the pickups and the item table, the made characters' placeholders.
+        public static void Town()
+        {
+            ChoiceMenus.Build();
+            SystemMessage();
+            TrophyPopup();
+            Pickups();
+            MadeCharacters();
+        }
+
+        // The placeholders of the two made characters (ChangeCharacter 0 and 1) hold CharaMakeDummy,
+        // which swaps in the body CharaMakeManager makes, and the jetpack it hands over.
+        public static void MadeCharacters()
+        {
+            SystemManager sm = Host.FindAny("SystemManager").GetComponent<SystemManager>();
+            for (int i = 0; i < 2; i++)
+            {
+                GameObject d = FlowScenes.Body(sm.ChangeCharacter[i]);
+                GameObject jet = Child("JetPack", d.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Spine).gameObject);
+                Child("JetPackFire", jet).AddComponent<JetPackFireN.JetPackFire>();
+                Child("JetPack", jet).AddComponent<JetPackOpenClose>();
+                Set(d.AddComponent<CharaMakeDummy>(), "CharaNum", i);
+            }
+            Root("Scheduler").AddComponent<Scheduler>();
+            Root("MaterialManager").AddComponent<MaterialManager>();
+        }
+
+        // Two money pickups, two item pickups (their managers keep which are taken) and the item
+        // table with yakisoba.
+        public static void Pickups()
+        {
+            GameObject moneys = Root("Moneys");
+            Set(moneys.AddComponent<MoneyActiveManager>(), "Moneys", new[] { Child("Money0", moneys), Child("Money1", moneys) });
+            GameObject items = Root("Pickups");
+            Set(items.AddComponent<PickupItemActiveManager>(), "Items", new[] { Child("Item0", items), Child("Item1", items) });
+            ItemSub yakisoba = Host.MakeTemplate("Yakisoba").AddComponent<ItemSub>();
+            yakisoba.Name = "焼きそば";
+            Root("ItemManager").AddComponent<ItemManager>().itemsubs = new[] { yakisoba };
+        }
+
+        public static void SystemMessage()
+        {
+            GameObject message = Root("CanvasSystemMassage");
+            message.AddComponent<Canvas>();
+            Child("Text", message).AddComponent<Text>();
+            message.AddComponent<CanvasSystemMassageManager>();
+        }
+
+        public static void TrophyPopup()
+        {
+            GameObject popup = Root("CanvasTrophyMessage");
+            Child("Text", popup).AddComponent<Text>();
+            popup.AddComponent<CanvasTrophyMessageManager>();
+        }
+
+        // The BGM, SE and voice sliders set SoundManager's volumes as they are dragged.
+        public static void VolumeSliders(Slider[] sliders)
+        {
+            sliders[0].onValueChanged.AddListener(v => SoundManager.Instance.volume.bgm = v);
+            sliders[1].onValueChanged.AddListener(v => SoundManager.Instance.volume.se = v);
+            sliders[2].onValueChanged.AddListener(v => SoundManager.Instance.volume.voice = v);
         }
 
         static ButtonAdsPlay AdsMark(string name, GameObject parent)

@@ -1,12 +1,10 @@
-// The scenes between the title and the main scene, as the host would build them (scenes are Unity
-// assets and are not in the repository), kept to what their scripts need. Owner: JT-A.
-// - LoadGameLaunch: the CharaMakeManager (no preview models) and LoadGameLaunch;
+// The scenes the game loads by name, as the host builds them (scenes are Unity assets and are not in
+// the repository), kept to what their scripts need. Register() registers all five:
+// - Title (TitleScene) and CharaMake (CharaMakeScene);
+// - LoadGameLaunch: the CharaMakeManager with the CharaMake scene's preview models, and LoadGameLaunch;
 // - Launch: LaunchLoad with its loading panel, slider, texts and the two language captions;
-// - wsimulator: MainScene.Build (JT-B's fixture) with this test's extra objects.
-// StartGame boots a fresh game (statics at their first values) and loads the Title scene.
+// - wsimulator: MainScene, with an extra build step.
 using System;
-using System.Collections.Generic;
-using System.Reflection;
 using Opsive.ThirdPersonController;
 using Opsive.ThirdPersonController.Abilities;
 using Opsive.ThirdPersonController.Input;
@@ -14,37 +12,26 @@ using Opsive.ThirdPersonController.Integrations.EVP;
 using StandIn;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-namespace Game.Tests.Scenes
+namespace Start
 {
     public static class FlowScenes
     {
-        // The names of the scenes loaded since StartGame, in order.
-        public static readonly List<string> Loaded = new List<string>();
-
-        public static void StartGame(Action mainExtra = null, Action charaMake = null)
+        public static void Register(Action mainExtra = null)
         {
-            typeof(MainScene).GetMethod("ResetStatics", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-            typeof(MainScene).GetField("s_Extra", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, mainExtra);
-            Start.TitleScene.Register();
+            TitleScene.Register();
+            CharaMakeScene.Register();
             Host.RegisterScene("LoadGameLaunch", BuildLoadGameLaunch);
             Host.RegisterScene("Launch", BuildLaunch);
-            Host.RegisterScene(MainScene.Name, MainScene.Build);
-            if (charaMake != null) Host.RegisterScene("CharaMake", charaMake);
-            Loaded.Clear();
-            SceneManager.sceneLoaded += (scene, mode) => Loaded.Add(scene.name);
-            Host.Boot(typeof(TitleManager).Assembly);
-            Host.LoadScene("Title");
-            Host.Step(3);
+            MainScene.Register(mainExtra);
         }
 
         static void BuildLoadGameLaunch()
         {
             GameObject make = new GameObject("CharaMakeManager");
             make.SetActive(false);
-            make.AddComponent<CharaMakeManager>();
+            CharaMakeScene.Manager(make);
             GameObject launch = new GameObject("LoadGameLaunch");
             launch.AddComponent<LoadGameLaunch>();
             make.SetActive(true);

@@ -1,17 +1,15 @@
-// The main scene's choice menus (owner: JT-E), built inside MainScene.Load's extra: the command
+// The main scene's choice menus, built inside MainScene's extra build step: the command
 // canvas (SentakusiCommandManager, choice buttons "Choice1".."Choice6") with SentakuManager, the talk
 // menu (TalkManager on CanvasTalk, buttons "TalkHello".."TalkOther"), the status window, the item
 // menu ("Item1".."Item10") and the shop list ("Shop1".."Shop10"). Every choice button is a
-// ButtonSentakuSi pressing its number, as the scene wires them. Press/Tap/Label/Bubble: the player's
-// touch-control button, a tap on a menu button, a button's label, a character's speech bubble.
+// ButtonSentakuSi pressing its number, as the scene wires them.
 using System.Linq;
-using Opsive.ThirdPersonController.UI;
 using StandIn;
 using UnityStandardAssets.Cameras;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace Game.Tests.Scenes
+namespace Start
 {
     public static class ChoiceMenus
     {
@@ -66,31 +64,6 @@ namespace Game.Tests.Scenes
             Button button = go.AddComponent<Button>();
             button.onClick.AddListener(() => press.OnSentakuPress(number));
             return button;
-        }
-
-        public static void Press(string button)
-        {
-            HostInput.SetButton(button, true);
-            Host.Step();
-            HostInput.SetButton(button, false);
-        }
-
-        public static void Tap(string button)
-        {
-            Xunit.Assert.True(Host.Tap(button), button);
-            Host.Step();
-        }
-
-        public static string Label(string button)
-        {
-            return GameObject.Find(button).GetComponentInChildren<Text>().text;
-        }
-
-        // The text of the speech bubble showing this character's line, or null.
-        public static string Bubble(GameObject chara)
-        {
-            ChatHP_UI ui = Object.FindObjectsOfType<ChatHP_UI>().FirstOrDefault(u => u.m_Character == chara && u.ChatText.text.Length > 0);
-            return ui == null ? null : ui.ChatText.text;
         }
     }
 }
