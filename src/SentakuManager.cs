@@ -431,6 +431,7 @@ public class SentakuManager : MonoBehaviour
             this.SentakuClose();
             //選択処理を一度だけ処理するように
             this.enabled = false;
+            sentaku = Sentaku.None;
         }
     }
 

@@ -315,6 +315,7 @@ public class ShoppingSentakuManager : MonoBehaviour
             {
                 SystemManager.Instance.m_ShoppingTrigger.ShopCharacter.GetComponent<ChatEvent>().Chat(SingletonMonoBehaviour<Localize>.Instance.FindShop("装填できる武器を持ってないぞ。"), 5f);
             }
+            SystemManager.Instance.SousaCanvasActive(true);
         }
         else
         {

@@ -380,7 +380,7 @@ public class TalkManager : MonoBehaviour
     // reply below follows that amount, not the stored value.
     if (friend < 0)
     {
-      if (friend + chara.Likability[m_CharacterStatus.ID] > 0)
+      if (10 + chara.Likability[m_CharacterStatus.ID] > 0)
       {
         friend = -chara.Likability[m_CharacterStatus.ID];
       }

@@ -193,6 +193,11 @@ namespace Game.Tests
             Assert.Equal("Mika", StatusManager.Instance.NameText.text);
             Assert.Contains("Likability : -10", StatusManager.Instance.StatusText.text);
             StatusManager.Instance.Hide();
+            cs.Likability[8] = -4;
+            Press("Talk");
+            Tap("TalkApologize");
+            Assert.Equal(0, cs.Likability[8]);
+            Assert.Equal("Huh!?", Bubble(npc));
 
             cs.Likability[8] = 70;
             float speed = ai.Speed;

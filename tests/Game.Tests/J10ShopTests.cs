@@ -111,6 +111,12 @@ namespace Game.Tests
             Tap("Shop1");
             Assert.Equal(1000, me.Money);
             Assert.Equal(CharacterStatus.ItemMax, me.items.Count);
+
+            // With no gun the ammo fits, Buy is refused and the game goes on.
+            sm.m_ShoppingTrigger.itemsub.RemoveRange(0, 3);
+            Press("Buy");
+            Assert.False(GameObject.Find("CanvasShopping"));
+            Assert.Equal(1f, Time.timeScale);
         }
 
         // A cafe seat hands its table to the player; the order button lists the menu and the dish

@@ -110,7 +110,15 @@ namespace Game.Tests
             Assert.True(SusiyaManager.Instance.Open);
             Assert.Equal("寿司屋開店！\n9:00-21:00", sm.m_EventNoticeText.text);
 
-            sm.m_CharacterStatus.Money = 3000;
+            // A part-time job from the chef's talk menu first; the order does not pay it again.
+            chef.GetComponent<ChatEvent>().TalkOther = "Part time job";
+            sm.m_CharacterStatus.Money = 1500;
+            player.transform.position = SeatAt + new Vector3(0f, 0f, 0.3f);
+            Host.Step(31);
+            Press("Talk");
+            Tap("TalkOther");
+            Tap("Choice1");
+            Assert.Equal(3000, sm.m_CharacterStatus.Money);
             SitDown(sm);
             Assert.Equal("What will it be?", Bubble(chef));
             Assert.True(sm.m_CanvasCommand.activeSelf);
