@@ -211,7 +211,7 @@ public class StudentManager : MonoBehaviour{
         Outc2_2[3,1] = 11;
         Outc2_2[4,0] = 6;
         Outc2_2[4,1] = 8;
-        Outc2_2[4,1] = 10;
+        Outc2_2[4,2] = 10;
 
         Outc3_1[0,0] = 5;
         Outc3_1[0,1] = 7;

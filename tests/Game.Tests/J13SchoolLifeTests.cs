@@ -151,6 +151,18 @@ namespace Game.Tests
             Assert.True(ai.Patrol);
         }
 
+        [Fact]
+        public void TappingTheStudentCountDownToTheFewestLevelLeavesThreePupilsOfClass2_2()
+        {
+            Load(() => (null, Set("AISet1_1_Mon")), out _);
+            GameObject[] pupils = Enumerable.Range(0, 16).Select(i => new GameObject("Pupil2_2_" + i)).ToArray();
+            StudentManager.Instance.Students2_2 = pupils;
+            MainScene.Button("StudentsMinus", b => b.OnClick_StudentsMinus());
+            for (int i = 0; i < 4; i++) Assert.True(Host.Tap("StudentsMinus"));
+            Assert.Equal(StudentManager.HowMany.VeryLittle, StudentManager.Instance.NumberOfStudents);
+            Assert.Equal(new[] { 1, 5, 15 }, Enumerable.Range(0, 16).Where(i => pupils[i].activeSelf));
+        }
+
         static DoorOpen Door(string name, Vector3 offset)
         {
             GameObject d = new GameObject(name);
