@@ -24,6 +24,7 @@ public class USR_AICarObstacleSensor : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         elapsedTimeRefresh += Time.deltaTime;
+        elapsedTimeMemory += Time.deltaTime;
         // Detection clears itself every 2 seconds; a continuing trigger stay sets it again, so a
         // stale obstacle cannot hold the car forever.
         if (elapsedTimeRefresh >= refreshDelay)
@@ -59,6 +60,7 @@ public class USR_AICarObstacleSensor : MonoBehaviour {
             USR_TrafficLight myTLigth = other.GetComponent<USR_TrafficLight>();
             if (myTLigth != null)
             {
+                elapsedTimeMemory = 0f;
                 //Give priority to trafic light group with cars at waypoint
                 if (myTLigth.GetComponentInParent<USR_TrafficLightGroup>().trafficLightsGroup1.Contains(myTLigth))
                 {

@@ -61,15 +61,27 @@ namespace Game.Tests
             light.orangeLights = light.greenLightsWalk = light.redLightsWalk = new GameObject[0];
             group.trafficLightsGroup2.Add(light);
 
+            // Before it, a crossing whose light is in group 1 (on while orange the first 2 s): the
+            // car meets it first and keeps to group 1 only for the sensor's memory time.
+            var groupA = new GameObject("CrossingA").AddComponent<USR_TrafficLightGroup>();
+            var lightA = new GameObject("LightA");
+            lightA.transform.SetParent(groupA.transform, false);
+            lightA.transform.position = new Vector3(0f, 0f, -55f);
+            lightA.AddComponent<BoxCollider>().size = new Vector3(6f, 2f, 1f);
+            USR_TrafficLight tlA = lightA.AddComponent<USR_TrafficLight>();
+            tlA.redLights = tlA.greenLights = tlA.orangeLights = tlA.greenLightsWalk = tlA.redLightsWalk = new GameObject[0];
+            groupA.trafficLightsGroup1.Add(tlA);
+
             var obstacle = new GameObject("Pedestrian");
             obstacle.transform.position = new Vector3(0f, 0f, 75f);
             obstacle.AddComponent<BoxCollider>();
 
             USR_AICar ai = Car();
             ai.tracker.waypointTarget = w1;
+            ai.transform.position = new Vector3(0f, 0f, -60f);
             VehicleController vc = ai.GetComponent<VehicleController>();
 
-            Host.RunSeconds(8f);
+            Host.RunSeconds(10f);
             Assert.True(red.activeSelf);
             Assert.False(green.activeSelf);
             float waitZ = ai.transform.position.z;
@@ -79,7 +91,7 @@ namespace Game.Tests
 
             // Group 2 turns green 2 s after the switch at 10 s; the light's collider goes off and the
             // sensor forgets the light at its next refresh.
-            Host.RunSeconds(8f);
+            Host.RunSeconds(6f);
             Assert.True(green.activeSelf);
             Assert.True(ai.transform.position.z > 40f);
 
