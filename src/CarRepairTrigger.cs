@@ -32,10 +32,9 @@ public class CarRepairTrigger : MonoBehaviour
                     return;
                 }
 
-                if (carHealth.DamagedEffectON)
+                if (carHealth.DamagedEffectON && SystemManager.Instance.m_Character.GetComponent<CharacterStatus>().Money >= Price_CarRepair)
                 {
-                    // Healing happens before the money check, so a player who cannot pay still
-                    // gets health back.
+                    // Healing is part of the paid repair: a player who cannot pay gets no health back.
                     carHealth.Heal(carHealth.MaxHealth);
                 }
             }

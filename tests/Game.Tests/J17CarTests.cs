@@ -153,10 +153,9 @@ namespace Game.Tests
             Host.Step(2);
             Assert.Equal(2000, status.Money);
             Assert.Contains(Localize.Instance.FindKey("You dont have enough money"), sm.m_MessageText.text);
-            Assert.Equal(300f, health.CurrentHealth);
-            Assert.False(car.GetComponent<VehicleController>().BrokenFlag);
+            Assert.Equal(0f, health.CurrentHealth);
+            Assert.True(car.GetComponent<VehicleController>().BrokenFlag);
 
-            health.Damage(10, car.transform.position, Vector3.zero, 0, player, null);
             status.Money = 5000;
             repair.SetActive(false);
             Host.RunSeconds(5f);
@@ -164,6 +163,7 @@ namespace Game.Tests
             Host.Step(2);
             Assert.Equal(2000, status.Money);
             Assert.Equal(300f, health.CurrentHealth);
+            Assert.False(car.GetComponent<VehicleController>().BrokenFlag);
             Assert.Contains("-￥3000", sm.m_MessageText.text);
 
             var sea = new GameObject("Sea");
