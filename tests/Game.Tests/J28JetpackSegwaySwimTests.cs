@@ -186,6 +186,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PlayerInTheSeaGetsTheSwimControlsAndTheWalkingOnesBackOnLeaving()
+        {
+            SystemManager sm = MainScene.Load();
+            GameObject player = MainScene.Player;
+            var sea = new GameObject("Sea");
+            sea.layer = LayerMask.NameToLayer("Water");
+            sea.transform.position = MainScene.PlayerStart + new Vector3(0, 0, 10);
+            var water = sea.AddComponent<BoxCollider>();
+            water.isTrigger = true;
+            water.size = new Vector3(20, 2, 4);
+            Host.Step(2);
+            Assert.True(sm.CF2_ButtonJump.activeSelf);
+
+            player.transform.position = sea.transform.position;
+            Host.Step(2);
+            Assert.True(player.GetComponent<Swim>().IsActive);
+            Assert.False(sm.CF2_ButtonJump.activeSelf);
+            Assert.False(sm.CF2_ButtonFire.activeSelf);
+            Assert.False(sm.CF2_ButtonJetPack.activeSelf);
+            Assert.True(sm.CF2_ButtonDive.activeSelf);
+
+            player.transform.position = MainScene.PlayerStart;
+            Host.Step(2);
+            Assert.False(player.GetComponent<Swim>().IsActive);
+            Assert.True(sm.CF2_ButtonJump.activeSelf);
+            Assert.True(sm.CF2_ButtonFire.activeSelf);
+            Assert.False(sm.CF2_ButtonDive.activeSelf);
+        }
+
+        [Fact]
         public void FreeFlyCameraTurnsByMouseClampsPitchAndPushesAlongView()
         {
             var cam = new GameObject("FlyCamera");

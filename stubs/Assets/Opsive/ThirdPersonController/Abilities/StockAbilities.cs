@@ -1,5 +1,6 @@
 // Stand-ins for the stock Opsive Third Person Controller abilities the game uses (Fall, Swim, Dive,
 // Ride, PickupItem, Die, Generic, DamageVisualization, Interact, SpeedChange, Vault, ShortClimb): plain.
+// As the game modified them, Swim and Dive switch the player's touch controls on start and stop.
 using UnityEngine;
 
 namespace Opsive.ThirdPersonController.Abilities
@@ -53,6 +54,18 @@ namespace Opsive.ThirdPersonController.Abilities
             m_WaterCount = Mathf.Max(0, m_WaterCount - 1);
             if (m_WaterCount == 0) { StopAbility(); }
         }
+
+        protected override void AbilityStarted()
+        {
+            if (CompareTag("Player")) { SystemManager.Instance.CF2_ChangeButtonVisible_Swim(); SystemManager.SwimModeNow = true; }
+            base.AbilityStarted();
+        }
+
+        protected override void AbilityStopped()
+        {
+            if (CompareTag("Player")) { SystemManager.SwimModeNow = false; SystemManager.SwimModeCancel = true; }
+            base.AbilityStopped();
+        }
     }
 
     public class Dive : StateAbility
@@ -65,6 +78,18 @@ namespace Opsive.ThirdPersonController.Abilities
         public void SetMinDiveDepth(float depth) { m_MinDiveDepth = depth; }
         public void SetColliderHeight(float height) { m_ColliderHeightAdjustment = height; }
         public override float GetColliderHeightAdjustment() { return m_ColliderHeightAdjustment; }
+
+        protected override void AbilityStarted()
+        {
+            if (CompareTag("Player")) { SystemManager.Instance.CF2_ChangeButtonVisible_Dive(); SystemManager.DiveModeNow = true; }
+            base.AbilityStarted();
+        }
+
+        protected override void AbilityStopped()
+        {
+            if (CompareTag("Player")) { SystemManager.DiveModeNow = false; SystemManager.SwimModeCancel = true; }
+            base.AbilityStopped();
+        }
     }
 
     /// <summary>Rides a RideableObject (a horse): the character is held at its mount point.</summary>
