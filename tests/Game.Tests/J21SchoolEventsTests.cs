@@ -62,7 +62,10 @@ namespace Game.Tests
             {
                 fish[i] = MainScene.Child("Ankou" + i, table);
                 fish[i].transform.localPosition = new Vector3(i, 0f, 0f);
-                fish[i].AddComponent<Animator>();
+                // The clips' animation events: the jump-ready clip ends in the jump, the jump clip in the bite.
+                Animator animator = fish[i].AddComponent<Animator>();
+                HostAnimator.AddEvent(animator, "JumpReady", "State", (int)AnkouAI.Anime.JumpReady, "Jumping");
+                HostAnimator.AddEvent(animator, "Jump", "State", (int)AnkouAI.Anime.Jump, "EatHeadCheckT");
                 fish[i].AddComponent<Rigidbody>();
                 fish[i].AddComponent<BoxCollider>().size = Vector3.one * 0.3f;
                 fish[i].AddComponent<SphereCollider>().radius = 3f;
@@ -92,8 +95,11 @@ namespace Game.Tests
             MovePlayer(new Vector3(80f, 0f, 97.5f));
             Host.RunSeconds(1f);
             Assert.True(Vector3.Distance(fish[0].transform.position, MainScene.Player.transform.position) < Vector3.Distance(start, MainScene.Player.transform.position) - 0.3f);
-            Host.RunSeconds(3f);
-            Assert.Equal((int)AnkouAI.Anime.JumpReady, fish[0].GetComponent<Animator>().GetInteger("State"));
+            Host.RunSeconds(3.5f);
+            // Ready for a clip's length, each fish jumps onto the player's head.
+            Transform head = MainScene.Player.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Head);
+            Assert.All(fish, f => Assert.Same(head, f.transform.parent));
+            Assert.Equal((int)AnkouAI.Anime.EatHead, fish[0].GetComponent<Animator>().GetInteger("State"));
 
             Kill(fish[0]);
             Kill(fish[1]);

@@ -1,6 +1,6 @@
 // Stand-in for Unity's Animator and its companions (engine stand-in; see DESIGN.md): keeps parameters and
 // each layer's current state; normalizedTime advances with time (1 s clips); state machine behaviours
-// get OnStateEnter/Update/Exit. No pose is computed.
+// get OnStateEnter/Update/Exit; clips' animation events the host registers send their messages. No pose is computed.
 using System;
 using System.Collections.Generic;
 
@@ -76,6 +76,8 @@ namespace UnityEngine
         // Behaviours attached to states: the state's short name or full path, or null for every state.
         internal List<StateMachineBehaviour> m_Behaviours = new List<StateMachineBehaviour>();
         internal List<string> m_BehaviourStates = new List<string>();
+        // Animation events at the end of the clips of states an int parameter selects.
+        internal List<ClipEvent> m_Events = new List<ClipEvent>();
         [NonSerialized] Run m_Run = new Run();
 
         class State
@@ -92,6 +94,12 @@ namespace UnityEngine
             public bool FadeFixed;
         }
 
+        internal class ClipEvent
+        {
+            public string State, Parameter, Function;
+            public int Value;
+        }
+
         class Run
         {
             public readonly Dictionary<int, object> Params = new Dictionary<int, object>();
@@ -101,6 +109,7 @@ namespace UnityEngine
             public readonly Dictionary<int, float> IKWeight = new Dictionary<int, float>();
             public Vector3 LookAt;
             public float LookAtWeight;
+            public string Selected;
         }
 
         public bool isHuman { get { return avatar == null || avatar.isHuman; } }
@@ -194,6 +203,7 @@ namespace UnityEngine
         public void Update(float deltaTime)
         {
             float dt = deltaTime * speed;
+            Select();
             for (int i = 0; i < m_Run.Layers.Count; i++)
             {
                 Layer l = m_Run.Layers[i];
@@ -217,6 +227,7 @@ namespace UnityEngine
                     continue;
                 }
                 l.Current.Time += dt / DefaultClipLength;
+                Fire(l.Current, dt / DefaultClipLength);
                 if (l.Next != null)
                 {
                     l.Next.Time += dt / DefaultClipLength;
@@ -225,6 +236,27 @@ namespace UnityEngine
                 }
                 Notify(l.Current, i, (b, info) => b.OnStateUpdate(this, info, i));
                 if (l.Next != null) { Notify(l.Next, i, (b, info) => b.OnStateUpdate(this, info, i)); }
+            }
+        }
+
+        // As a transition from Any State on "parameter == value" would: the base layer enters the registered
+        // state whose value the parameter holds, or a state of no name when it holds none.
+        void Select()
+        {
+            string on = null;
+            foreach (ClipEvent e in m_Events) { if (GetInteger(e.Parameter) == e.Value) { on = e.State; } }
+            if (on == m_Run.Selected) { return; }
+            m_Run.Selected = on;
+            Begin(on != null ? MakeState(on, 0) : new State(), 0, 0f, 0f, false);
+        }
+
+        // The events of the state whose normalizedTime has just reached the end of its clip.
+        void Fire(State s, float step)
+        {
+            if (s.Time < 1f || s.Time - step >= 1f) { return; }
+            foreach (ClipEvent e in m_Events)
+            {
+                if (StringToHash(e.State) == s.ShortName) { gameObject.SendMessage(e.Function); }
             }
         }
 
@@ -298,7 +330,8 @@ namespace UnityEngine
 
 namespace StandIn
 {
-    // Host side of the animator: attaches state machine behaviours, as an animator controller's states would.
+    // Host side of the animator: attaches state machine behaviours and clips' animation events, as an animator
+    // controller's states would.
     public static class HostAnimator
     {
         public static T AddBehaviour<T>(UnityEngine.Animator animator, string stateName = null) where T : UnityEngine.StateMachineBehaviour
@@ -307,6 +340,13 @@ namespace StandIn
             animator.m_Behaviours.Add(b);
             animator.m_BehaviourStates.Add(stateName);
             return b;
+        }
+
+        // An animation event at the end of a state's clip, sending functionName to the animator's GameObject; the state
+        // is the one the controller enters when the int parameter takes value.
+        public static void AddEvent(UnityEngine.Animator animator, string stateName, string parameter, int value, string functionName)
+        {
+            animator.m_Events.Add(new UnityEngine.Animator.ClipEvent { State = stateName, Parameter = parameter, Value = value, Function = functionName });
         }
     }
 }
