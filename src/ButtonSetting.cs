@@ -470,10 +470,10 @@ public class ButtonSetting : MonoBehaviour
 		PlayButtonSound();
 		if(Localize.Instance.CurrentLanguage == "English")
 		{
-			Localize.Instance.CurrentLanguage = "Japanese";
+			Localize.Instance.ChangeLanguage("Japanese");
 		}else
 		{
-			Localize.Instance.CurrentLanguage = "English";
+			Localize.Instance.ChangeLanguage("English");
 		}
 		//ボタンの文字ラベルを書き直し
 		GetComponentInChildren<Text>().text = "Language:"+Localize.Instance.CurrentLanguage;

@@ -902,6 +902,7 @@ public class SaveGameManager : MonoBehaviour
 			ES2.Save<float>(SaveGameManager.Instance.CameraSpeedX, "CameraSpeedX" + this.SlotStr());
 			ES2.Save<float>(SaveGameManager.Instance.CameraSpeedY, "CameraSpeedY" + this.SlotStr());
 			ES2.Save<bool>(this.FriendlyFire, "FriendlyFire" + this.SlotStr());
+			ES2.Save<bool>(this.MidnightFog, "MidnightFog" + this.SlotStr());
 			ES2.Save<bool>(this.EventNotice, "EventNotice" + this.SlotStr());
 			ES2.Save<bool>(this.WeaponColorChange, "WeaponColorChange" + this.SlotStr());
 			ES2.Save<bool>(this.ZZZVisible, "ZZZVisible" + this.SlotStr());
@@ -974,6 +975,11 @@ public class SaveGameManager : MonoBehaviour
 				this.FriendlyFire = ES2.Load<bool>(key);
 			}
 			SystemSettingManager.Instance.SetFriendlyFire(this.FriendlyFire);
+			key = "MidnightFog" + this.SlotStr();
+			if (ES2.Exists(key))
+			{
+				this.MidnightFog = ES2.Load<bool>(key);
+			}
 			key = "EventNotice" + this.SlotStr();
 			if (ES2.Exists(key))
 			{

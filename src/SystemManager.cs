@@ -2315,8 +2315,9 @@ public class SystemManager : MonoBehaviour
 		{
             Text tx = btn [i].GetComponent<Text> ();
             // The label is chosen by a word in the object name. IndexOf > 0 means the word must
-            // not be at the very start of the name. The ON/OFF text is added to what is already
-            // there.
+            // not be at the very start of the name. The ON/OFF of an earlier opening is removed
+            // before the current one is added.
+            tx.text = tx.text.Replace("ON", "").Replace("OFF", "");
             if (tx.name.IndexOf("Boy") > 0)
             {
 				if (CharacterBoys.activeSelf) 
@@ -3665,9 +3666,10 @@ public class SystemManager : MonoBehaviour
 			}
 		}
 
+        m_MessageText.text = "";
         for (int i = 0; i < messtr.Count; i++)
         {
-            m_MessageText.text = messtr[i] + "\n";
+            m_MessageText.text += messtr[i] + "\n";
         }
 
 		// Each message adds 3 s only while under 10 s, so the total stays below 13 s.

@@ -95,6 +95,7 @@ public class ToggleSetting : MonoBehaviour
     public void OnToggleNightFog()
     {
         bool l_Toggle = GetComponent<UnityEngine.UI.Toggle>().isOn;
+        SaveGameManager.Instance.MidnightFog = l_Toggle;
 
         SystemManager.Instance.NightFog(l_Toggle);
 

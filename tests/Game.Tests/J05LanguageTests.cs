@@ -91,6 +91,11 @@ namespace Game.Tests
             Assert.Equal("Japanese", Localize.Instance.CurrentLanguage);
             Assert.Same(ja, image.sprite);
             Assert.True(sm.m_CanvasSystemSetting.activeSelf);
+            // The choice made in town is back on the next start.
+            Host.Reset(DataFolder);
+            RegisterLocalizePrefab();
+            MainScene.Load();
+            Assert.Equal("Japanese", Localize.Instance.CurrentLanguage);
             // A blank translation, a missing key and an empty key all answer the key itself.
             Localize.Instance.ChangeLanguage("English");
             Assert.Equal("Trophy ", Localize.Instance.FindKey("Trophy "));

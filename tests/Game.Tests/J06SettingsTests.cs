@@ -93,6 +93,50 @@ namespace Game.Tests
             Assert.False(sm.m_CanvasEventNotice.activeSelf);
             Host.RunSeconds(1f);
             Assert.Equal(100f, Camera.main.farClipPlane);
+
+            // Opened again, each label shows its switch once, and the switch still flips it.
+            Press("Setting");
+            Assert.True(Host.Tap("SystemButton"));
+            Assert.Equal("Boys:OFF", Host.FindAny("TextBoy").GetComponent<Text>().text);
+            Assert.Equal("OFF", Host.FindAny("TextEnemy").GetComponent<Text>().text);
+            Assert.True(Host.Tap("BoyButton"));
+            Assert.Equal("Boys:ON", Host.FindAny("TextBoy").GetComponent<Text>().text);
+            Assert.True(sm.CharacterBoys.activeSelf);
+        }
+
+        // The night-fog switch in the system settings and the save's other writers.
+        static void FogAndSave()
+        {
+            GameObject fog = MainScene.Child("NightFogToggle", Host.FindAny("CanvasSystemSetting"));
+            Toggle toggle = fog.AddComponent<Toggle>();
+            toggle.isOn = true;
+            ToggleSetting setting = fog.AddComponent<ToggleSetting>();
+            toggle.onValueChanged.AddListener(on => setting.OnToggleNightFog());
+            GameObject message = MainScene.Root("CanvasSystemMassage");
+            MainScene.Child("Text", message).AddComponent<Text>();
+            message.AddComponent<CanvasSystemMassageManager>();
+            MainScene.Set(MainScene.Root("Moneys").AddComponent<MoneyActiveManager>(), "Moneys", new GameObject[0]);
+            MainScene.Set(MainScene.Root("Pickups").AddComponent<PickupItemActiveManager>(), "Items", new GameObject[0]);
+        }
+
+        [Fact]
+        public void NightFogSwitchedOffStaysOffAtNightAndIsSavedWithTheGame()
+        {
+            SystemManager sm = MainScene.Load(FogAndSave);
+            sm.ShowSystemSetting();
+            Assert.True(Host.Tap("NightFogToggle"));
+            sm.SettingBack();
+            sm.GameTime = 72001f;
+            Host.Step(34);
+            Assert.False(RenderSettings.fog);
+            Press("Save");
+            Host.Step(2);
+
+            Host.Reset(DataFolder);
+            sm = MainScene.Load(FogAndSave);
+            sm.GameTime = 72001f;
+            Host.Step(34);
+            Assert.False(RenderSettings.fog);
         }
 
         [Fact]

@@ -42,7 +42,8 @@ namespace Game.Tests
             // A second in, the hint to the weapon shop shows for 3 s plus 3 s more.
             Host.RunSeconds(1.1f);
             Assert.True(sm.m_Message.activeSelf);
-            Assert.StartsWith("武器が必要なら", sm.m_MessageText.text);
+            string hint = sm.m_MessageText.text;
+            Assert.StartsWith("武器が必要なら", hint);
             Host.RunSeconds(5.8f);
             Assert.True(sm.m_Message.activeSelf);
             Host.RunSeconds(0.2f);
@@ -51,7 +52,8 @@ namespace Game.Tests
             sm.MessageAdd("Hello");
             Host.Step();
             Assert.True(sm.m_Message.activeSelf);
-            Assert.Equal("Hello\n", sm.m_MessageText.text);
+            // The newest four messages stay, oldest first.
+            Assert.Equal(hint + "Hello\n", sm.m_MessageText.text);
             Host.RunSeconds(3f);
             Assert.False(sm.m_Message.activeSelf);
 
@@ -111,7 +113,7 @@ namespace Game.Tests
             for (int i = 1; i <= 5; i++) sm.MessageAdd("m" + i);
             Host.RunSeconds(11.9f);
             Assert.True(sm.m_Message.activeSelf);
-            Assert.EndsWith("m5\n", sm.m_MessageText.text);
+            Assert.Equal("m2\nm3\nm4\nm5\n", sm.m_MessageText.text);
             Host.RunSeconds(0.2f);
             Assert.False(sm.m_Message.activeSelf);
 
