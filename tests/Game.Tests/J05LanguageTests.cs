@@ -94,7 +94,7 @@ namespace Game.Tests
             // The choice made in town is back on the next start.
             Host.Reset(DataFolder);
             RegisterLocalizePrefab();
-            MainScene.Load();
+            LoadMainScene();
             Assert.Equal("Japanese", Localize.Instance.CurrentLanguage);
             // A blank translation, a missing key and an empty key all answer the key itself.
             Localize.Instance.ChangeLanguage("English");

@@ -122,7 +122,7 @@ namespace Game.Tests
         [Fact]
         public void NightFogSwitchedOffStaysOffAtNightAndIsSavedWithTheGame()
         {
-            SystemManager sm = MainScene.Load(FogAndSave);
+            SystemManager sm = LoadMainScene(FogAndSave);
             sm.ShowSystemSetting();
             Assert.True(Host.Tap("NightFogToggle"));
             sm.SettingBack();
@@ -133,7 +133,7 @@ namespace Game.Tests
             Host.Step(2);
 
             Host.Reset(DataFolder);
-            sm = MainScene.Load(FogAndSave);
+            sm = LoadMainScene(FogAndSave);
             sm.GameTime = 72001f;
             Host.Step(34);
             Assert.False(RenderSettings.fog);

@@ -188,7 +188,7 @@ namespace Game.Tests
         [Fact]
         public void PlayerInTheSeaGetsTheSwimControlsAndTheWalkingOnesBackOnLeaving()
         {
-            SystemManager sm = MainScene.Load();
+            SystemManager sm = LoadMainScene();
             GameObject player = MainScene.Player;
             var sea = new GameObject("Sea");
             sea.layer = LayerMask.NameToLayer("Water");
