@@ -1,8 +1,10 @@
 // The main scene ("wsimulator") as the host would build it, kept to what the code needs (scenes are
 // Unity assets and are not in the repository). Register() registers it, with an extra build step;
 // the scene is built when the game loads it. It builds:
-// - SystemManager with every object its Awake/Start/Update touch: the touch-control buttons (CF2_*),
-//   the HUD and settings canvases, the lights, the area meshes it shows and hides, speech bubbles;
+// - SystemManager with every object its Awake/Start/Update touch: the touch-control buttons (CF2_*
+//   and NextTimeButton), the HUD and settings canvases (the game menu's character, system and back
+//   buttons, the system settings' volume sliders, language and back buttons), the lights, the area
+//   meshes it shows and hides, speech bubbles;
 // - the managers its Update reaches: SaveGameManager, StudentManager (no students), CarManager,
 //   MobPeopleManager, PoliceManager, TrophyManager (every trophy, none cleared), the timed-event
 //   managers (their events stay away: the player stands outside their areas and the enemy group is
@@ -131,6 +133,7 @@ namespace Start
             sm.CF2_ButtonTalk.SetActive(false);
             sm.CF2_ButtonBuy.SetActive(false);
             sm.CF2_ButtonPut.SetActive(false);
+            Button("NextTimeButton", b => b.OnClickNextTime(), cf2);
             sm.TPCCanvas_RightHandWeapon = Child("RightHandWeapon", cf2);
             sm.m_AbilityIndicatorTexts = Child("AbilityIndicatorTexts", cf2);
             GameObject share = Child("AbilityIndicatorShare", sm.m_AbilityIndicatorTexts);
@@ -175,7 +178,8 @@ namespace Start
             processing.SetActive(false);
             Set(im, "MessageProcessing", processing);
 
-            // The system settings canvas: BGM, SE and voice sliders first, the switches as ON/OFF texts.
+            // The system settings canvas: BGM, SE and voice sliders first, the switches as ON/OFF texts,
+            // the language and back buttons.
             GameObject system = Canvas("CanvasSystemSetting");
             sm.m_CanvasSystemSetting = system;
             VolumeSliders(new[] { "BGMSlider", "SESlider", "VoiceSlider" }.Select(s => Child(s, system).AddComponent<Slider>()).ToArray());
@@ -198,10 +202,12 @@ namespace Start
             ssm.CameraSpeedY = Child("CameraSpeedY", system).AddComponent<Text>();
             ssm.StudentNumPanel = Child("StudentNumPanel", system);
             s_StudentNumText = Child("StudentNumText", ssm.StudentNumPanel).AddComponent<Text>();
+            Child("Text", Button("LanguageButton", b => b.ButtonChangeLanguage(), system)).AddComponent<Text>();
+            Button("BackButton", b => b.OnClickBack(), system);
 
             // The game settings canvas (CanvasGameSettingManager hides it in its Awake): one button
             // per playable character, each with its down mark (a locked one opens the ad unlock
-            // window), and the back button.
+            // window), the system settings button and the back button.
             GameObject game = Canvas("CanvasGameSetting");
             sm.m_CanvasGameSetting = game;
             CanvasGameSettingManager gm = game.AddComponent<CanvasGameSettingManager>();
@@ -214,6 +220,7 @@ namespace Start
                 gm.MarkDown[i] = Child("MarkDown", button);
                 gm.MarkDown[i].SetActive(false);
             }
+            Button("SystemButton", b => b.OnClickSystem(), game);
             Button("BackButton", b => b.OnClickBack(), game);
             GameObject unlock = Root("CanvasAdsUnlock");
             unlock.AddComponent<Canvas>();

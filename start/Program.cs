@@ -1,8 +1,8 @@
 // The start: does the host's part of Unity for the game. It boots the engine stand-in, calls the
 // game's BeforeSceneLoad initializers, registers the scenes the game loads by name, loads the Title
 // scene and runs frames of 1/30 s. Each line on standard input names a GameObject whose Button is
-// tapped, or a touch-control button the game reads, pressed for a frame; the game then runs on for a
-// second, and on while scenes load.
+// tapped, or a touch-control button the game reads, pressed for a frame (an empty line taps nothing);
+// the game then runs on for a second, and on while scenes load.
 using System;
 using System.IO;
 using System.Threading;
@@ -27,8 +27,7 @@ namespace Start
             while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
             {
                 line = line.Trim();
-                if (line.Length == 0) continue;
-                if (Host.Tap(line)) { }
+                if (line.Length == 0 || Host.Tap(line)) { }
                 else if (HostInput.IsButtonRead(line)) Press(line);
                 else Console.WriteLine("[tap] nothing to tap or press named " + line);
                 Run(live);

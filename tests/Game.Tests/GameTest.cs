@@ -71,7 +71,7 @@ namespace Game.Tests
                     s_Statics.Add((f, Copy(f.GetValue(null))));
         }
 
-        static void ResetStatics()
+        protected static void ResetStatics()
         {
             foreach ((FieldInfo field, object value) in s_Statics) field.SetValue(null, Copy(value));
         }

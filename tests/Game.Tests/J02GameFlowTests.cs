@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Start;
 using Opsive.ThirdPersonController.Input;
 using StandIn;
@@ -34,6 +36,9 @@ namespace Game.Tests
             Host.Step();
             Assert.True(CanvasPlayVideoAd.Instance.gameObject.activeSelf);
             Assert.True(CanvasJoystickManager.Instance.gameObject.activeSelf);
+            Assert.True(Host.Tap("JoystickButton"));
+            Assert.True(SettingManager.Instance.JoystickON);
+            Assert.False(CanvasJoystickManager.Instance.gameObject.activeSelf);
             Assert.True(Host.Tap("PlayButton"));
             Host.RunSeconds(4);
 
@@ -51,6 +56,24 @@ namespace Game.Tests
             Assert.Equal("Title", SceneManager.GetActiveScene().name);
             Assert.True(SystemManager.Instance == null);
             Assert.Equal(1f, Time.timeScale);
+        }
+
+        // The start as a player runs it: the taps and presses of standard input, the game's output.
+        [Fact]
+        public void TheStartTakesANewGameIntoTheTownWhereTheSavePressSaves()
+        {
+            ResetStatics();
+            Host.PrintUi = true;
+            TextWriter console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            Console.SetIn(new StringReader("StartButton\nPlayButton\nSave\nNoSuchButton\n"));
+            Start.Program.Main(new[] { DataFolder });
+            Console.SetOut(console);
+            Assert.Contains("[scene] " + MainScene.Name + " loaded", output.ToString());
+            Assert.Contains("[text] Text: セーブ完了", output.ToString());
+            Assert.Contains("[tap] nothing to tap or press named NoSuchButton", output.ToString());
+            Assert.True(ES2.LoadArray<bool>("Saved")[0]);
         }
 
         [Fact]

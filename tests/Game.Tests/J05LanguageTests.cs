@@ -30,10 +30,7 @@ namespace Game.Tests
         static void StartTitle()
         {
             RegisterLocalizePrefab();
-            Start.TitleScene.Register();
-            Host.Boot(typeof(TitleManager).Assembly);
-            Host.LoadScene("Title");
-            Host.Step(3);
+            StartGame();
         }
 
         [Fact]
@@ -77,7 +74,6 @@ namespace Game.Tests
                 MainScene.Set(ui, "English", en);
                 MainScene.Set(ui, "Japanese", ja);
                 MainScene.Root("CanvasUIRedraw").AddComponent<CanvasUIRedrawManager>().LocalizeUI = new[] { ui };
-                FlowScenes.Button(Host.FindAny("CanvasSystemSetting"), "LanguageButton", b => b.ButtonChangeLanguage()).AddComponent<Text>();
             });
             Localize.Instance.ChangeLanguage("French");
             Assert.Equal("Saving", Localize.Instance.FindKey("セーブ中"));

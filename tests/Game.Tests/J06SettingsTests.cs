@@ -15,7 +15,6 @@ namespace Game.Tests
         static void Screens()
         {
             GameObject game = Host.FindAny("CanvasGameSetting"), system = Host.FindAny("CanvasSystemSetting");
-            MainScene.Button("SystemButton", b => b.OnClickSystem(), game);
             MainScene.Button("WarpHomeButton", b => b.OnClickWarpHome(), game);
             GameObject boys = MainScene.Button("BoyButton", b => b.OnClick_CharaBoysOFF(0), system);
             Transform label = Host.FindAny("TextBoy").transform;
@@ -23,7 +22,6 @@ namespace Game.Tests
             label.GetComponent<Text>().text = "Boys:";
             MainScene.Button("FarNearButton", b => b.OnClick_FarNear(), system);
             MainScene.Button("FarAwayButton", b => b.OnClick_FarAway(), system);
-            MainScene.Button("BackButton", b => b.OnClickBack(), system);
             GameObject notice = Host.FindAny("EventNoticeToggle");
             ToggleSetting setting = notice.AddComponent<ToggleSetting>();
             notice.GetComponent<Toggle>().onValueChanged.AddListener(on => setting.OnToggleEventNotice());
@@ -62,7 +60,9 @@ namespace Game.Tests
             Assert.True(Host.Tap("SystemButton"));
             Assert.False(sm.m_CanvasGameSetting.activeSelf);
             Assert.True(sm.m_CanvasSystemSetting.activeSelf);
-            Assert.Equal(0.3f, sm.m_CanvasSystemSetting.GetComponentsInChildren<Slider>()[0].value);
+            Slider bgm = sm.m_CanvasSystemSetting.GetComponentsInChildren<Slider>()[0];
+            Assert.Equal(0.3f, bgm.value);
+            bgm.value = 0.6f;
             Assert.Equal("Boys:ON", Host.FindAny("TextBoy").GetComponent<Text>().text);
             Assert.Equal("OFF", Host.FindAny("TextEnemy").GetComponent<Text>().text);
             Toggle notice = SystemSettingManager.Instance.EventNoticeToggle;
@@ -88,7 +88,7 @@ namespace Game.Tests
             Assert.True(sm.m_CanvasUserController.activeSelf);
             Assert.True(sm.m_Message.activeSelf);
             Assert.Equal("held\n", sm.m_MessageText.text);
-            Assert.Equal(0.3f, PlayerPrefs.GetFloat("VolumeBGM", 1f));
+            Assert.Equal(0.6f, PlayerPrefs.GetFloat("VolumeBGM", 1f));
             sm.ShowEventNotice("Sale");
             Assert.False(sm.m_CanvasEventNotice.activeSelf);
             Host.RunSeconds(1f);

@@ -11,7 +11,7 @@ namespace Game.Tests
     {
         static SystemManager Load()
         {
-            return LoadMainScene(() => MainScene.Button("NextTimeButton", b => b.OnClickNextTime()));
+            return LoadMainScene();
         }
 
         static void Skip(int taps)

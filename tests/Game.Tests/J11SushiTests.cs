@@ -27,9 +27,7 @@ namespace Game.Tests
             return LoadMainScene(() =>
             {
                 ChoiceMenus.Build();
-                GameObject popup = MainScene.Root("CanvasTrophyMessage");
-                MainScene.Child("Text", popup).AddComponent<UnityEngine.UI.Text>();
-                popup.AddComponent<CanvasTrophyMessageManager>();
+                MainScene.TrophyPopup();
             });
         }
 

@@ -22,12 +22,8 @@ namespace Game.Tests
             SystemManager sm = LoadMainScene(() =>
             {
                 SingletonMonoBehaviour<LoadGameManager>.Instance.LoadFlag = loadSave;
-                GameObject popup = MainScene.Root("CanvasTrophyMessage");
-                MainScene.Child("Text", popup).AddComponent<Text>();
-                popup.AddComponent<CanvasTrophyMessageManager>();
-                GameObject message = MainScene.Root("CanvasSystemMassage");
-                MainScene.Child("Text", message).AddComponent<Text>();
-                message.AddComponent<CanvasSystemMassageManager>();
+                MainScene.TrophyPopup();
+                MainScene.SystemMessage();
                 GameObject list = MainScene.Root("CanvasTrophy");
                 for (int i = 0; i < TrophyCount; i++)
                 {

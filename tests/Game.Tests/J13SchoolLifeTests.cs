@@ -139,10 +139,6 @@ namespace Game.Tests
             Host.RunSeconds(10f);
             Assert.Equal("Walk", ai.AItitle);
 
-            GameObject button = MainScene.Child("NextTimeButton", sm.m_CanvasUserController);
-            button.AddComponent<Image>();
-            ButtonSetting setting = button.AddComponent<ButtonSetting>();
-            button.AddComponent<Button>().onClick.AddListener(setting.OnClickNextTime);
             Assert.True(Host.Tap("NextTimeButton"));
             Assert.Equal(31200f, sm.GameTime, 0);
             Host.RunSeconds(6f);

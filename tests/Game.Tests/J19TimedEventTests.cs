@@ -18,9 +18,7 @@ namespace Game.Tests
             LoadMainScene(() =>
             {
                 Host.FindAny("UFO").AddComponent<Health>();
-                GameObject popup = MainScene.Root("CanvasTrophyMessage");
-                MainScene.Child("Text", popup).AddComponent<UnityEngine.UI.Text>();
-                popup.AddComponent<CanvasTrophyMessageManager>();
+                MainScene.TrophyPopup();
             });
             MainScene.System.CharacterEnemy.SetActive(true);
         }

@@ -43,17 +43,10 @@ namespace Game.Tests
             Host.Step(2);
         }
 
-        static void TrophyPopup()
-        {
-            GameObject popup = MainScene.Root("CanvasTrophyMessage");
-            MainScene.Child("Text", popup).AddComponent<Text>();
-            popup.AddComponent<CanvasTrophyMessageManager>();
-        }
-
         // The home-economics table with two anglerfish on it, in the school building.
         static GameObject[] Ankous()
         {
-            TrophyPopup();
+            MainScene.TrophyPopup();
             GameObject table = MainScene.Root("KateikaTable");
             table.transform.position = new Vector3(80f, 0f, 100f);
             table.AddComponent<BoxCollider>().enabled = false;
@@ -308,7 +301,7 @@ namespace Game.Tests
         // collection counter, particles and ScrubManager with ten spawn and ten clear points.
         static ScrubManager ScrubQuest()
         {
-            TrophyPopup();
+            MainScene.TrophyPopup();
             SystemManager sm = Host.FindAny("SystemManager").GetComponent<SystemManager>();
             GameObject serihu = MainScene.Root("CanvasSerihuLong");
             CanvasSerihuLongManager longChat = serihu.AddComponent<CanvasSerihuLongManager>();

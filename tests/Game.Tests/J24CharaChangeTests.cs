@@ -55,8 +55,8 @@ namespace Game.Tests
             Assert.True(Host.Tap("CharaButton2"));
             Assert.Same(boy, sm.m_Character);
 
-            // The ad's reward handler (as a finished ad calls it) unlocks and saves the child.
-            Host.FindAny("PlayMovieButton").GetComponent<ButtonSetting>().ButtonPlayMovieAndUnLockHandle("");
+            // A finished ad answers by name on the DestroyManager object: the child is unlocked and saved.
+            GameObject.Find("DestroyManager").SendMessage("ButtonPlayMovieAndUnLockHandle", "");
             Assert.True(SaveGameManager.Instance.Unlock_Chara[2]);
             Assert.True(ES2.LoadArray<bool>("Unlock_Chara" + SaveGameManager.Instance.SlotStr())[2]);
             Assert.False(Host.FindAny("AdsMark_Child").transform.Find("PlayMark").gameObject.activeSelf);

@@ -24,10 +24,7 @@ namespace Game.Tests
             MainScene.Button("HelpPrev", b => b.Help_PrevPage(), help);
             MainScene.Button("HelpClose", b => b.CloseThisWindow_AndShowTPC(), help);
             MainScene.Button("HelpButton", b => b.ButtonHelp(), Host.FindAny("CF2-Canvas"));
-            GameObject message = MainScene.Root("CanvasSystemMassage");
-            message.AddComponent<Canvas>();
-            MainScene.Child("Text", message).AddComponent<Text>();
-            message.AddComponent<CanvasSystemMassageManager>();
+            MainScene.SystemMessage();
         }
 
         static string PageShown()

@@ -9,14 +9,6 @@ namespace Game.Tests
     // J1: boot and the title screen, started as the start starts them.
     public class TitleTests : GameTest
     {
-        static void StartGame()
-        {
-            Start.TitleScene.Register();
-            Host.Boot(typeof(TitleManager).Assembly);
-            Host.LoadScene("Title");
-            Host.Step(3);
-        }
-
         static AudioSource Bgm()
         {
             return SoundManager.Instance.GetComponents<AudioSource>().First(s => s.loop && s.isPlaying);
@@ -36,8 +28,8 @@ namespace Game.Tests
             Host.Step();
             Assert.True(TitleManager.Instance.CanvasSystem.activeSelf);
             Assert.Equal(1f, TitleManager.Instance.Sliders[0].value);
-            SoundManager.Instance.volume.bgm = 0.25f;
-            SoundManager.Instance.volume.voice = 0.5f;
+            TitleManager.Instance.Sliders[0].value = 0.25f;
+            TitleManager.Instance.Sliders[2].value = 0.5f;
             Localize.Instance.CurrentLanguage = "Japanese";
             Assert.True(Host.Tap("CloseButton"));
             Host.Step();
