@@ -281,6 +281,13 @@ public class CharaMakeManager : MonoBehaviour
         CharaNum = CharaNum == 0 ? 1 : 0;
         ShowModel();
         CameraTargetToBody();
+        // 開いているパネルを新しいキャラで出し直す
+        CharaMakeCanvasManager cm = CharaMakeCanvasManager.Instance;
+        if (cm == null) return;
+        if (cm.isActiveCanvasCloth()) cm.ShowCloth();
+        else if (cm.isActiveCanvasHair()) cm.ShowHair();
+        else if (cm.isActiveCanvasGlasses()) cm.ShowGlasses();
+        else if (cm.isActiveCanvasAcce()) cm.ShowAcce();
     }
 
     // -1で次の顔
@@ -444,9 +451,10 @@ public class CharaMakeManager : MonoBehaviour
         if (EyeMateWindow != null) EyeMateWindow.SetActive(bl);
     }
 
-    // 今の服の色を変えられる部位だけボタンを出す
+    // 今の服の色を変えられる部位だけボタンを出し、服の部位を編集対象にする
     public void ClothColorWindowRedraw()
     {
+        ChangeEditingMaterial(EditingPart);
         MaterialChangeColorInfo info = ClothInfo();
         int parts = info != null && info.m_mate != null ? info.m_mate.Length : 0;
         for (int i = 0; i < ColorPartButtons.Length; i++)

@@ -73,6 +73,15 @@ namespace Game.Tests
             Assert.True(Mark("GirlCloth1"));
             Assert.False(Mark("GirlCloth0"));
 
+            // After the hair tab, a colour tapped on the cloth tab colours the cloth part, not the hair.
+            MaterialChangeColorInfo info = make.Charas[1].Cloths[0].AddComponent<MaterialChangeColorInfo>();
+            info.m_mate = new[] { make.Charas[1].Cloths[0].GetComponent<Renderer>().material };
+            Assert.True(Host.Tap("HairTab"));
+            Assert.True(Host.Tap("ClothTab"));
+            Assert.True(Host.Tap("Color2"));
+            Assert.Equal(Color.red, info.m_mate[0].color);
+            Assert.NotEqual(Color.red, make.Charas[1].Hairs[0].GetComponent<Renderer>().material.color);
+
             Assert.True(Host.Tap("GirlCloth1"));
             Assert.True(unlock.activeSelf);
             Assert.Equal(CanvasAdsUnlockManager.Type.Cloth, unlock.GetComponent<CanvasAdsUnlockManager>().Unlocktype);
@@ -103,13 +112,15 @@ namespace Game.Tests
             Assert.Equal(0, make.HairNum[1]);
             Assert.True(unlock.activeSelf);
 
-            // The boy has his own locks; back to the title the looks are saved, and the unlock is kept.
+            // The open cloth panel shows the boy's own locks; back to the title the looks are saved, and the unlock is kept.
+            Assert.True(Host.Tap("ClothTab"));
             Assert.True(Host.Tap("GenderButton"));
             Assert.True(make.Charas[0].Root.activeSelf);
             Assert.False(make.Charas[1].Root.activeSelf);
             Assert.Equal(new Vector3(0f, 1f, 3f), Camera.main.transform.position);
-            Assert.True(Host.Tap("ClothTab"));
+            Assert.False(GameObject.Find("GirlCloth"));
             Assert.True(Mark("BoyCloth1"));
+            Assert.False(Mark("BoyCloth0"));
             Assert.True(Host.Tap("BoyCloth2"));
             Start.TitleScene.Register();
             Assert.True(Host.Tap("TitleButton"));
