@@ -526,7 +526,8 @@ public class CharaMakeManager : MonoBehaviour
 
     /// <summary>
     /// Builds character num from its look: the TPC prefab of its cloth with the cloth colours, and
-    /// the chosen face, hair, glasses and accessory copied onto its head, then puts it into
+    /// the chosen face, hair, glasses and accessory copied onto its head, and the status of the
+    /// placeholder it replaces (ChangeCharacter[num]), then puts it into
     /// CharaMakeTPCManager.Characters. Once both are built this manager goes away, so later cloth
     /// changes in the game take their own path.
     /// </summary>
@@ -567,6 +568,8 @@ public class CharaMakeManager : MonoBehaviour
         CharacterStatus cs = chara.GetComponent<CharacterStatus>();
         if (cs != null)
         {
+            // 置き換える仮キャラ（ロードした値が入っている）のステータスを引き継ぐ
+            cs.DeepCopy(SystemManager.Instance.ChangeCharacter[num].GetComponent<CharacterStatus>(), true, false);
             cs.Sex = num;
             if (CnameChange[num])
             {

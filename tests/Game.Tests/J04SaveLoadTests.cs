@@ -12,12 +12,18 @@ namespace Game.Tests
     public class J04SaveLoadTests : GameTest
     {
         // The main scene plus the system message popup, two money pickups, two item pickups, the item
-        // table and a save button in the game menu.
+        // table and a save button in the game menu; a load also has the made characters' placeholders
+        // and the CharaMakeManager that the flow from the title keeps alive to build their bodies.
         static SystemManager Load(bool loadSave)
         {
             return LoadMainScene(() =>
             {
                 SingletonMonoBehaviour<LoadGameManager>.Instance.LoadFlag = loadSave;
+                if (loadSave)
+                {
+                    MainScene.MadeCharacters();
+                    CharaMakeScene.Manager(MainScene.Root("CharaMakeManager"));
+                }
                 MainScene.SystemMessage();
                 MainScene.Pickups();
                 GameObject menu = MainScene.Root("CanvasMenu");
@@ -63,6 +69,7 @@ namespace Game.Tests
             sm = Load(true);
             Host.Step(2);
             me = sm.m_CharacterStatus;
+            Assert.Equal("Girl_TPC", me.name);
             Assert.Equal(12345, me.Money);
             Assert.Equal(7, me.ArmStrength);
             Assert.Equal("焼きそば", Assert.Single(me.items).Name);
