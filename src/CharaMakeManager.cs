@@ -1,3 +1,4 @@
+using Photon.Pun;
 using UnityEngine;
 
 /// <summary>
@@ -526,7 +527,8 @@ public class CharaMakeManager : MonoBehaviour
 
     /// <summary>
     /// Builds character num from its look: the TPC prefab of its cloth with the cloth colours, and
-    /// the chosen face, hair, glasses and accessory copied onto its head, and the status of the
+    /// the chosen face, hair, glasses and accessory copied onto its head (online the body, face and
+    /// hair are spawned through Photon and their controllers join them), and the status of the
     /// placeholder it replaces (ChangeCharacter[num]), then puts it into
     /// CharaMakeTPCManager.Characters. Once both are built this manager goes away, so later cloth
     /// changes in the game take their own path.
@@ -540,8 +542,22 @@ public class CharaMakeManager : MonoBehaviour
             Debug.LogError("MakeTPC: no TPC prefab for cloth " + ClothNum[num]);
             return;
         }
-        GameObject chara = Instantiate(prefab);
-        chara.name = prefab.name;
+        bool online = DestroyManager.Instance.isOnLine;
+        GameObject chara;
+        if (online)
+        {
+            // オンラインは髪、顔、体の順にPhotonで生成する。名前と頭の位置は各PositionControllerが持ち主ごとに付ける
+            GameObject hair = PhotonNetwork.Instantiate("Hair/" + Part(c.Hairs, HairNum[num]).name, Vector3.zero, Quaternion.identity, 0, new object[] { "Yes" });
+            GameObject face = PhotonNetwork.Instantiate("Face/" + Part(c.Faces, FaceNum[num]).name, Vector3.zero, Quaternion.identity, 0, new object[] { "No" });
+            chara = PhotonNetwork.Instantiate((num == 0 ? "CharaPlayerBoy/" : "CharaPlayerGirl/") + prefab.name, Vector3.zero, Quaternion.identity, 0, new object[] { num, DestroyManager.Instance.PlayerIndex });
+            PaintPart(hair, HairColor[num], -1);
+            PaintPart(face, -1, EyeNum[num]);
+        }
+        else
+        {
+            chara = Instantiate(prefab);
+            chara.name = prefab.name;
+        }
         chara.SetActive(true);
 
         MaterialChangeColorInfo info = chara.GetComponentInChildren<MaterialChangeColorInfo>(true);
@@ -559,8 +575,8 @@ public class CharaMakeManager : MonoBehaviour
         Transform head = animator != null ? animator.GetBoneTransform(HumanBodyBones.Head) : null;
         if (head != null)
         {
-            CopyPart(Part(c.Faces, FaceNum[num]), head, "face(Clone)", -1, EyeNum[num]);
-            CopyPart(Part(c.Hairs, HairNum[num]), head, "hair(Clone)", HairColor[num], -1);
+            if (!online) CopyPart(Part(c.Faces, FaceNum[num]), head, "face(Clone)", -1, EyeNum[num]);
+            if (!online) CopyPart(Part(c.Hairs, HairNum[num]), head, "hair(Clone)", HairColor[num], -1);
             CopyPart(Part(c.Glasses, GlassesNum[num]), head, "glasses(Clone)", GlassesColor[num], -1);
             CopyPart(Part(c.Acces, AcceNum[num]), head, "acce(Clone)", AcceColor[num], -1);
         }
@@ -596,6 +612,12 @@ public class CharaMakeManager : MonoBehaviour
         obj.transform.localPosition = part.transform.localPosition;
         obj.transform.localRotation = part.transform.localRotation;
         obj.SetActive(true);
+        PaintPart(obj, color, eye);
+    }
+
+    // 部品に色を付ける。顔なら瞳のマテリアルも付ける
+    private void PaintPart(GameObject obj, int color, int eye)
+    {
         if (color >= 0) SetColor(obj, GetChangeColor(color));
         if (eye < 0 || eye >= EyeMates.Length) return;
         Renderer[] rs = obj.GetComponentsInChildren<Renderer>(true);

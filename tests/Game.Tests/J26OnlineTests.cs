@@ -302,6 +302,61 @@ namespace Game.Tests
             Assert.False(offline.gameObject.activeSelf);
         }
 
+        [Fact]
+        public void OnlineTheMadeCharactersEnterTheRoomWithTheirFaceAndHairAndChangeClothes()
+        {
+            LoadTitleWithLauncher();
+            GameObject room = null;
+            MainScene.Register(() =>
+            {
+                // The made characters' placeholders, the CharaMakeManager kept from the make scene, and
+                // the Resources prefabs of their bodies, hairs and faces (each part renamed per sex).
+                MainScene.MadeCharacters();
+                CharaMakeManager make = CharaMakeScene.Manager(MainScene.Root("CharaMakeManager"));
+                for (int i = 0; i < 2; i++)
+                {
+                    string sex = i == 0 ? "boy" : "girl";
+                    make.Charas[i].Hairs[0].name = sex + "_hair";
+                    make.Charas[i].Faces[0].name = sex + "_face";
+                    Template("Hair/" + sex + "_hair", sex + "_hair").AddComponent<HairPositionController>().m_Type = (HairPositionController.SexType)i;
+                    FacePositionController face = Template("Face/" + sex + "_face", sex + "_face").AddComponent<FacePositionController>();
+                    face.m_Type = (FacePositionController.SexType)i;
+                    face.faceScale = Vector3.one;
+                    GameObject body = make.Charas[i].TPC[0];
+                    body.AddComponent<PhotonView>();
+                    body.AddComponent<PlayerPositionController>().m_Type = (PlayerPositionController.SexType)i;
+                    Host.RegisterPrefab((i == 0 ? "CharaPlayerBoy/" : "CharaPlayerGirl/") + body.name, body);
+                }
+                Trigger(FlowScenes.Body(Template("CharaPlayerGirl/Girl_Seifuku", "Girl_Seifuku"))).AddComponent<PlayerPositionController>().m_Type = PlayerPositionController.SexType.girl;
+                room = MainScene.Root("ChangingRoom");
+                room.transform.position = MainScene.PlayerStart + new Vector3(0f, 0f, 5f);
+                room.AddComponent<BoxCollider>().isTrigger = true;
+                MainScene.Set(room.AddComponent<ChangeClothTrigger>(), "ObjFileName", new[] { "CharaPlayerBoy/Boy_Gakuran", "CharaPlayerGirl/Girl_Seifuku" });
+            });
+            GameObject.Find("PlayerNameInput").GetComponent<InputField>().text = "Kaede";
+            Assert.True(Host.Tap("ConnectButton"));
+            Host.Step(3);
+            Room(1).onClick.Invoke();
+            Host.Step(3);
+
+            string idx = DestroyManager.Instance.PlayerIndex.ToString();
+            GameObject girl = MainScene.Player;
+            Assert.Equal("Kaede|Girl_TPC(Clone)|" + idx, girl.name);
+            Assert.Equal(girl.name, DestroyManager.Instance.CurrentPlayerName);
+            Transform face = girl.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Head).Find("Kaede_girl_face_No_" + idx);
+            Assert.NotNull(face.Find("Kaede_girl_hair_" + idx));
+            Assert.Equal("Kaede|Boy_TPC(Clone)|" + idx, MainScene.System.ChangeCharacter[0].name);
+
+            Host.RunSeconds(2.5f);
+            Assert.True(CharaMakeManager.Instance == null);
+            girl.transform.position = room.transform.position;
+            Host.Step(2);
+            GameObject dressed = MainScene.Player;
+            Assert.Equal("Kaede|Girl_Seifuku(Clone)|" + idx, dressed.name);
+            Assert.Equal(dressed.name, DestroyManager.Instance.CurrentPlayerName);
+            Assert.Same(dressed.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.Head), face.parent);
+        }
+
         // A body with the parts a cloth change hands over (FlowScenes.Body), its sphere a trigger.
         static GameObject Trigger(GameObject body)
         {

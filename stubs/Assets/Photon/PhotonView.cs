@@ -9,7 +9,9 @@ namespace Photon.Pun
     public class PhotonView : MonoBehaviour
     {
         public int ViewID;
-        public object[] InstantiationData;
+        // Set only by PhotonNetwork.Instantiate; not serialized, so any other view has none (null).
+        [field: System.NonSerialized]
+        public object[] InstantiationData { get; set; }
         internal int OwnerActorNr;
 
         // A scene view (no owner set) belongs to the room's master client; outside a room there is none.
