@@ -1,3 +1,4 @@
+using Photon.Pun;
 using UnityEngine;
 
 /// <summary>
@@ -281,6 +282,13 @@ public class CharaMakeManager : MonoBehaviour
         CharaNum = CharaNum == 0 ? 1 : 0;
         ShowModel();
         CameraTargetToBody();
+        // 開いているパネルを新しいキャラで出し直す
+        CharaMakeCanvasManager cm = CharaMakeCanvasManager.Instance;
+        if (cm == null) return;
+        if (cm.isActiveCanvasCloth()) cm.ShowCloth();
+        else if (cm.isActiveCanvasHair()) cm.ShowHair();
+        else if (cm.isActiveCanvasGlasses()) cm.ShowGlasses();
+        else if (cm.isActiveCanvasAcce()) cm.ShowAcce();
     }
 
     // -1で次の顔
@@ -444,9 +452,10 @@ public class CharaMakeManager : MonoBehaviour
         if (EyeMateWindow != null) EyeMateWindow.SetActive(bl);
     }
 
-    // 今の服の色を変えられる部位だけボタンを出す
+    // 今の服の色を変えられる部位だけボタンを出し、服の部位を編集対象にする
     public void ClothColorWindowRedraw()
     {
+        ChangeEditingMaterial(EditingPart);
         MaterialChangeColorInfo info = ClothInfo();
         int parts = info != null && info.m_mate != null ? info.m_mate.Length : 0;
         for (int i = 0; i < ColorPartButtons.Length; i++)
@@ -518,7 +527,9 @@ public class CharaMakeManager : MonoBehaviour
 
     /// <summary>
     /// Builds character num from its look: the TPC prefab of its cloth with the cloth colours, and
-    /// the chosen face, hair, glasses and accessory copied onto its head, then puts it into
+    /// the chosen face, hair, glasses and accessory copied onto its head (online the body, face and
+    /// hair are spawned through Photon and their controllers join them), and the status of the
+    /// placeholder it replaces (ChangeCharacter[num]), then puts it into
     /// CharaMakeTPCManager.Characters. Once both are built this manager goes away, so later cloth
     /// changes in the game take their own path.
     /// </summary>
@@ -531,8 +542,22 @@ public class CharaMakeManager : MonoBehaviour
             Debug.LogError("MakeTPC: no TPC prefab for cloth " + ClothNum[num]);
             return;
         }
-        GameObject chara = Instantiate(prefab);
-        chara.name = prefab.name;
+        bool online = DestroyManager.Instance.isOnLine;
+        GameObject chara;
+        if (online)
+        {
+            // オンラインは髪、顔、体の順にPhotonで生成する。名前と頭の位置は各PositionControllerが持ち主ごとに付ける
+            GameObject hair = PhotonNetwork.Instantiate("Hair/" + Part(c.Hairs, HairNum[num]).name, Vector3.zero, Quaternion.identity, 0, new object[] { "Yes" });
+            GameObject face = PhotonNetwork.Instantiate("Face/" + Part(c.Faces, FaceNum[num]).name, Vector3.zero, Quaternion.identity, 0, new object[] { "No" });
+            chara = PhotonNetwork.Instantiate((num == 0 ? "CharaPlayerBoy/" : "CharaPlayerGirl/") + prefab.name, Vector3.zero, Quaternion.identity, 0, new object[] { num, DestroyManager.Instance.PlayerIndex });
+            PaintPart(hair, HairColor[num], -1);
+            PaintPart(face, -1, EyeNum[num]);
+        }
+        else
+        {
+            chara = Instantiate(prefab);
+            chara.name = prefab.name;
+        }
         chara.SetActive(true);
 
         MaterialChangeColorInfo info = chara.GetComponentInChildren<MaterialChangeColorInfo>(true);
@@ -550,8 +575,8 @@ public class CharaMakeManager : MonoBehaviour
         Transform head = animator != null ? animator.GetBoneTransform(HumanBodyBones.Head) : null;
         if (head != null)
         {
-            CopyPart(Part(c.Faces, FaceNum[num]), head, "face(Clone)", -1, EyeNum[num]);
-            CopyPart(Part(c.Hairs, HairNum[num]), head, "hair(Clone)", HairColor[num], -1);
+            if (!online) CopyPart(Part(c.Faces, FaceNum[num]), head, "face(Clone)", -1, EyeNum[num]);
+            if (!online) CopyPart(Part(c.Hairs, HairNum[num]), head, "hair(Clone)", HairColor[num], -1);
             CopyPart(Part(c.Glasses, GlassesNum[num]), head, "glasses(Clone)", GlassesColor[num], -1);
             CopyPart(Part(c.Acces, AcceNum[num]), head, "acce(Clone)", AcceColor[num], -1);
         }
@@ -559,6 +584,8 @@ public class CharaMakeManager : MonoBehaviour
         CharacterStatus cs = chara.GetComponent<CharacterStatus>();
         if (cs != null)
         {
+            // 置き換える仮キャラ（ロードした値が入っている）のステータスを引き継ぐ
+            cs.DeepCopy(SystemManager.Instance.ChangeCharacter[num].GetComponent<CharacterStatus>(), true, false);
             cs.Sex = num;
             if (CnameChange[num])
             {
@@ -585,6 +612,12 @@ public class CharaMakeManager : MonoBehaviour
         obj.transform.localPosition = part.transform.localPosition;
         obj.transform.localRotation = part.transform.localRotation;
         obj.SetActive(true);
+        PaintPart(obj, color, eye);
+    }
+
+    // 部品に色を付ける。顔なら瞳のマテリアルも付ける
+    private void PaintPart(GameObject obj, int color, int eye)
+    {
         if (color >= 0) SetColor(obj, GetChangeColor(color));
         if (eye < 0 || eye >= EyeMates.Length) return;
         Renderer[] rs = obj.GetComponentsInChildren<Renderer>(true);
