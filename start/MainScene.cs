@@ -12,9 +12,9 @@
 //   the ButtonSetting that takes an ad's answer;
 // - the five playable characters of ChangeCharacter: 0 the boy "Boku" (ID 48), 1 the girl "Aoi" (ID 8,
 //   the player, m_CharaNum 1), 2 "Child" (ID 97, age 8), 3 "Tomo" (ID 98), 4 "nekoS" (ID 99), each
-//   with CharacterStatus, the Opsive controller and abilities, CharacterHealth, Inventory, Animator,
-//   ControlFreak2Input (on for the player), CharacterAI (off), ChatEvent, bones and a body mesh
-//   with IsRendered.
+//   with CharacterStatus, the Opsive controller and abilities, CharacterHealth, Inventory and
+//   ItemHandler, Animator, ControlFreak2Input (on for the player), CharacterAI (off) with its middle
+//   and big range triggers, ChatEvent, BoneScriptAnimation (off), bones and a body mesh with IsRendered.
 // The player stands at PlayerStart, in the school grounds (SchoolOut). AddCharacter adds an NPC (its
 // CharacterAI off), Button a button wired to a ButtonSetting handler.
 using System;
@@ -395,6 +395,13 @@ namespace Start
             Child("Head", chest);
             Child("RightHand", chest);
             Child("LeftHand", chest);
+            Child("Spine", hips);
+            Child("Neck", chest);
+            foreach (string side in new[] { "Left", "Right" })
+            {
+                Child(side + "LowerArm", Child(side + "UpperArm", Child(side + "Shoulder", chest)));
+                Child(side + "Foot", Child(side + "LowerLeg", Child(side + "UpperLeg", hips)));
+            }
             GameObject mesh = Child("Mesh", c);
             GameObject body = Child("Body", mesh);
             body.AddComponent<SkinnedMeshRenderer>();
@@ -410,6 +417,7 @@ namespace Start
             c.AddComponent<CharacterRespawner>();
             c.AddComponent<Inventory>();
             c.AddComponent<InventoryHandler>();
+            c.AddComponent<ItemHandler>();
             c.AddComponent<ControllerHandler>();
             c.AddComponent<CharacterIK>();
             CharacterStatus status = c.AddComponent<CharacterStatus>();
@@ -428,6 +436,19 @@ namespace Start
             c.AddComponent<Fly>();
             c.AddComponent<PickupItem>();
             c.AddComponent<GenericAnime>();
+            c.AddComponent<BoneScriptAnimation>().enabled = false;
+            // The chase and far range triggers, each on a body of its own so the character's own
+            // trigger messages stay its small range.
+            foreach (var (type, radius) in new[] { (CharacterAI_SubTrigger.TriggerType.Middle, 5f), (CharacterAI_SubTrigger.TriggerType.Big, 40f) })
+            {
+                GameObject range = Child(type + "Trigger", c);
+                range.layer = c.layer;
+                range.AddComponent<Rigidbody>().isKinematic = true;
+                SphereCollider sphere = range.AddComponent<SphereCollider>();
+                sphere.isTrigger = true;
+                sphere.radius = radius;
+                range.AddComponent<CharacterAI_SubTrigger>().triggerType = type;
+            }
             return c;
         }
 
