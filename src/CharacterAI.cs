@@ -1481,7 +1481,7 @@ public class CharacterAI : MonoBehaviour, IPunObservable
 	        m_RigidbodyCC.TryStartGenericAnime("","Hands Hip Pose",true,false,false);
 			CheckComplite();
 		}
-		if(amode == ActionMode.None){
+		if(amode == ActionMode.None && isMoveMode != MoveMode.Chase && isMoveMode != MoveMode.Attack && isMoveMode != MoveMode.Defend){
 			StopMove();
 	        if(Reset){isActionMode = ActionMode.None;}
 	        CheckComplite();

@@ -100,6 +100,15 @@ namespace Game.Tests
             Assert.Same(player, ai.DefendCharacter);
             Assert.Contains(mika, sm.m_CharacterStatus.DefenderChara);
 
+            // The player walks on 10 units; she follows.
+            for (int i = 0; i < 100; i++)
+            {
+                player.transform.position += new Vector3(0.1f, 0f, 0f);
+                Host.Step();
+            }
+            Host.RunSeconds(2f);
+            Assert.True((mika.transform.position - player.transform.position).sqrMagnitude < 4f);
+
             GameObject yankee = MainScene.AddCharacter("Yankee", 120, mika.transform.position + new Vector3(5f, 0f, 0f));
             yankee.tag = "Enemy";
             Host.Step();
