@@ -52,6 +52,17 @@ namespace Game.Tests
             return car;
         }
 
+        // A weapon of its own item type in the character's inventory with that much ammunition,
+        // held when nothing else is.
+        static T Held<T>(GameObject c, string name, int amount) where T : Weapon
+        {
+            T weapon = new GameObject(name).AddComponent<T>();
+            weapon.ItemType = ScriptableObject.CreateInstance<PrimaryItemType>();
+            weapon.transform.SetParent(c.transform, false);
+            c.GetComponent<Inventory>().PickupItem(weapon.ItemType.ID, amount, true, true);
+            return weapon;
+        }
+
         static string Bgm()
         {
             return SoundManager.Instance.GetComponents<AudioSource>().First(s => s.loop && s.isPlaying).clip.name;
@@ -117,12 +128,7 @@ namespace Game.Tests
             foreach (GameObject c in new[] { yankee, friend })
             {
                 c.GetComponent<CharacterStatus>().isPersonality = CharacterStatus.Personality.Kougeki;
-                var bat = ScriptableObject.CreateInstance<PrimaryItemType>();
-                var item = new GameObject("Bat").AddComponent<Item>();
-                item.ItemType = bat;
-                item.transform.SetParent(c.transform, false);
-                c.GetComponent<Inventory>().PickupItem(bat.ID, 1, true, true);
-                c.AddComponent<ItemHandler>();
+                Held<MeleeWeapon>(c, "Bat", 1);
             }
             friend.GetComponent<CharacterStatus>().Likability[me] = 50;
             Host.Step(2);
@@ -142,6 +148,10 @@ namespace Game.Tests
             Assert.Null(friendAI.GetAttacker());
             Assert.Equal(CharacterAI.PurposeMode.Student, friendAI.isPurposeMode);
             Assert.NotEqual(CharacterAI.MoveMode.Runaway, friendAI.isMoveMode);
+
+            // He closes in and swings his bat at the player.
+            Host.RunSeconds(2f);
+            Assert.Equal(90f, player.GetComponent<Health>().CurrentHealth);
 
             // The fighter goes down: out of the battle count, back to the day's music.
             yankee.GetComponent<CharacterHealth>().Damage(500f, yankee.transform.position, Vector3.zero, 0f, player, yankee);
@@ -204,9 +214,13 @@ namespace Game.Tests
             foot.AddComponent<KickAttackHitCollider>();
             Assert.Same(foot.GetComponent<Collider>(), me.KickColliderR);
             GameObject target = Npc("Target", 125, new Vector3(0f, 0f, 1.8f));
+            // The kick: a melee use whose state carries KickAttackStartEnd, used with Fire.
+            MainScene.Set(Held<MeleeWeapon>(player, "Kick", 1), "m_UseState", "Kick");
+            HostAnimator.AddBehaviour<KickAttackStartEnd>(player.GetComponent<Animator>(), "Kick");
             Host.Step(2);
             Assert.Equal(100f, target.GetComponent<Health>().CurrentHealth);
-            me.isKickAttack = true;
+            Taps.Press("Fire");
+            Assert.True(me.isKickAttack);
             player.transform.position += Vector3.forward * 0.4f;
             Host.Step(2);
             Assert.Equal(85f, target.GetComponent<Health>().CurrentHealth);
@@ -237,6 +251,14 @@ namespace Game.Tests
             Assert.Same(player, clerk.GetComponent<CharacterAI>().GetAttacker());
             Assert.True(MainScene.System.HumanConveniRunaway);
             Assert.False(shop.enabled);
+
+            // A pistol shot at the clerk hurts him and uses up one of its two rounds.
+            ShootableWeapon pistol = Held<ShootableWeapon>(player, "Pistol", 2);
+            player.GetComponent<Inventory>().EquipItem((PrimaryItemType)pistol.ItemType);
+            player.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+            Taps.Press("Fire");
+            Assert.Equal(90f, clerk.GetComponent<Health>().CurrentHealth);
+            Assert.Equal(1, player.GetComponent<Inventory>().GetItemCount(pistol.ItemType, true));
         }
     
         [Fact]

@@ -301,6 +301,18 @@ namespace UnityEngine
             return list.ToArray();
         }
 
+        // The behaviours on the state of that full path in that layer, and those on every state.
+        public StateMachineBehaviour[] GetBehaviours(int fullPathHash, int layerIndex)
+        {
+            var list = new List<StateMachineBehaviour>();
+            for (int k = 0; k < m_Behaviours.Count; k++)
+            {
+                string on = m_BehaviourStates[k];
+                if (on == null || StringToHash(on) == fullPathHash || StringToHash(GetLayerName(layerIndex) + "." + on) == fullPathHash) { list.Add(m_Behaviours[k]); }
+            }
+            return list.ToArray();
+        }
+
         // The bone is the descendant named after the HumanBodyBones value.
         public Transform GetBoneTransform(HumanBodyBones humanBoneId) { return FindBone(transform, humanBoneId.ToString()); }
         static Transform FindBone(Transform t, string name)

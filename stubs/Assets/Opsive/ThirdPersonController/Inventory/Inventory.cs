@@ -1,5 +1,6 @@
-// Stand-in for Opsive Third Person Controller's inventory: ItemType (+Primary), Item, Weapon,
-// ShootableWeapon, Inventory counting items by ItemType, ItemPickup, ItemHandler, InventoryHandler.
+// Stand-in for Opsive Third Person Controller's inventory, as modified by the game: ItemType (+Primary),
+// Item, Weapon, MeleeWeapon (the kick among its uses), ShootableWeapon, Inventory counting items by
+// ItemType, ItemPickup, ItemHandler (the player's Fire button), InventoryHandler.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -34,11 +35,83 @@ namespace Opsive.ThirdPersonController
 
     public class Weapon : Item
     {
+        [SerializeField] protected float m_DamageAmount = 10;
+
         public virtual bool TryUse() { return gameObject.activeInHierarchy; }
         public virtual void TryStopUse() { }
+
+        /// <summary>The character holding the weapon.</summary>
+        protected Inventory User { get { return GetComponentInParent<Inventory>(); } }
     }
 
-    public class ShootableWeapon : Weapon { }
+    /// <summary>
+    /// A use plays the use state on the user's upper layer for the attack time and hurts the nearest
+    /// Health within reach in front of the user. A use whose state carries KickAttackStartEnd is a
+    /// kick: it marks the user kicking, and the foot's KickAttackHitCollider hurts.
+    /// </summary>
+    public class MeleeWeapon : Weapon
+    {
+        [SerializeField] protected float m_AttackDistance = 1.5f;
+        [SerializeField] protected float m_AttackTime = 0.5f;
+        [SerializeField] protected string m_UseState = "Attack";
+
+        public override bool TryUse()
+        {
+            var user = User;
+            if (!base.TryUse() || user == null || IsInvoking("UseComplete")) { return false; }
+            Invoke("UseComplete", m_AttackTime);
+            var animator = user.GetComponent<Animator>();
+            if (animator != null)
+            {
+                animator.CrossFade(m_UseState, 0.1f, 1);
+                foreach (var behaviour in animator.GetBehaviours(Animator.StringToHash(animator.GetLayerName(1) + "." + m_UseState), 1))
+                {
+                    if (behaviour is KickAttackStartEnd) { user.GetComponent<CharacterStatus>().isKickAttack = true; return true; }
+                }
+            }
+            Health target = null;
+            foreach (var collider in Physics.OverlapSphere(user.transform.position, m_AttackDistance, Physics.DefaultRaycastLayers, QueryTriggerInteraction.Ignore))
+            {
+                var health = collider.GetComponentInParent<Health>();
+                var offset = health == null ? Vector3.zero : health.transform.position - user.transform.position;
+                if (health == null || health.gameObject == user.gameObject || Vector3.Dot(offset, user.transform.forward) <= 0) { continue; }
+                if (target == null || offset.sqrMagnitude < (target.transform.position - user.transform.position).sqrMagnitude) { target = health; }
+            }
+            if (target != null) { target.Damage(m_DamageAmount, target.transform.position, Vector3.zero, 0, user.gameObject, target.gameObject); }
+            return true;
+        }
+
+        /// <summary>The attack is over: the upper layer goes back to the abilities' states.</summary>
+        private void UseComplete()
+        {
+            var monitor = User == null ? null : User.GetComponent<AnimatorMonitor>();
+            if (monitor != null) { monitor.DetermineStates(); }
+        }
+    }
+
+    /// <summary>
+    /// A shot uses up one of the item's ammunition in the user's Inventory (loaded first) and hurts the
+    /// first collider along the user's aim (from the weapon along the user's forward) when that has a Health.
+    /// </summary>
+    public class ShootableWeapon : Weapon
+    {
+        [SerializeField] protected float m_Range = 100;
+
+        public override bool TryUse()
+        {
+            var user = User;
+            if (!base.TryUse() || user == null || user.GetItemCount(ItemType, true) + user.GetItemCount(ItemType) <= 0) { return false; }
+            user.UseItem(ItemType, 1);
+            foreach (var hit in Physics.RaycastAll(transform.position, user.transform.forward, m_Range, Physics.DefaultRaycastLayers, QueryTriggerInteraction.Ignore))
+            {
+                if (hit.collider.transform.IsChildOf(user.transform)) { continue; }
+                var health = hit.collider.GetComponentInParent<Health>();
+                if (health != null) { health.Damage(m_DamageAmount, hit.point, Vector3.zero, 0, user.gameObject, hit.collider.gameObject); }
+                break;
+            }
+            return true;
+        }
+    }
 
     public class Inventory : MonoBehaviour
     {
@@ -172,6 +245,15 @@ namespace Opsive.ThirdPersonController
 
     public class ItemHandler : MonoBehaviour
     {
+        [SerializeField] protected string m_UseInputName = "Fire";
+
+        /// <summary>The player's use button uses the current primary item.</summary>
+        private void Update()
+        {
+            var input = GetComponent<Input.PlayerInput>();
+            if (input != null && input.enabled && input.GetButtonDown(m_UseInputName)) { TryUseItem(typeof(PrimaryItemType)); }
+        }
+
         /// <summary>Uses the current item of that kind; true when it was used.</summary>
         public bool TryUseItem(Type itemType)
         {
