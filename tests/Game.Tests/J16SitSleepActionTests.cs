@@ -113,10 +113,12 @@ namespace Game.Tests
             GameObject player = MainScene.Player;
             Sit sit = Ability<Sit>(player);
             GameObject friend = MainScene.AddCharacter("Friend", 30, MainScene.PlayerStart + new Vector3(1, 0, 0));
+            friend.transform.SetParent(MainScene.System.CharacterGirls.transform);
             friend.GetComponent<CharacterAI>().enabled = true;
             player.GetComponent<CharacterStatus>().DefenderChara.Add(friend);
             SitObject bench = Seat("Bench", MainScene.PlayerStart + new Vector3(0, 0, 1.5f), new Vector3(-0.5f, 0.4f, 0), new Vector3(0.5f, 0.4f, 0));
             bench.SitNearDefender = true;
+            bench.ParentSet = true;
             bench.gameObject.SetActive(true);
             Host.Step();
 
@@ -129,6 +131,7 @@ namespace Game.Tests
             Assert.True(friend.GetComponent<CharacterAI>().isDefendCharaSit);
             Assert.Equal(bench.SitPoints[0].position, player.transform.position);
             Assert.Equal(bench.SitPoints[1].position, friend.transform.position);
+            Assert.Same(bench.transform, friend.transform.parent);
             Assert.False(bench.CanSit());
 
             StepBack();
@@ -141,6 +144,11 @@ namespace Game.Tests
             Assert.Equal(0, sit.Sitting);
             Assert.Equal(1, friendSit.Sitting);
             Assert.Equal(bench.SitPoints[0].position, player.transform.position);
+
+            // Asked to come along, she stands up back in the girls' group.
+            friend.GetComponent<CharacterAI>().DefendStart(player);
+            Assert.False(friendSit.IsActive);
+            Assert.Same(MainScene.System.CharacterGirls.transform, friend.transform.parent);
         }
 
         [Fact]

@@ -334,6 +334,7 @@ namespace Opsive.ThirdPersonController.Abilities
                 m_Rigidbody.constraints = RigidbodyConstraints.FreezeAll;
             }
             //親設定
+            ParentBU = transform.parent;
             if (m_SitObject.ParentSet)
             {
                 //キャラの親をオブジェクトに
