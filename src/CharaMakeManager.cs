@@ -73,7 +73,12 @@ public class CharaMakeManager : MonoBehaviour
     public int[,] ClothMateColorBoy = NewMateColor();
     public int[,] ClothMateColorGirl = NewMateColor();
 
-    private bool[] UnlockedClothBoy = new bool[0], UnlockedClothGirl = new bool[0], UnlockedHairBoy = new bool[0], UnlockedHairGirl = new bool[0], UnlockedGlasses = new bool[0], UnlockedAcce = new bool[0];
+    private bool[] UnlockedClothBoy = new bool[0];
+    private bool[] UnlockedClothGirl = new bool[0];
+    private bool[] UnlockedHairBoy = new bool[0];
+    private bool[] UnlockedHairGirl = new bool[0];
+    private bool[] UnlockedGlasses = new bool[0];
+    private bool[] UnlockedAcce = new bool[0];
     private Type EditType = Type.Cloth;
     private int EditingPart;
     private Material EditingMaterial;
@@ -83,8 +88,12 @@ public class CharaMakeManager : MonoBehaviour
     {
         int[,] a = new int[ClothMax, MatePartMax];
         for (int i = 0; i < ClothMax; i++)
+        {
             for (int j = 0; j < MatePartMax; j++)
+            {
                 a[i, j] = -1;
+            }
+        }
         return a;
     }
 
@@ -106,8 +115,12 @@ public class CharaMakeManager : MonoBehaviour
         int[,] mc = MateColor(num);
         int[] flat = new int[ClothMax * MatePartMax];
         for (int i = 0; i < ClothMax; i++)
+        {
             for (int j = 0; j < MatePartMax; j++)
+            {
                 flat[i * MatePartMax + j] = mc[i, j];
+            }
+        }
         ES2.Save<int>(flat, "CharaMakeClothColor" + num);
         ES2.Save<string>(Cname[num], "CharaMakeName" + num);
         ES2.Save<bool>(CnameChange[num], "CharaMakeNameChange" + num);
@@ -118,18 +131,33 @@ public class CharaMakeManager : MonoBehaviour
         if (ES2.Exists("CharaMake" + num))
         {
             int[] d = ES2.LoadArray<int>("CharaMake" + num);
-            FaceNum[num] = d[0]; HairNum[num] = d[1]; ClothNum[num] = d[2]; GlassesNum[num] = d[3]; AcceNum[num] = d[4];
-            EyeNum[num] = d[5]; HairColor[num] = d[6]; GlassesColor[num] = d[7]; AcceColor[num] = d[8];
+            FaceNum[num] = d[0];
+            HairNum[num] = d[1];
+            ClothNum[num] = d[2];
+            GlassesNum[num] = d[3];
+            AcceNum[num] = d[4];
+            EyeNum[num] = d[5];
+            HairColor[num] = d[6];
+            GlassesColor[num] = d[7];
+            AcceColor[num] = d[8];
         }
         if (ES2.Exists("CharaMakeClothColor" + num))
         {
             int[] flat = ES2.LoadArray<int>("CharaMakeClothColor" + num);
             int[,] mc = MateColor(num);
             for (int i = 0; i < flat.Length && i < ClothMax * MatePartMax; i++)
+            {
                 mc[i / MatePartMax, i % MatePartMax] = flat[i];
+            }
         }
-        if (ES2.Exists("CharaMakeName" + num)) Cname[num] = ES2.Load<string>("CharaMakeName" + num);
-        if (ES2.Exists("CharaMakeNameChange" + num)) CnameChange[num] = ES2.Load<bool>("CharaMakeNameChange" + num);
+        if (ES2.Exists("CharaMakeName" + num))
+        {
+            Cname[num] = ES2.Load<string>("CharaMakeName" + num);
+        }
+        if (ES2.Exists("CharaMakeNameChange" + num))
+        {
+            CnameChange[num] = ES2.Load<bool>("CharaMakeNameChange" + num);
+        }
     }
 
     private int[,] MateColor(int num)
@@ -178,32 +206,72 @@ public class CharaMakeManager : MonoBehaviour
 
     private static bool[] Unlock(bool[] unlocks, int i, string key)
     {
-        if (i < 0) return unlocks;
-        if (i >= unlocks.Length) System.Array.Resize(ref unlocks, i + 1);
+        if (i < 0)
+        {
+            return unlocks;
+        }
+        if (i >= unlocks.Length)
+        {
+            System.Array.Resize(ref unlocks, i + 1);
+        }
         unlocks[i] = true;
         ES2.Save<bool>(unlocks, key);
         return unlocks;
     }
 
-    public bool GetisLockCloth(int i) { return IsLock(Charas[CharaNum].LockCloth, CharaNum == 0 ? UnlockedClothBoy : UnlockedClothGirl, i); }
-    public bool GetisLockHair(int i) { return IsLock(Charas[CharaNum].LockHair, CharaNum == 0 ? UnlockedHairBoy : UnlockedHairGirl, i); }
-    public bool GetisLockGlasses(int i) { return IsLock(LockGlasses, UnlockedGlasses, i); }
-    public bool GetisLockAcce(int i) { return IsLock(LockAcce, UnlockedAcce, i); }
+    public bool GetisLockCloth(int i)
+    {
+        return IsLock(Charas[CharaNum].LockCloth, CharaNum == 0 ? UnlockedClothBoy : UnlockedClothGirl, i);
+    }
+
+    public bool GetisLockHair(int i)
+    {
+        return IsLock(Charas[CharaNum].LockHair, CharaNum == 0 ? UnlockedHairBoy : UnlockedHairGirl, i);
+    }
+
+    public bool GetisLockGlasses(int i)
+    {
+        return IsLock(LockGlasses, UnlockedGlasses, i);
+    }
+
+    public bool GetisLockAcce(int i)
+    {
+        return IsLock(LockAcce, UnlockedAcce, i);
+    }
 
     public void UnlockCloth(int i)
     {
-        if (CharaNum == 0) UnlockedClothBoy = Unlock(UnlockedClothBoy, i, "UnLockClothBoy");
-        else UnlockedClothGirl = Unlock(UnlockedClothGirl, i, "UnLockClothGirl");
+        if (CharaNum == 0)
+        {
+            UnlockedClothBoy = Unlock(UnlockedClothBoy, i, "UnLockClothBoy");
+        }
+        else
+        {
+            UnlockedClothGirl = Unlock(UnlockedClothGirl, i, "UnLockClothGirl");
+        }
     }
 
     public void UnlockHair(int i)
     {
-        if (CharaNum == 0) UnlockedHairBoy = Unlock(UnlockedHairBoy, i, "UnLockHairBoy");
-        else UnlockedHairGirl = Unlock(UnlockedHairGirl, i, "UnLockHairGirl");
+        if (CharaNum == 0)
+        {
+            UnlockedHairBoy = Unlock(UnlockedHairBoy, i, "UnLockHairBoy");
+        }
+        else
+        {
+            UnlockedHairGirl = Unlock(UnlockedHairGirl, i, "UnLockHairGirl");
+        }
     }
 
-    public void UnlockGlasses(int i) { UnlockedGlasses = Unlock(UnlockedGlasses, i, "UnLockGlasses"); }
-    public void UnlockAcce(int i) { UnlockedAcce = Unlock(UnlockedAcce, i, "UnLockAcce"); }
+    public void UnlockGlasses(int i)
+    {
+        UnlockedGlasses = Unlock(UnlockedGlasses, i, "UnLockGlasses");
+    }
+
+    public void UnlockAcce(int i)
+    {
+        UnlockedAcce = Unlock(UnlockedAcce, i, "UnLockAcce");
+    }
 
     // 被り物の服は髪・めがね・アクセを変えられない
     private MaterialChangeColorInfo ClothInfo()
@@ -240,18 +308,30 @@ public class CharaMakeManager : MonoBehaviour
     // 番号の部品だけ表示する
     private static void ShowPart(GameObject[] parts, int num)
     {
-        if (parts == null) return;
+        if (parts == null)
+        {
+            return;
+        }
         for (int i = 0; i < parts.Length; i++)
         {
-            if (parts[i] != null && parts[i].activeSelf != (i == num)) parts[i].SetActive(i == num);
+            if (parts[i] != null && parts[i].activeSelf != (i == num))
+            {
+                parts[i].SetActive(i == num);
+            }
         }
     }
 
     private static void SetColor(GameObject obj, Color col)
     {
-        if (obj == null) return;
+        if (obj == null)
+        {
+            return;
+        }
         Renderer[] rs = obj.GetComponentsInChildren<Renderer>(true);
-        for (int i = 0; i < rs.Length; i++) rs[i].material.color = col;
+        for (int i = 0; i < rs.Length; i++)
+        {
+            rs[i].material.color = col;
+        }
     }
 
     /// <summary>
@@ -261,10 +341,16 @@ public class CharaMakeManager : MonoBehaviour
     {
         for (int n = 0; n < Charas.Length; n++)
         {
-            if (Charas[n] != null && Charas[n].Root != null) Charas[n].Root.SetActive(n == CharaNum);
+            if (Charas[n] != null && Charas[n].Root != null)
+            {
+                Charas[n].Root.SetActive(n == CharaNum);
+            }
         }
         MakeChara c = Charas[CharaNum];
-        if (c == null) return;
+        if (c == null)
+        {
+            return;
+        }
         ShowPart(c.Faces, FaceNum[CharaNum]);
         ChangeHair(HairNum[CharaNum], true);
         ChangeClothing(ClothNum[CharaNum], true);
@@ -284,11 +370,26 @@ public class CharaMakeManager : MonoBehaviour
         CameraTargetToBody();
         // 開いているパネルを新しいキャラで出し直す
         CharaMakeCanvasManager cm = CharaMakeCanvasManager.Instance;
-        if (cm == null) return;
-        if (cm.isActiveCanvasCloth()) cm.ShowCloth();
-        else if (cm.isActiveCanvasHair()) cm.ShowHair();
-        else if (cm.isActiveCanvasGlasses()) cm.ShowGlasses();
-        else if (cm.isActiveCanvasAcce()) cm.ShowAcce();
+        if (cm == null)
+        {
+            return;
+        }
+        if (cm.isActiveCanvasCloth())
+        {
+            cm.ShowCloth();
+        }
+        else if (cm.isActiveCanvasHair())
+        {
+            cm.ShowHair();
+        }
+        else if (cm.isActiveCanvasGlasses())
+        {
+            cm.ShowGlasses();
+        }
+        else if (cm.isActiveCanvasAcce())
+        {
+            cm.ShowAcce();
+        }
     }
 
     // -1で次の顔
@@ -296,7 +397,10 @@ public class CharaMakeManager : MonoBehaviour
     {
         MakeChara c = Charas[CharaNum];
         int max = c.Faces != null ? c.Faces.Length : 0;
-        if (max == 0) return;
+        if (max == 0)
+        {
+            return;
+        }
         FaceNum[CharaNum] = i < 0 ? (FaceNum[CharaNum] + 1) % max : Mathf.Clamp(i, 0, max - 1);
         ShowPart(c.Faces, FaceNum[CharaNum]);
     }
@@ -308,7 +412,10 @@ public class CharaMakeManager : MonoBehaviour
     public void ChangeClothing(int i, bool keepColor)
     {
         MakeChara c = Charas[CharaNum];
-        if (c.Cloths == null || i < 0 || i >= c.Cloths.Length) return;
+        if (c.Cloths == null || i < 0 || i >= c.Cloths.Length)
+        {
+            return;
+        }
         ClothNum[CharaNum] = i;
         ClothUV[CharaNum] = 0;
         ShowPart(c.Cloths, i);
@@ -319,8 +426,14 @@ public class CharaMakeManager : MonoBehaviour
             info.SetStartColor();
             for (int k = 0; k < MatePartMax && k < info.m_mate.Length; k++)
             {
-                if (!keepColor) mc[i, k] = -1;
-                else if (mc[i, k] >= 0) info.m_mate[k].color = GetChangeColor(mc[i, k]);
+                if (!keepColor)
+                {
+                    mc[i, k] = -1;
+                }
+                else if (mc[i, k] >= 0)
+                {
+                    info.m_mate[k].color = GetChangeColor(mc[i, k]);
+                }
             }
         }
         ChangeEditingMaterial(0);
@@ -331,11 +444,20 @@ public class CharaMakeManager : MonoBehaviour
     public void ChangeHair(int i, bool keepColor)
     {
         MakeChara c = Charas[CharaNum];
-        if (c.Hairs == null || i < 0 || i >= c.Hairs.Length) return;
+        if (c.Hairs == null || i < 0 || i >= c.Hairs.Length)
+        {
+            return;
+        }
         HairNum[CharaNum] = i;
         ShowPart(c.Hairs, i);
-        if (keepColor && HairColor[CharaNum] >= 0) SetColor(c.Hairs[i], GetChangeColor(HairColor[CharaNum]));
-        else HairColor[CharaNum] = -1;
+        if (keepColor && HairColor[CharaNum] >= 0)
+        {
+            SetColor(c.Hairs[i], GetChangeColor(HairColor[CharaNum]));
+        }
+        else
+        {
+            HairColor[CharaNum] = -1;
+        }
     }
 
     // -1ではずす
@@ -343,7 +465,10 @@ public class CharaMakeManager : MonoBehaviour
     {
         GlassesNum[CharaNum] = i;
         ShowPart(Charas[CharaNum].Glasses, i);
-        if (GlassesColor[CharaNum] >= 0) SetColor(Part(Charas[CharaNum].Glasses, i), GetChangeColor(GlassesColor[CharaNum]));
+        if (GlassesColor[CharaNum] >= 0)
+        {
+            SetColor(Part(Charas[CharaNum].Glasses, i), GetChangeColor(GlassesColor[CharaNum]));
+        }
         CheckGlassesMate();
     }
 
@@ -351,19 +476,31 @@ public class CharaMakeManager : MonoBehaviour
     {
         AcceNum[CharaNum] = i;
         ShowPart(Charas[CharaNum].Acces, i);
-        if (AcceColor[CharaNum] >= 0) SetColor(Part(Charas[CharaNum].Acces, i), GetChangeColor(AcceColor[CharaNum]));
+        if (AcceColor[CharaNum] >= 0)
+        {
+            SetColor(Part(Charas[CharaNum].Acces, i), GetChangeColor(AcceColor[CharaNum]));
+        }
         CheckAcceMate();
     }
 
     public void ChangeEyeMate(int i, bool apply)
     {
-        if (i < 0 || i >= EyeMates.Length) return;
+        if (i < 0 || i >= EyeMates.Length)
+        {
+            return;
+        }
         EyeNum[CharaNum] = i;
         Renderer[] eyes = Charas[CharaNum].Eyes;
-        if (!apply || eyes == null) return;
+        if (!apply || eyes == null)
+        {
+            return;
+        }
         for (int k = 0; k < eyes.Length; k++)
         {
-            if (eyes[k] != null) eyes[k].material = EyeMates[i];
+            if (eyes[k] != null)
+            {
+                eyes[k].material = EyeMates[i];
+            }
         }
     }
 
@@ -381,7 +518,10 @@ public class CharaMakeManager : MonoBehaviour
 
     public void EditingMaterialSetHair(bool bl)
     {
-        if (!bl) return;
+        if (!bl)
+        {
+            return;
+        }
         EditType = Type.Hair;
         EditingMaterial = FirstMaterial(Part(Charas[CharaNum].Hairs, HairNum[CharaNum]));
     }
@@ -404,13 +544,22 @@ public class CharaMakeManager : MonoBehaviour
     /// </summary>
     public void ChangeColor(int i, Type type)
     {
-        if (type != Type.None) EditType = type;
+        if (type != Type.None)
+        {
+            EditType = type;
+        }
         Color col = GetChangeColor(i);
         switch (EditType)
         {
             case Type.Cloth:
-                if (EditingMaterial != null) EditingMaterial.color = col;
-                if (EditingPart < MatePartMax) MateColor(CharaNum)[ClothNum[CharaNum], EditingPart] = i;
+                if (EditingMaterial != null)
+                {
+                    EditingMaterial.color = col;
+                }
+                if (EditingPart < MatePartMax)
+                {
+                    MateColor(CharaNum)[ClothNum[CharaNum], EditingPart] = i;
+                }
                 break;
             case Type.Hair:
                 HairColor[CharaNum] = i;
@@ -425,7 +574,10 @@ public class CharaMakeManager : MonoBehaviour
                 SetColor(Part(Charas[CharaNum].Acces, AcceNum[CharaNum]), col);
                 break;
             default:
-                if (EditingMaterial != null) EditingMaterial.color = col;
+                if (EditingMaterial != null)
+                {
+                    EditingMaterial.color = col;
+                }
                 break;
         }
     }
@@ -434,7 +586,10 @@ public class CharaMakeManager : MonoBehaviour
     public void ChangeMaterialUVOffset()
     {
         MaterialChangeColorInfo info = ClothInfo();
-        if (info == null || info.Offsets == null || info.Offsets.Length == 0 || EditingMaterial == null) return;
+        if (info == null || info.Offsets == null || info.Offsets.Length == 0 || EditingMaterial == null)
+        {
+            return;
+        }
         ClothUV[CharaNum] = (ClothUV[CharaNum] + 1) % info.Offsets.Length;
         EditingMaterial.SetTextureOffset("_MainTex", info.Offsets[ClothUV[CharaNum]]);
     }
@@ -444,12 +599,18 @@ public class CharaMakeManager : MonoBehaviour
     //============================================================
     public void ShowColor(bool bl)
     {
-        if (ColorWindow != null) ColorWindow.SetActive(bl);
+        if (ColorWindow != null)
+        {
+            ColorWindow.SetActive(bl);
+        }
     }
 
     public void ShowEyeMate(bool bl)
     {
-        if (EyeMateWindow != null) EyeMateWindow.SetActive(bl);
+        if (EyeMateWindow != null)
+        {
+            EyeMateWindow.SetActive(bl);
+        }
     }
 
     // 今の服の色を変えられる部位だけボタンを出し、服の部位を編集対象にする
@@ -460,7 +621,10 @@ public class CharaMakeManager : MonoBehaviour
         int parts = info != null && info.m_mate != null ? info.m_mate.Length : 0;
         for (int i = 0; i < ColorPartButtons.Length; i++)
         {
-            if (ColorPartButtons[i] != null) ColorPartButtons[i].SetActive(i < parts);
+            if (ColorPartButtons[i] != null)
+            {
+                ColorPartButtons[i].SetActive(i < parts);
+            }
         }
         ShowColor(parts > 0);
     }
@@ -484,29 +648,44 @@ public class CharaMakeManager : MonoBehaviour
     public void AbilitySetumeiReset()
     {
         CharaMakeCanvasManager cm = CharaMakeCanvasManager.Instance;
-        if (cm == null) return;
+        if (cm == null)
+        {
+            return;
+        }
         GameObject[] objs = { cm.Setumei_SpecialAttack, cm.Setumei_NoWeapons, cm.Setumei_AttackPower, cm.Setumei_JumpPower, cm.Setumei_MoveSpeed, cm.Setumei_PistolUp };
         for (int i = 0; i < objs.Length; i++)
         {
-            if (objs[i] != null) objs[i].SetActive(false);
+            if (objs[i] != null)
+            {
+                objs[i].SetActive(false);
+            }
         }
     }
 
     public void CameraTargetToFace()
     {
         CharaMakeCanvasManager cm = CharaMakeCanvasManager.Instance;
-        if (cm != null) CameraTo(CharaNum == 0 ? cm.CameraPosBoyFace : cm.CameraPosGirlFace);
+        if (cm != null)
+        {
+            CameraTo(CharaNum == 0 ? cm.CameraPosBoyFace : cm.CameraPosGirlFace);
+        }
     }
 
     public void CameraTargetToBody()
     {
         CharaMakeCanvasManager cm = CharaMakeCanvasManager.Instance;
-        if (cm != null) CameraTo(CharaNum == 0 ? cm.CameraPosBoy : cm.CameraPosGirl);
+        if (cm != null)
+        {
+            CameraTo(CharaNum == 0 ? cm.CameraPosBoy : cm.CameraPosGirl);
+        }
     }
 
     private static void CameraTo(Transform pos)
     {
-        if (pos != null && Camera.main != null) Camera.main.transform.SetPositionAndRotation(pos.position, pos.rotation);
+        if (pos != null && Camera.main != null)
+        {
+            Camera.main.transform.SetPositionAndRotation(pos.position, pos.rotation);
+        }
     }
 
     //============================================================
@@ -520,7 +699,10 @@ public class CharaMakeManager : MonoBehaviour
     {
         for (int n = 0; n < Charas.Length; n++)
         {
-            if (Charas[n] != null && Charas[n].Root != null) Charas[n].Root.SetActive(false);
+            if (Charas[n] != null && Charas[n].Root != null)
+            {
+                Charas[n].Root.SetActive(false);
+            }
         }
         DontDestroyOnLoad(gameObject);
     }
@@ -567,7 +749,10 @@ public class CharaMakeManager : MonoBehaviour
             info.SetStartColor();
             for (int k = 0; k < MatePartMax && k < info.m_mate.Length; k++)
             {
-                if (mc[ClothNum[num], k] >= 0) info.m_mate[k].color = GetChangeColor(mc[ClothNum[num], k]);
+                if (mc[ClothNum[num], k] >= 0)
+                {
+                    info.m_mate[k].color = GetChangeColor(mc[ClothNum[num], k]);
+                }
             }
         }
 
@@ -575,8 +760,14 @@ public class CharaMakeManager : MonoBehaviour
         Transform head = animator != null ? animator.GetBoneTransform(HumanBodyBones.Head) : null;
         if (head != null)
         {
-            if (!online) CopyPart(Part(c.Faces, FaceNum[num]), head, "face(Clone)", -1, EyeNum[num]);
-            if (!online) CopyPart(Part(c.Hairs, HairNum[num]), head, "hair(Clone)", HairColor[num], -1);
+            if (!online)
+            {
+                CopyPart(Part(c.Faces, FaceNum[num]), head, "face(Clone)", -1, EyeNum[num]);
+            }
+            if (!online)
+            {
+                CopyPart(Part(c.Hairs, HairNum[num]), head, "hair(Clone)", HairColor[num], -1);
+            }
             CopyPart(Part(c.Glasses, GlassesNum[num]), head, "glasses(Clone)", GlassesColor[num], -1);
             CopyPart(Part(c.Acces, AcceNum[num]), head, "acce(Clone)", AcceColor[num], -1);
         }
@@ -606,7 +797,10 @@ public class CharaMakeManager : MonoBehaviour
     // 部品を頭に複製する。顔なら瞳のマテリアルも付ける
     private void CopyPart(GameObject part, Transform head, string partName, int color, int eye)
     {
-        if (part == null) return;
+        if (part == null)
+        {
+            return;
+        }
         GameObject obj = Instantiate(part, head);
         obj.name = partName;
         obj.transform.localPosition = part.transform.localPosition;
@@ -618,12 +812,21 @@ public class CharaMakeManager : MonoBehaviour
     // 部品に色を付ける。顔なら瞳のマテリアルも付ける
     private void PaintPart(GameObject obj, int color, int eye)
     {
-        if (color >= 0) SetColor(obj, GetChangeColor(color));
-        if (eye < 0 || eye >= EyeMates.Length) return;
+        if (color >= 0)
+        {
+            SetColor(obj, GetChangeColor(color));
+        }
+        if (eye < 0 || eye >= EyeMates.Length)
+        {
+            return;
+        }
         Renderer[] rs = obj.GetComponentsInChildren<Renderer>(true);
         for (int i = 0; i < rs.Length; i++)
         {
-            if (rs[i].name.IndexOf("eye") >= 0) rs[i].material = EyeMates[eye];
+            if (rs[i].name.IndexOf("eye") >= 0)
+            {
+                rs[i].material = EyeMates[eye];
+            }
         }
     }
 }
