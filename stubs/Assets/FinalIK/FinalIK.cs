@@ -13,7 +13,6 @@ namespace RootMotion.FinalIK
     {
         public delegate void UpdateDelegate();
 
-        public float IKPositionWeight = 1f;
         public Vector3 IKPosition;
         public Transform target;
         public UpdateDelegate OnPostUpdate;

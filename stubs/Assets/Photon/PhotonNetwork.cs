@@ -36,7 +36,6 @@ namespace Photon.Pun
         public static bool IsConnected => NetworkClientState != ClientState.PeerCreated && NetworkClientState != ClientState.Disconnected;
         public static bool InLobby => NetworkClientState == ClientState.JoinedLobby;
         public static bool InRoom => CurrentRoom != null;
-        public static bool IsMasterClient => CurrentRoom != null && CurrentRoom.MasterClientId == LocalPlayer.ActorNumber;
 
         public static void AddCallbackTarget(object target)
         {

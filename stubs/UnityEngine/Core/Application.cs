@@ -7,7 +7,6 @@ using StandIn;
 namespace UnityEngine
 {
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
     public enum SystemLanguage
     {
         Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
@@ -21,27 +20,15 @@ namespace UnityEngine
     {
         public delegate void LowMemoryCallback();
         public static event LowMemoryCallback lowMemory;
-        internal static void RaiseLowMemory() { lowMemory?.Invoke(); }
         internal static void ClearEvents() { lowMemory = null; }
 
         internal static string s_PersistentDataPath = Path.Combine(Path.GetTempPath(), "standin-data");
         public static string version { get; set; } = "1.0";
-        public static string unityVersion { get { return "2019.4.0f1"; } }
         public static string identifier { get; set; } = "com.standin.game";
-        public static string productName { get; set; } = "Game";
-        public static string companyName { get; set; } = "StandIn";
         public static string persistentDataPath { get { return s_PersistentDataPath; } }
-        public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/'); } }
-        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
-        public static string temporaryCachePath { get { return Path.Combine(s_PersistentDataPath, "Cache"); } }
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return false; } }
-        public static bool isFocused { get { return true; } }
         public static RuntimePlatform platform { get { return OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static SystemLanguage systemLanguage
         {
             get

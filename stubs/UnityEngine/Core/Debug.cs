@@ -5,18 +5,12 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
-        public static bool developerConsoleVisible { get; set; }
         public static void Log(object message) { Console.WriteLine(Str(message)); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogFormat(Object context, string format, params object[] args) { LogFormat(format, args); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + Str(message)); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Console.WriteLine("Error: " + Str(message)); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception)
         {
             string trace = exception.StackTrace ?? "";
@@ -29,7 +23,6 @@ namespace UnityEngine
         public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + Str(message)); }
         public static void Assert(bool condition, object message, Object context) { Assert(condition, message); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f, bool depthTest = true) { }
         public static void Break() { Console.WriteLine("Debug.Break"); }
         static string Str(object message) { return message == null ? "Null" : message.ToString(); }
     }

@@ -15,7 +15,6 @@ namespace UnityEngine
         internal bool m_Destroyed;
 
         public virtual string name { get { return m_Name; } set { m_Name = value; } }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() { return m_InstanceID; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public override int GetHashCode() { return m_InstanceID; }
@@ -51,11 +50,6 @@ namespace UnityEngine
         {
             if (IsNull(obj)) return;
             Scheduler.ScheduleDestroy(obj, t);
-        }
-        public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            if (!IsNull(obj)) World.DestroyNow(obj);
         }
         public static void DestroyObject(Object obj) { Destroy(obj); }
 

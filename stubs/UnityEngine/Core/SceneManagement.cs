@@ -8,7 +8,6 @@ using StandIn;
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single = 0, Additive = 1 }
-    public enum UnloadSceneOptions { None = 0, UnloadAllEmbeddedSceneObjects = 1 }
 
     public struct Scene
     {
@@ -17,15 +16,7 @@ namespace UnityEngine.SceneManagement
         public string name { get { return m_Data?.Name; } }
         public string path { get { return m_Data == null ? null : "Assets/Scenes/" + m_Data.Name + ".unity"; } }
         public int buildIndex { get { return m_Data == null ? -1 : m_Data.BuildIndex; } }
-        public bool isLoaded { get { return m_Data != null && m_Data.Loaded; } }
         public int handle { get { return m_Data == null ? 0 : m_Data.Handle; } }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
-        public bool IsValid() { return m_Data != null; }
-        public GameObject[] GetRootGameObjects()
-        {
-            SceneData d = m_Data;
-            return World.Objects.Where(g => g.m_Transform.m_Parent == null && g.m_Scene == d && d != null).ToArray();
-        }
         public static bool operator ==(Scene a, Scene b) { return a.m_Data == b.m_Data; }
         public static bool operator !=(Scene a, Scene b) { return a.m_Data != b.m_Data; }
         public override bool Equals(object o) { return o is Scene s && s.m_Data == m_Data; }
@@ -42,20 +33,8 @@ namespace UnityEngine.SceneManagement
         internal static void RaiseActiveChanged(SceneData a, SceneData b) { activeSceneChanged?.Invoke(new Scene(a), new Scene(b)); }
         internal static void ClearEvents() { sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null; }
 
-        public static int sceneCount { get { return SceneData.LoadedScenes.Count; } }
-        public static int sceneCountInBuildSettings { get { return SceneData.Registered.Count; } }
         public static Scene GetActiveScene() { return new Scene(SceneData.Active); }
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (scene.m_Data == null || !scene.m_Data.Loaded) return false;
-            SceneData old = SceneData.Active;
-            SceneData.Active = scene.m_Data;
-            if (old != scene.m_Data) RaiseActiveChanged(old, scene.m_Data);
-            return true;
-        }
-        public static Scene GetSceneAt(int index) { return new Scene(SceneData.LoadedScenes[index]); }
         public static Scene GetSceneByName(string name) { return new Scene(SceneData.LoadedScenes.FirstOrDefault(s => s.Name == name)); }
-        public static Scene GetSceneByBuildIndex(int buildIndex) { return new Scene(SceneData.LoadedScenes.FirstOrDefault(s => s.BuildIndex == buildIndex)); }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { SceneData.Queue(sceneName, mode, null); }

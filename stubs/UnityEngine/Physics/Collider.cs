@@ -99,7 +99,6 @@ namespace UnityEngine
     // A MeshCollider is the box around its mesh's vertices; a blank (placeholder) mesh or none counts as the unit box.
     public class MeshCollider : Collider
     {
-        public bool convex;
         public Mesh sharedMesh;
 
         internal override Bounds WorldBounds()

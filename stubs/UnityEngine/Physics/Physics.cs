@@ -60,7 +60,6 @@ namespace UnityEngine
             }
         }
 
-        public static bool GetIgnoreCollision(Collider collider1, Collider collider2) => s_IgnoredPairs.Contains(Key(collider1, collider2));
 
         // Forgets touching pairs and ignore settings (for a fresh host world).
         internal static void ResetState()
@@ -220,7 +219,7 @@ namespace UnityEngine
             Rigidbody ra = self.attachedRigidbody, rb = col.m_Body;
             Vector3 va = ra != null ? ra.velocity : Vector3.zero, vb = rb != null ? rb.velocity : Vector3.zero;
             col.m_RelativeVelocity = vb - va;
-            col.m_Contacts = new[] { new ContactPoint { m_Point = (lo + hi) * 0.5f, m_Normal = n, m_ThisCollider = self, m_OtherCollider = other, m_Separation = -Math.Max(0f, pen[axis]) } };
+            col.m_Contacts = new[] { new ContactPoint { m_Point = (lo + hi) * 0.5f, m_Normal = n } };
             return col;
         }
 
@@ -335,8 +334,6 @@ namespace UnityEngine
             => Cast(origin, radius, direction, maxDistance, layerMask, queryTriggerInteraction).ToArray();
         public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
             => SphereCastAll(ray.origin, radius, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
-        public static int SphereCastNonAlloc(Vector3 origin, float radius, Vector3 direction, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Fill(Cast(origin, radius, direction, maxDistance, layerMask, queryTriggerInteraction), results);
 
         static List<Collider> Overlap(Func<Bounds, bool> test, int layerMask, QueryTriggerInteraction q)
         {
@@ -364,7 +361,5 @@ namespace UnityEngine
             => Overlap(Sphere(position, radius), layerMask, queryTriggerInteraction).ToArray();
         public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
             => Fill(Overlap(Sphere(position, radius), layerMask, queryTriggerInteraction), results);
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Overlap(Sphere(position, radius), layerMask, queryTriggerInteraction).Count > 0;
     }
 }

@@ -6,8 +6,6 @@ namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
     public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
-    public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
-    public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2, ContinuousSpeculative = 3 }
     public enum PhysicMaterialCombine { Average = 0, Minimum = 2, Multiply = 1, Maximum = 3 }
 
     [Flags]
@@ -41,14 +39,9 @@ namespace UnityEngine
     public struct ContactPoint
     {
         internal Vector3 m_Point, m_Normal;
-        internal Collider m_ThisCollider, m_OtherCollider;
-        internal float m_Separation;
 
         public Vector3 point => m_Point;
         public Vector3 normal => m_Normal;
-        public Collider thisCollider => m_ThisCollider;
-        public Collider otherCollider => m_OtherCollider;
-        public float separation => m_Separation;
     }
 
     // What one side of a touching pair is told: the other collider, its body and the contact.
@@ -56,7 +49,7 @@ namespace UnityEngine
     {
         internal Collider m_Collider;
         internal Rigidbody m_Body;
-        internal Vector3 m_RelativeVelocity, m_Impulse;
+        internal Vector3 m_RelativeVelocity;
         internal ContactPoint[] m_Contacts = new ContactPoint[0];
 
         // Kept as made, so a destroyed other still answers (as a destroyed Unity object, == null).
@@ -65,17 +58,7 @@ namespace UnityEngine
         public Transform transform => (object)m_Body != null ? m_Body.transform : m_Collider.transform;
         public GameObject gameObject => (object)m_Body != null ? m_Body.gameObject : m_Collider.gameObject;
         public Vector3 relativeVelocity => m_RelativeVelocity;
-        public Vector3 impulse => m_Impulse;
         public ContactPoint[] contacts => (ContactPoint[])m_Contacts.Clone();
-        public int contactCount => m_Contacts.Length;
-        public ContactPoint GetContact(int index) => m_Contacts[index];
-
-        public int GetContacts(ContactPoint[] contacts)
-        {
-            int n = Math.Min(contacts.Length, m_Contacts.Length);
-            Array.Copy(m_Contacts, contacts, n);
-            return n;
-        }
     }
 
     public struct WheelHit

@@ -1,6 +1,6 @@
 // Stand-in for Unity's Animator and its companions (engine stand-in; see DESIGN.md): keeps parameters and
-// each layer's current state; normalizedTime advances with time (1 s clips); state machine behaviours
-// get OnStateEnter/Update/Exit; clips' animation events the host registers send their messages. No pose is computed.
+// each layer's current state; normalizedTime advances with time (1 s clips); clips' animation events the
+// host registers send their messages. No pose is computed.
 using System;
 using System.Collections.Generic;
 
@@ -8,8 +8,6 @@ namespace UnityEngine
 {
     public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2, BasedOnRenderers = 1 }
     public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
-    public enum AvatarIKGoal { LeftFoot = 0, RightFoot = 1, LeftHand = 2, RightHand = 3 }
-    public enum AvatarTarget { Root = 0, Body = 1, LeftFoot = 2, RightFoot = 3, LeftHand = 4, RightHand = 5 }
 
     public enum HumanBodyBones
     {
@@ -25,57 +23,31 @@ namespace UnityEngine
         UpperChest, LastBone
     }
 
-    public class RuntimeAnimatorController : Object
-    {
-        internal RuntimeAnimatorController() { }
-    }
-
-    public class Avatar : Object
-    {
-        public bool isHuman = true, isValid = true;
-        internal Avatar() { }
-    }
-
     public struct AnimatorStateInfo
     {
-        internal int m_FullPath, m_ShortName, m_Tag;
+        internal int m_FullPath, m_ShortName;
         internal float m_Time, m_Length, m_Speed;
         internal bool m_Loop;
 
-        public int fullPathHash { get { return m_FullPath; } }
-        public int shortNameHash { get { return m_ShortName; } }
-        public int nameHash { get { return m_FullPath; } }
-        public int tagHash { get { return m_Tag; } }
         public float normalizedTime { get { return m_Time; } }
         public float length { get { return m_Length; } }
         public float speed { get { return m_Speed; } }
         public bool loop { get { return m_Loop; } }
         public bool IsName(string name) { int h = Animator.StringToHash(name); return h == m_FullPath || h == m_ShortName; }
-        public bool IsTag(string tag) { return Animator.StringToHash(tag) == m_Tag; }
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
     {
-        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
     public class Animator : Behaviour
     {
         public const float DefaultClipLength = 1f;
 
-        public RuntimeAnimatorController runtimeAnimatorController;
-        public Avatar avatar;
         public float speed = 1f;
-        public bool applyRootMotion, keepAnimatorControllerStateOnDisable;
         public AnimatorUpdateMode updateMode;
         public AnimatorCullingMode cullingMode;
-        // Behaviours attached to states: the state's short name or full path, or null for every state.
-        internal List<StateMachineBehaviour> m_Behaviours = new List<StateMachineBehaviour>();
-        internal List<string> m_BehaviourStates = new List<string>();
         // Animation events at the end of the clips of states an int parameter selects.
         internal List<ClipEvent> m_Events = new List<ClipEvent>();
         [NonSerialized] Run m_Run = new Run();
@@ -90,8 +62,7 @@ namespace UnityEngine
         class Layer
         {
             public State Current = new State(), Next, Pending;
-            public float Weight, FadeDuration, FadeTime;
-            public bool FadeFixed;
+            public float FadeDuration, FadeTime;
         }
 
         internal class ClipEvent
@@ -104,18 +75,8 @@ namespace UnityEngine
         {
             public readonly Dictionary<int, object> Params = new Dictionary<int, object>();
             public readonly List<Layer> Layers = new List<Layer>();
-            public readonly Dictionary<int, Vector3> IKPos = new Dictionary<int, Vector3>();
-            public readonly Dictionary<int, Quaternion> IKRot = new Dictionary<int, Quaternion>();
-            public readonly Dictionary<int, float> IKWeight = new Dictionary<int, float>();
-            public Vector3 LookAt;
-            public float LookAtWeight;
             public string Selected;
         }
-
-        public bool isHuman { get { return avatar == null || avatar.isHuman; } }
-        public Vector3 deltaPosition { get { return Vector3.zero; } }
-        public Quaternion deltaRotation { get { return Quaternion.identity; } }
-        public int layerCount { get { return Math.Max(1, m_Run.Layers.Count); } }
 
         // Unity hashes names with CRC32.
         public static int StringToHash(string name)
@@ -132,12 +93,6 @@ namespace UnityEngine
         T Param<T>(int id) { object v; return m_Run.Params.TryGetValue(id, out v) && v is T t ? t : default(T); }
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetBool(int id, bool value) { m_Run.Params[id] = value; }
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-        public bool GetBool(int id) { return Param<bool>(id); }
-        public void SetTrigger(string name) { SetBool(name, true); }
-        public void SetTrigger(int id) { SetBool(id, true); }
-        public void ResetTrigger(string name) { SetBool(name, false); }
-        public void ResetTrigger(int id) { SetBool(id, false); }
         public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
         public void SetFloat(int id, float value) { m_Run.Params[id] = value; }
         public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(StringToHash(name), value, dampTime, deltaTime); }
@@ -155,12 +110,10 @@ namespace UnityEngine
 
         Layer GetLayer(int index)
         {
-            while (m_Run.Layers.Count <= index) { m_Run.Layers.Add(new Layer { Weight = m_Run.Layers.Count == 0 ? 1f : 0f }); }
+            while (m_Run.Layers.Count <= index) { m_Run.Layers.Add(new Layer()); }
             return m_Run.Layers[index];
         }
         public string GetLayerName(int layerIndex) { return layerIndex == 0 ? "Base Layer" : "Layer " + layerIndex; }
-        public float GetLayerWeight(int layerIndex) { return GetLayer(layerIndex).Weight; }
-        public void SetLayerWeight(int layerIndex, float weight) { GetLayer(layerIndex).Weight = weight; }
 
         State MakeState(string name, int layer)
         {
@@ -169,25 +122,20 @@ namespace UnityEngine
             return new State { Name = name, FullPath = StringToHash(full), ShortName = StringToHash(dot >= 0 ? name.Substring(dot + 1) : name) };
         }
 
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { Begin(MakeState(stateName, Math.Max(layer, 0)), layer, normalizedTime, 0f, false); }
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) { Begin(new State { FullPath = stateNameHash, ShortName = stateNameHash }, layer, normalizedTime, 0f, false); }
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { Begin(MakeState(stateName, Math.Max(layer, 0)), layer, normalizedTime, 0f); }
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) { Begin(new State { FullPath = stateNameHash, ShortName = stateNameHash }, layer, normalizedTime, 0f); }
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity, float normalizedTransitionTime = 0f)
         {
-            Begin(MakeState(stateName, Math.Max(layer, 0)), layer, normalizedTimeOffset, normalizedTransitionDuration, false);
-        }
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f, float normalizedTransitionTime = 0f)
-        {
-            Begin(MakeState(stateName, Math.Max(layer, 0)), layer, fixedTimeOffset / DefaultClipLength, fixedTransitionDuration, true);
+            Begin(MakeState(stateName, Math.Max(layer, 0)), layer, normalizedTimeOffset, normalizedTransitionDuration);
         }
 
         // As in Unity the change shows at the animator's next update (or an explicit Update call).
-        void Begin(State s, int layer, float time, float fade, bool fixedTime)
+        void Begin(State s, int layer, float time, float fade)
         {
             s.Time = float.IsNegativeInfinity(time) ? 0f : time;
             Layer l = GetLayer(Math.Max(layer, 0));
             l.Pending = s;
             l.FadeDuration = fade;
-            l.FadeFixed = fixedTime;
         }
 
         AnimatorStateInfo Info(State s)
@@ -195,10 +143,6 @@ namespace UnityEngine
             return new AnimatorStateInfo { m_FullPath = s.FullPath, m_ShortName = s.ShortName, m_Time = s.Time, m_Length = DefaultClipLength, m_Speed = speed };
         }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return Info(GetLayer(layerIndex).Current); }
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { var n = GetLayer(layerIndex).Next; return n != null ? Info(n) : default(AnimatorStateInfo); }
-        public bool IsInTransition(int layerIndex) { return GetLayer(layerIndex).Next != null; }
-
-        public void Rebind() { m_Run = new Run(); }
 
         public void Update(float deltaTime)
         {
@@ -211,18 +155,15 @@ namespace UnityEngine
                 {
                     State s = l.Pending;
                     l.Pending = null;
-                    if (l.Next != null) { Finish(l, i); }
+                    if (l.Next != null) { Finish(l); }
                     if (l.FadeDuration > 0f)
                     {
                         l.Next = s;
                         l.FadeTime = 0f;
-                        Enter(s, i);
                     }
                     else
                     {
-                        Exit(l.Current, i);
                         l.Current = s;
-                        Enter(s, i);
                     }
                     continue;
                 }
@@ -231,11 +172,9 @@ namespace UnityEngine
                 if (l.Next != null)
                 {
                     l.Next.Time += dt / DefaultClipLength;
-                    l.FadeTime += l.FadeFixed ? dt : dt / DefaultClipLength;
-                    if (l.FadeTime >= l.FadeDuration) { Finish(l, i); }
+                    l.FadeTime += dt / DefaultClipLength;
+                    if (l.FadeTime >= l.FadeDuration) { Finish(l); }
                 }
-                Notify(l.Current, i, (b, info) => b.OnStateUpdate(this, info, i));
-                if (l.Next != null) { Notify(l.Next, i, (b, info) => b.OnStateUpdate(this, info, i)); }
             }
         }
 
@@ -247,7 +186,7 @@ namespace UnityEngine
             foreach (ClipEvent e in m_Events) { if (GetInteger(e.Parameter) == e.Value) { on = e.State; } }
             if (on == m_Run.Selected) { return; }
             m_Run.Selected = on;
-            Begin(on != null ? MakeState(on, 0) : new State(), 0, 0f, 0f, false);
+            Begin(on != null ? MakeState(on, 0) : new State(), 0, 0f, 0f);
         }
 
         // The events of the state whose normalizedTime has just reached the end of its clip.
@@ -260,45 +199,10 @@ namespace UnityEngine
             }
         }
 
-        void Finish(Layer l, int i)
+        void Finish(Layer l)
         {
-            State old = l.Current;
             l.Current = l.Next;
             l.Next = null;
-            Exit(old, i);
-        }
-        void Enter(State s, int i) { Notify(s, i, (b, info) => b.OnStateEnter(this, info, i)); }
-        void Exit(State s, int i) { if (s.FullPath != 0) { Notify(s, i, (b, info) => b.OnStateExit(this, info, i)); } }
-
-        void Notify(State s, int layer, Action<StateMachineBehaviour, AnimatorStateInfo> call)
-        {
-            for (int k = 0; k < m_Behaviours.Count; k++)
-            {
-                string on = m_BehaviourStates[k];
-                if (m_Behaviours[k] != null && (on == null || StringToHash(on) == s.FullPath || StringToHash(on) == s.ShortName))
-                {
-                    try
-                    {
-                        call(m_Behaviours[k], Info(s));
-                    }
-                    catch (Exception e)
-                    {
-                        Debug.LogException(e);
-                    }
-                }
-            }
-        }
-
-        public T GetBehaviour<T>() where T : StateMachineBehaviour
-        {
-            foreach (var b in m_Behaviours) { if (b is T t) { return t; } }
-            return null;
-        }
-        public T[] GetBehaviours<T>() where T : StateMachineBehaviour
-        {
-            var list = new List<T>();
-            foreach (var b in m_Behaviours) { if (b is T t) { list.Add(t); } }
-            return list.ToArray();
         }
 
         // The bone is the descendant named after the HumanBodyBones value.
@@ -313,35 +217,14 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { m_Run.IKPos[(int)goal] = goalPosition; }
-        public Vector3 GetIKPosition(AvatarIKGoal goal) { Vector3 v; return m_Run.IKPos.TryGetValue((int)goal, out v) ? v : transform.position; }
-        public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) { m_Run.IKRot[(int)goal] = goalRotation; }
-        public Quaternion GetIKRotation(AvatarIKGoal goal) { Quaternion q; return m_Run.IKRot.TryGetValue((int)goal, out q) ? q : transform.rotation; }
-        public void SetIKPositionWeight(AvatarIKGoal goal, float value) { m_Run.IKWeight[(int)goal] = value; }
-        public float GetIKPositionWeight(AvatarIKGoal goal) { float w; return m_Run.IKWeight.TryGetValue((int)goal, out w) ? w : 0f; }
-        public void SetIKRotationWeight(AvatarIKGoal goal, float value) { m_Run.IKWeight[10 + (int)goal] = value; }
-        public float GetIKRotationWeight(AvatarIKGoal goal) { float w; return m_Run.IKWeight.TryGetValue(10 + (int)goal, out w) ? w : 0f; }
-        public void SetLookAtPosition(Vector3 lookAtPosition) { m_Run.LookAt = lookAtPosition; }
-        public void SetLookAtWeight(float weight) { m_Run.LookAtWeight = weight; }
-        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight = 1f, float eyesWeight = 0f, float clampWeight = 0.5f) { m_Run.LookAtWeight = weight; }
     }
 }
 
 namespace StandIn
 {
-    // Host side of the animator: attaches state machine behaviours and clips' animation events, as an animator
-    // controller's states would.
+    // Host side of the animator: attaches clips' animation events, as an animator controller's states would.
     public static class HostAnimator
     {
-        public static T AddBehaviour<T>(UnityEngine.Animator animator, string stateName = null) where T : UnityEngine.StateMachineBehaviour
-        {
-            T b = UnityEngine.ScriptableObject.CreateInstance<T>();
-            animator.m_Behaviours.Add(b);
-            animator.m_BehaviourStates.Add(stateName);
-            return b;
-        }
-
         // An animation event at the end of a state's clip, sending functionName to the animator's GameObject; the state
         // is the one the controller enters when the int parameter takes value.
         public static void AddEvent(UnityEngine.Animator animator, string stateName, string parameter, int value, string functionName)

@@ -3,7 +3,6 @@
 // and reports each clip played to the host.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Audio;
 
 namespace UnityEngine
 {
@@ -33,9 +32,8 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public AudioMixerGroup outputAudioMixerGroup;
         public float volume = 1f, pitch = 1f, spatialBlend;
-        public float minDistance = 1f, maxDistance = 500f;
+        public float maxDistance = 500f;
         public bool loop, mute, playOnAwake = true, ignoreListenerPause;
         public int priority = 128;
         [NonSerialized] Run m_Run = new Run();
@@ -44,10 +42,9 @@ namespace UnityEngine
         {
             public bool Playing, Paused;
             public float Time, Delay;
-            public readonly List<float> OneShots = new List<float>();
         }
 
-        public bool isPlaying { get { return (m_Run.Playing && m_Run.Delay <= 0f || m_Run.OneShots.Count > 0) && !m_Run.Paused; } }
+        public bool isPlaying { get { return m_Run.Playing && m_Run.Delay <= 0f && !m_Run.Paused; } }
         public float time
         {
             get { return m_Run.Time; }
@@ -74,19 +71,11 @@ namespace UnityEngine
             m_Run.Delay = delay;
             StandIn.Host.ReportClip(clip);
         }
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            if (clip == null || !isActiveAndEnabled) { return; }
-            m_Run.OneShots.Add(clip.length);
-            StandIn.Host.ReportClip(clip);
-        }
         public void Stop()
         {
             m_Run.Playing = false;
             m_Run.Paused = false;
             m_Run.Time = 0f;
-            m_Run.OneShots.Clear();
         }
         public void Pause() { m_Run.Paused = true; }
         public void UnPause() { m_Run.Paused = false; }
@@ -96,11 +85,6 @@ namespace UnityEngine
         {
             if (m_Run.Paused || AudioListener.pause && !ignoreListenerPause) { return; }
             float step = dt * Mathf.Abs(pitch);
-            for (int i = m_Run.OneShots.Count - 1; i >= 0; i--)
-            {
-                m_Run.OneShots[i] -= step;
-                if (m_Run.OneShots[i] <= 0f) { m_Run.OneShots.RemoveAt(i); }
-            }
             if (!m_Run.Playing) { return; }
             if (m_Run.Delay > 0f)
             {
@@ -137,10 +121,6 @@ namespace UnityEngine.Audio
     {
         [SerializeField] List<string> m_Names = new List<string>();
         [SerializeField] List<float> m_Values = new List<float>();
-        [SerializeField] List<AudioMixerGroup> m_Groups = new List<AudioMixerGroup>();
-        [SerializeField] List<AudioMixerSnapshot> m_Snapshots = new List<AudioMixerSnapshot>();
-        public AudioMixerGroup outputAudioMixerGroup;
-        internal AudioMixerSnapshot m_Current;
 
         internal AudioMixer() { }
         public bool SetFloat(string name, float value)
@@ -156,43 +136,5 @@ namespace UnityEngine.Audio
             value = i < 0 ? 0f : m_Values[i];
             return i >= 0;
         }
-
-        // The mixer asset is not here: a group or snapshot asked for is made on first request.
-        public AudioMixerGroup[] FindMatchingGroups(string subPath)
-        {
-            var found = m_Groups.FindAll(g => g.name.Contains(subPath ?? ""));
-            if (found.Count == 0)
-            {
-                var g = new AudioMixerGroup { name = string.IsNullOrEmpty(subPath) ? "Master" : subPath, m_Mixer = this };
-                m_Groups.Add(g);
-                found.Add(g);
-            }
-            return found.ToArray();
-        }
-        public AudioMixerSnapshot FindSnapshot(string name)
-        {
-            var s = m_Snapshots.Find(x => x.name == name);
-            if (s == null)
-            {
-                s = new AudioMixerSnapshot { name = name, m_Mixer = this };
-                m_Snapshots.Add(s);
-            }
-            return s;
-        }
-    }
-
-    public class AudioMixerGroup : Object
-    {
-        internal AudioMixer m_Mixer;
-        internal AudioMixerGroup() { }
-        public AudioMixer audioMixer { get { return m_Mixer; } }
-    }
-
-    public class AudioMixerSnapshot : Object
-    {
-        internal AudioMixer m_Mixer;
-        internal AudioMixerSnapshot() { }
-        public AudioMixer audioMixer { get { return m_Mixer; } }
-        public void TransitionTo(float timeToReach) { if (m_Mixer != null) { m_Mixer.m_Current = this; } }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input and Touch (engine stand-in; see DESIGN.md): the state comes from
+// Stand-in for Unity's Input (engine stand-in; see DESIGN.md): the state comes from
 // the host through StandIn.HostInput; a press or release counts as "down"/"up" for the frame that sees it.
 using System;
 using System.Collections.Generic;
@@ -7,33 +7,14 @@ using UnityEngine;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
-    public struct Touch
-    {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
-        public TouchPhase phase { get; set; }
-        public float pressure { get; set; }
-    }
-
     public static class Input
     {
-        public static bool multiTouchEnabled = true;
-
         public static bool GetKey(KeyCode key) { return HostInput.Held("k" + (int)key); }
         public static bool GetKeyDown(KeyCode key) { return HostInput.Edge("k" + (int)key, true); }
         public static bool GetKeyUp(KeyCode key) { return HostInput.Edge("k" + (int)key, false); }
         public static bool GetKey(string name) { return GetKey(HostInput.KeyFromName(name)); }
         public static bool GetKeyDown(string name) { return GetKeyDown(HostInput.KeyFromName(name)); }
         public static bool GetKeyUp(string name) { return GetKeyUp(HostInput.KeyFromName(name)); }
-
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
         public static bool GetButton(string buttonName) { return HostInput.Read(buttonName) && HostInput.Held("b" + buttonName) || HostInput.ButtonKeys(buttonName, GetKey); }
         public static bool GetButtonDown(string buttonName) { return HostInput.Read(buttonName) && HostInput.Edge("b" + buttonName, true) || HostInput.ButtonKeys(buttonName, GetKeyDown); }
@@ -50,48 +31,34 @@ namespace UnityEngine
                 default: return 0f;
             }
         }
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
         static float Key(KeyCode a, KeyCode b) { return GetKey(a) || GetKey(b) ? 1f : 0f; }
 
-        public static Vector3 mousePosition { get { return HostInput.mousePosition; } }
-        public static int touchCount { get { return HostInput.s_Touches.Count; } }
-        public static Touch GetTouch(int index) { return HostInput.s_Touches[index]; }
-        public static Touch[] touches { get { return HostInput.s_Touches.ToArray(); } }
-        public static bool touchSupported { get { return HostInput.touchSupported; } }
         public static Vector3 acceleration { get { return HostInput.acceleration; } }
-        public static bool anyKey { get { return HostInput.s_Held.Count > 0; } }
-        public static bool anyKeyDown { get { return HostInput.AnyDown(); } }
         public static string inputString { get { return HostInput.inputString; } }
     }
 }
 
 namespace StandIn
 {
-    // The host's side of Input: set keys, buttons, axes, mouse and touches, then step frames.
+    // The host's side of Input: set keys, buttons and axes, then step frames.
     public static class HostInput
     {
         internal static readonly HashSet<string> s_Held = new HashSet<string>();
         internal static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
-        internal static List<Touch> s_Touches = new List<Touch>();
         // Pending presses/releases: key -> (down?, frame first seen or -1).
         static readonly Dictionary<string, (bool down, int frame)> s_Edges = new Dictionary<string, (bool, int)>();
         static Dictionary<string, KeyCode> s_Names;
 
-        public static Vector3 mousePosition;
         public static Vector3 acceleration = new Vector3(0f, 0f, -1f);
-        public static bool touchSupported;
         public static string inputString = "";
 
         public static void SetKey(KeyCode key, bool down) { Set("k" + (int)key, down); }
-        public static void SetMouseButton(int button, bool down) { SetKey(KeyCode.Mouse0 + button, down); }
         public static void SetButton(string buttonName, bool down) { Set("b" + buttonName, down); }
         public static void SetAxis(string axisName, float value) { s_Axes[axisName] = value; }
-        public static void SetTouches(params Touch[] touches) { s_Touches = new List<Touch>(touches); }
         public static void Clear()
         {
             s_Held.Clear();
             s_Axes.Clear();
-            s_Touches.Clear();
             s_Edges.Clear();
             inputString = "";
         }
@@ -114,11 +81,6 @@ namespace StandIn
             if (!s_Edges.TryGetValue(id, out e) || e.down != down) { return false; }
             if (e.frame < 0) { s_Edges[id] = e = (e.down, Time.frameCount); }
             return e.frame == Time.frameCount;
-        }
-        internal static bool AnyDown()
-        {
-            foreach (var id in new List<string>(s_Edges.Keys)) { if (Edge(id, true)) { return true; } }
-            return false;
         }
 
         // Called once a frame by the presentation update: edges nobody asked about expire with this frame.

@@ -16,15 +16,11 @@ namespace UnityEngine
     public struct CullingGroupEvent
     {
         internal int m_Index;
-        internal bool m_Visible, m_WasVisible;
-        internal int m_Distance, m_PrevDistance;
+        internal bool m_Visible;
+        internal int m_Distance;
         public int index { get { return m_Index; } }
         public bool isVisible { get { return m_Visible; } }
-        public bool wasVisible { get { return m_WasVisible; } }
-        public bool hasBecomeVisible { get { return m_Visible && !m_WasVisible; } }
-        public bool hasBecomeInvisible { get { return !m_Visible && m_WasVisible; } }
         public int currentDistance { get { return m_Distance; } }
-        public int previousDistance { get { return m_PrevDistance; } }
     }
 
     // Each frame a sphere is visible when it is in front of the target camera, within its view and far
@@ -52,8 +48,6 @@ namespace UnityEngine
         public void SetBoundingDistances(float[] distances) { m_Distances = (float[])distances.Clone(); }
         public void SetDistanceReferencePoint(Vector3 point) { m_RefPoint = point; m_RefTransform = null; }
         public void SetDistanceReferencePoint(Transform transform) { m_RefTransform = transform; }
-        public bool IsVisible(int index) { return index < m_Visible.Length && m_Visible[index]; }
-        public int GetDistance(int index) { return index < m_Band.Length ? m_Band[index] : 0; }
 
         internal void Update()
         {
@@ -81,7 +75,7 @@ namespace UnityEngine
                 while (band < m_Distances.Length && d > m_Distances[band]) { band++; }
                 if (vis != m_Visible[i] || band != m_Band[i])
                 {
-                    var ev = new CullingGroupEvent { m_Index = i, m_Visible = vis, m_WasVisible = m_Visible[i], m_Distance = band, m_PrevDistance = m_Band[i] };
+                    var ev = new CullingGroupEvent { m_Index = i, m_Visible = vis, m_Distance = band };
                     m_Visible[i] = vis;
                     m_Band[i] = band;
                     if (onStateChanged != null)
@@ -110,7 +104,6 @@ namespace UnityEngine
         public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
         public T Get<T>(string fieldName) { return default(T); }
-        public T GetStatic<T>(string fieldName) { return default(T); }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
@@ -121,17 +114,8 @@ namespace UnityEngine
 
 namespace UnityEngine.Assertions
 {
-    public class AssertionException : Exception
-    {
-        public AssertionException(string message, string userMessage) : base(userMessage == null ? message : message + "\n" + userMessage) { }
-    }
-
+    // Nothing of it is called; a type keeps the namespace, which a script imports, in this assembly.
     public static class Assert
     {
-        static void Check(bool ok, string what, string message) { if (!ok) { throw new AssertionException(what, message); } }
-        public static void IsTrue(bool condition, string message = null) { Check(condition, "Value was False", message); }
-        public static void IsNotNull(Object value, string message = null) { Check(value != null, "Value was Null", message); }
-        public static void IsNotNull<T>(T value, string message = null) where T : class { Check(value is Object o ? o != null : value != null, "Value was Null", message); }
-        public static void AreEqual<T>(T expected, T actual, string message = null) { Check(EqualityComparer<T>.Default.Equals(expected, actual), "Values are not equal.\nExpected: " + expected + " == " + actual, message); }
     }
 }

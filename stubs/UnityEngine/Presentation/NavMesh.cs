@@ -5,7 +5,6 @@ using System;
 namespace UnityEngine.AI
 {
     public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
-    public enum ObstacleAvoidanceType { NoObstacleAvoidance = 0, LowQualityObstacleAvoidance = 1, MedQualityObstacleAvoidance = 2, GoodQualityObstacleAvoidance = 3, HighQualityObstacleAvoidance = 4 }
 
     public struct NavMeshHit
     {
@@ -44,9 +43,8 @@ namespace UnityEngine.AI
     public class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f, angularSpeed = 120f, acceleration = 8f, stoppingDistance, radius = 0.5f, height = 2f, baseOffset;
-        public bool autoBraking = true, updatePosition = true, updateRotation = true;
-        public ObstacleAvoidanceType obstacleAvoidanceType = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
-        public int avoidancePriority = 50, areaMask = -1;
+        public bool updatePosition = true, updateRotation = true;
+        public int areaMask = -1;
         [NonSerialized] Run m_Run = new Run();
 
         class Run
@@ -117,7 +115,6 @@ namespace UnityEngine.AI
         public bool CalculatePath(Vector3 targetPosition, NavMeshPath path) { return NavMesh.CalculatePath(Position, targetPosition, areaMask, path); }
         public void ResetPath() { m_Run.HasPath = false; }
         public void Stop() { m_Run.Stopped = true; }
-        public void Resume() { m_Run.Stopped = false; }
         public bool Warp(Vector3 newPosition)
         {
             Place(newPosition);
@@ -165,7 +162,6 @@ namespace UnityEngine.AI
 
     public class NavMeshObstacle : Behaviour
     {
-        public bool carving;
         public Vector3 center, size = Vector3.one;
         public float radius = 0.5f, height = 2f;
     }

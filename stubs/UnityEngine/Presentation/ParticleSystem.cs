@@ -16,14 +16,6 @@ namespace UnityEngine
             public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
         }
 
-        [Serializable]
-        public struct MinMaxGradient
-        {
-            public Color color;
-            public MinMaxGradient(Color color) { this.color = color; }
-            public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
-        }
-
         // The modules are views of the system's own values, as in Unity.
         public struct MainModule
         {
@@ -32,48 +24,20 @@ namespace UnityEngine
             public float duration { get { return p.m_Duration; } set { p.m_Duration = value; } }
             public bool loop { get { return p.m_Loop; } set { p.m_Loop = value; } }
             public bool playOnAwake { get { return p.m_PlayOnAwake; } set { p.m_PlayOnAwake = value; } }
-            public MinMaxCurve startDelay { get { return p.m_StartDelay; } set { p.m_StartDelay = value; } }
             public MinMaxCurve startLifetime { get { return p.m_StartLifetime; } set { p.m_StartLifetime = value; } }
-            public MinMaxCurve startSpeed { get { return p.m_StartSpeed; } set { p.m_StartSpeed = value; } }
-            public MinMaxCurve startSize { get { return p.m_StartSize; } set { p.m_StartSize = value; } }
-            public MinMaxGradient startColor { get { return p.m_StartColor; } set { p.m_StartColor = value; } }
-            public float simulationSpeed { get { return p.m_SimulationSpeed; } set { p.m_SimulationSpeed = value; } }
-            public int maxParticles { get { return p.m_MaxParticles; } set { p.m_MaxParticles = value; } }
         }
 
-        public struct EmissionModule
-        {
-            readonly ParticleSystem p;
-            internal EmissionModule(ParticleSystem p) { this.p = p; }
-            public bool enabled { get { return p.m_EmissionEnabled; } set { p.m_EmissionEnabled = value; } }
-            public MinMaxCurve rateOverTime { get { return p.m_Rate; } set { p.m_Rate = value; } }
-        }
-
-        [SerializeField] float m_Duration = 5f, m_SimulationSpeed = 1f;
-        [SerializeField] bool m_Loop = true, m_PlayOnAwake = true, m_EmissionEnabled = true;
-        [SerializeField] MinMaxCurve m_StartDelay = 0f, m_StartLifetime = 5f, m_StartSpeed = 5f, m_StartSize = 1f, m_Rate = 10f;
-        [SerializeField] MinMaxGradient m_StartColor = Color.white;
-        [SerializeField] int m_MaxParticles = 1000;
+        [SerializeField] float m_Duration = 5f;
+        [SerializeField] bool m_Loop = true, m_PlayOnAwake = true;
+        [SerializeField] MinMaxCurve m_StartLifetime = 5f;
         [NonSerialized] bool m_Playing, m_Emitting, m_Paused;
         [NonSerialized] float m_Time, m_Alive;
-        [NonSerialized] int m_Emitted;
 
         public MainModule main { get { return new MainModule(this); } }
-        public EmissionModule emission { get { return new EmissionModule(this); } }
 
         public bool isPlaying { get { return m_Playing && !m_Paused; } }
-        public bool isEmitting { get { return m_Emitting && !m_Paused; } }
         public bool isStopped { get { return !m_Playing && !m_Paused; } }
-        public bool isPaused { get { return m_Paused; } }
         public float time { get { return m_Time; } set { m_Time = value; } }
-        public int particleCount
-        {
-            get
-            {
-                int emitted = m_EmissionEnabled && m_Emitting ? (int)(m_Rate.constant * Math.Min(m_Time, m_StartLifetime.constant)) : 0;
-                return m_Playing ? Math.Min(m_MaxParticles, m_Emitted + emitted) : 0;
-            }
-        }
 
         void OnEnable()
         {
@@ -92,7 +56,7 @@ namespace UnityEngine
         {
             foreach (var p in Systems(withChildren))
             {
-                if (!p.m_Paused) { p.m_Time = 0f; p.m_Emitted = 0; }
+                if (!p.m_Paused) { p.m_Time = 0f; }
                 p.m_Playing = p.m_Emitting = true;
                 p.m_Paused = false;
             }
@@ -112,12 +76,7 @@ namespace UnityEngine
         public void Pause() { Pause(true); }
         public void Pause(bool withChildren) { foreach (var p in Systems(withChildren)) { if (p.m_Playing) { p.m_Paused = true; } } }
         public void Clear() { Clear(true); }
-        public void Clear(bool withChildren) { foreach (var p in Systems(withChildren)) { p.m_Emitted = 0; if (!p.m_Emitting) { p.m_Playing = false; } } }
-        public void Emit(int count)
-        {
-            m_Emitted += count;
-            if (!m_Playing) { m_Playing = true; m_Alive = m_StartLifetime.constant; }
-        }
+        public void Clear(bool withChildren) { foreach (var p in Systems(withChildren)) { if (!p.m_Emitting) { p.m_Playing = false; } } }
         public bool IsAlive() { return IsAlive(true); }
         public bool IsAlive(bool withChildren)
         {
@@ -129,9 +88,9 @@ namespace UnityEngine
         internal void Step(float dt)
         {
             if (!m_Playing || m_Paused) { return; }
-            float step = dt * m_SimulationSpeed;
+            float step = dt;
             m_Time += step;
-            if (m_Emitting && !m_Loop && m_Time >= m_Duration + m_StartDelay.constant)
+            if (m_Emitting && !m_Loop && m_Time >= m_Duration)
             {
                 m_Emitting = false;
                 m_Alive = m_StartLifetime.constant;
@@ -139,7 +98,7 @@ namespace UnityEngine
             else if (!m_Emitting)
             {
                 m_Alive -= step;
-                if (m_Alive <= 0f) { m_Playing = false; m_Emitted = 0; }
+                if (m_Alive <= 0f) { m_Playing = false; }
             }
         }
     }

@@ -2,7 +2,6 @@
 // Nothing is drawn: these keep their values; a renderer is visible while enabled and active in hierarchy.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
@@ -11,10 +10,7 @@ namespace UnityEngine
         [SerializeField] bool m_Enabled = true;
         [SerializeField] Material[] m_Materials = new Material[1];
         [NonSerialized] bool m_Instanced;
-        public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
-        public bool receiveShadows = true;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
@@ -76,7 +72,6 @@ namespace UnityEngine
         public Bounds localBounds = new Bounds(Vector3.zero, Vector3.one);
         [SerializeField] List<float> m_BlendShapeWeights = new List<float>();
 
-        public float GetBlendShapeWeight(int index) { return index < m_BlendShapeWeights.Count ? m_BlendShapeWeights[index] : 0f; }
         public void SetBlendShapeWeight(int index, float value)
         {
             if (index < 0) { throw new IndexOutOfRangeException("Blend shape index out of range"); }
@@ -90,8 +85,6 @@ namespace UnityEngine
     {
         [SerializeField] List<Vector3> m_Positions = new List<Vector3>();
         public float startWidth = 1f, endWidth = 1f, widthMultiplier = 1f;
-        public Color startColor = Color.white, endColor = Color.white;
-        public bool useWorldSpace = true;
 
         public int positionCount
         {
@@ -99,7 +92,6 @@ namespace UnityEngine
             set { while (m_Positions.Count < value) { m_Positions.Add(Vector3.zero); } if (m_Positions.Count > value) { m_Positions.RemoveRange(value, m_Positions.Count - value); } }
         }
         public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
-        public Vector3 GetPosition(int index) { return m_Positions[index]; }
         public void SetPositions(Vector3[] positions) { m_Positions = new List<Vector3>(positions); }
     }
 
@@ -113,7 +105,6 @@ namespace UnityEngine
     public class Material : Object
     {
         internal Dictionary<string, object> m_Props = new Dictionary<string, object>();
-        List<string> m_Keywords = new List<string>();
         public Shader shader;
         public int renderQueue = 2000;
 
@@ -126,21 +117,15 @@ namespace UnityEngine
         }
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
         public void CopyPropertiesFromMaterial(Material mat)
         {
             shader = mat.shader;
             renderQueue = mat.renderQueue;
             m_Props = new Dictionary<string, object>(mat.m_Props);
-            m_Keywords = new List<string>(mat.m_Keywords);
         }
 
         T Get<T>(string key, T fallback) { object v; return m_Props.TryGetValue(key, out v) && v is T t ? t : fallback; }
-        public bool HasProperty(string name) { return m_Props.ContainsKey(name) || name == "_Color" || name == "_MainTex"; }
-        public bool HasProperty(int nameID) { return HasProperty(Shader.IDToName(nameID)); }
         public Color GetColor(string name) { return Get(name, name == "_Color" ? Color.white : new Color(0, 0, 0, 0)); }
         public Color GetColor(int nameID) { return GetColor(Shader.IDToName(nameID)); }
         public void SetColor(string name, Color value) { m_Props[name] = value; }
@@ -152,21 +137,12 @@ namespace UnityEngine
         public int GetInt(string name) { return (int)GetFloat(name); }
         public void SetInt(string name, int value) { SetFloat(name, value); }
         public void SetInt(int nameID, int value) { SetFloat(nameID, value); }
-        public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
-        public void SetVector(string name, Vector4 value) { m_Props[name] = value; }
-        public void SetVector(int nameID, Vector4 value) { SetVector(Shader.IDToName(nameID), value); }
         public Texture GetTexture(string name) { return Get<Texture>(name, null); }
         public Texture GetTexture(int nameID) { return GetTexture(Shader.IDToName(nameID)); }
         public void SetTexture(string name, Texture value) { m_Props[name] = value; }
         public void SetTexture(int nameID, Texture value) { SetTexture(Shader.IDToName(nameID), value); }
-        public Vector2 GetTextureOffset(string name) { return Get(name + "_ST.offset", Vector2.zero); }
         public void SetTextureOffset(string name, Vector2 value) { m_Props[name + "_ST.offset"] = value; }
         public void SetTextureOffset(int nameID, Vector2 value) { SetTextureOffset(Shader.IDToName(nameID), value); }
-        public Vector2 GetTextureScale(string name) { return Get(name + "_ST.scale", Vector2.one); }
-        public void SetTextureScale(string name, Vector2 value) { m_Props[name + "_ST.scale"] = value; }
-        public void EnableKeyword(string keyword) { if (!m_Keywords.Contains(keyword)) { m_Keywords.Add(keyword); } }
-        public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
     }
 
     public sealed class Shader : Object
@@ -175,12 +151,6 @@ namespace UnityEngine
 
         internal Shader() { }
         public static Shader Find(string name) { return new Shader { name = name }; }
-        public static int PropertyToID(string name)
-        {
-            int i = s_Names.IndexOf(name);
-            if (i < 0) { s_Names.Add(name); i = s_Names.Count - 1; }
-            return i + 1;
-        }
         internal static string IDToName(int id) { return id > 0 && id <= s_Names.Count ? s_Names[id - 1] : "#" + id; }
     }
 
@@ -208,29 +178,6 @@ namespace UnityEngine
             m_Pixels = new Color[width * height];
         }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { format = textureFormat; }
-
-        public Color GetPixel(int x, int y) { return m_Pixels[Idx(x, y)]; }
-        public void SetPixel(int x, int y, Color color) { m_Pixels[Idx(x, y)] = color; }
-        int Idx(int x, int y) { return Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1); }
-        public Color[] GetPixels() { return (Color[])m_Pixels.Clone(); }
-        public void SetPixels(Color[] colors) { Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length)); }
-        public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-
-        // Nothing is rendered here, so the screen read is blank (black).
-        public void ReadPixels(Rect source, int destX, int destY)
-        {
-            for (int y = 0; y < (int)source.height; y++)
-            {
-                for (int x = 0; x < (int)source.width; x++)
-                {
-                    if (destX + x < m_Width && destY + y < m_Height)
-                    {
-                        m_Pixels[(destY + y) * m_Width + destX + x] = Color.black;
-                    }
-                }
-            }
-        }
 
         public byte[] EncodeToPNG() { return Png.Encode(m_Width, m_Height, m_Pixels); }
     }
@@ -279,7 +226,6 @@ namespace UnityEngine
         public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = (Vector3[])value.Clone(); } }
         public Vector2[] uv { get { return (Vector2[])m_Uv.Clone(); } set { m_Uv = (Vector2[])value.Clone(); } }
         public int[] triangles { get { return (int[])m_Triangles.Clone(); } set { m_Triangles = (int[])value.Clone(); } }
-        public int vertexCount { get { return m_Vertices.Length; } }
 
         public void Clear()
         {
@@ -295,20 +241,6 @@ namespace UnityEngine
             var b = new Bounds(m_Vertices[0], Vector3.zero);
             foreach (var v in m_Vertices) { b.Encapsulate(v); }
             bounds = b;
-        }
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[m_Vertices.Length];
-            for (int i = 0; i + 2 < m_Triangles.Length; i += 3)
-            {
-                Vector3 a = m_Vertices[m_Triangles[i]], b = m_Vertices[m_Triangles[i + 1]], c = m_Vertices[m_Triangles[i + 2]];
-                Vector3 f = Vector3.Cross(b - a, c - a);
-                n[m_Triangles[i]] += f;
-                n[m_Triangles[i + 1]] += f;
-                n[m_Triangles[i + 2]] += f;
-            }
-            for (int i = 0; i < n.Length; i++) { n[i] = n[i].normalized; }
-            m_Normals = n;
         }
         // The world-space box around a local box placed by a transform.
         internal static Bounds WorldBounds(Transform t, Bounds local)
@@ -351,9 +283,8 @@ namespace UnityEngine
     {
         public LightType type = LightType.Point;
         public Color color = Color.white;
-        public float intensity = 1f, range = 10f, spotAngle = 30f, shadowStrength = 1f;
+        public float range = 10f;
         public LightShadows shadows;
-        public int cullingMask = -1;
     }
 
     public class Projector : Behaviour
@@ -361,7 +292,6 @@ namespace UnityEngine
         public Material material;
         public float nearClipPlane = 0.1f, farClipPlane = 100f, fieldOfView = 60f, aspectRatio = 1f, orthographicSize = 10f;
         public bool orthographic;
-        public int ignoreLayers;
     }
 
     public sealed class OcclusionPortal : Component
@@ -376,9 +306,7 @@ namespace UnityEngine
         public static bool fog;
         public static Color fogColor = new Color(0.5f, 0.5f, 0.5f, 1f);
         public static FogMode fogMode = FogMode.ExponentialSquared;
-        public static float fogDensity = 0.01f, fogStartDistance = 0f, fogEndDistance = 300f;
-        public static Color ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
-        public static float ambientIntensity = 1f;
+        public static float fogEndDistance = 300f;
         public static Material skybox;
     }
 
@@ -386,19 +314,17 @@ namespace UnityEngine
 
     public sealed class QualitySettings : Object
     {
-        static int s_Level = 5;
         public static string[] names = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
-        public static int masterTextureLimit, vSyncCount = 1, antiAliasing;
-        public static float shadowDistance = 150f, lodBias = 2f;
+        public static int masterTextureLimit;
         public static ShadowQuality shadows = ShadowQuality.All;
 
-        public static int GetQualityLevel() { return s_Level; }
         public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = Mathf.Clamp(index, 0, names.Length - 1); }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { }
     }
 }
 
 namespace UnityEngine.Rendering
 {
+    // Nothing calls it; a type keeps the namespace, which a script imports, in this assembly.
     public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
 }

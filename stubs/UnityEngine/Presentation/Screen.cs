@@ -2,12 +2,10 @@
 // DESIGN.md): settings keep their values; SystemInfo reads this machine.
 using System;
 using System.IO;
-using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
     public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
-    public enum CursorLockMode { None, Locked, Confined }
 
     public struct Resolution
     {
@@ -17,19 +15,11 @@ namespace UnityEngine
         public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
     }
 
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
-    }
-
     public static class Screen
     {
         static int s_Width = 1920, s_Height = 1080;
         public static bool fullScreen = true;
         public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
-        public static int sleepTimeout = SleepTimeout.SystemSetting;
-        public static float dpi = 96f;
 
         public static int width { get { return s_Width; } }
         public static int height { get { return s_Height; } }
@@ -49,7 +39,6 @@ namespace UnityEngine
     public static class Cursor
     {
         public static bool visible = true;
-        public static CursorLockMode lockState;
     }
 
     public static class ScreenCapture
@@ -66,7 +55,6 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public const string unsupportedIdentifier = "n/a";
         static int s_Memory = -1;
 
         static string Read(string path) { try { return File.Exists(path) ? File.ReadAllText(path).Trim() : null; } catch (IOException) { return null; } catch (UnauthorizedAccessException) { return null; } }
@@ -99,23 +87,5 @@ namespace UnityEngine
                 return string.IsNullOrEmpty(product) ? "PC" : string.IsNullOrEmpty(vendor) ? product : product + " (" + vendor + ")";
             }
         }
-        public static string deviceName { get { return Environment.MachineName; } }
-        public static string deviceUniqueIdentifier
-        {
-            get
-            {
-                string id = Read("/etc/machine-id");
-                if (string.IsNullOrEmpty(id)) { return unsupportedIdentifier; }
-                using (var sha = System.Security.Cryptography.SHA1.Create())
-                {
-                    return BitConverter.ToString(sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(id))).Replace("-", "").ToLowerInvariant();
-                }
-            }
-        }
-        public static string operatingSystem { get { return RuntimeInformation.OSDescription + (Environment.Is64BitOperatingSystem ? " 64bit" : ""); } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
-        // No graphics device here: as Unity reports without one.
-        public static string graphicsDeviceName { get { return "Null Device"; } }
-        public static int graphicsMemorySize { get { return 0; } }
     }
 }

@@ -112,12 +112,11 @@ namespace StandIn
         // A live GameObject of that name, active or not (GameObject.Find sees active ones only).
         public static GameObject FindAny(string name) { return World.Objects.FirstOrDefault(g => g.m_Name == name); }
 
-        // The player leaves/returns to the app (OnApplicationPause) or the system runs low on memory.
+        // The player leaves/returns to the app (OnApplicationPause).
         public static void Pause(bool paused)
         {
             foreach (Component c in World.AllComponents()) Messages.Call(c, "OnApplicationPause", paused);
         }
-        public static void LowMemory() { Application.RaiseLowMemory(); }
 
         // A tap on the live active GameObject of that name: presses its Button (or other Selectable).
         public static bool Tap(string gameObjectName)

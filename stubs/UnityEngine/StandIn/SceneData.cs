@@ -92,7 +92,6 @@ namespace StandIn
             }
             Building = null;
             Console.WriteLine("[scene] " + name + " loaded");
-            if (mode == LoadSceneMode.Single) Time.s_LevelLoadTime = Time.s_Time;
             SceneManager.RaiseLoaded(scene, mode);
             if (Active != old) SceneManager.RaiseActiveChanged(old, Active);
             Host.AfterSceneLoad();

@@ -13,9 +13,7 @@ namespace Opsive.ThirdPersonController
 
         public float GetHandWeight() { return m_HandIKWeight; }
         public void SetHandWeight(float weight) { m_HandIKWeight = weight; }
-        public float GetHeadWeight() { return m_LookAtHeadWeight; }
         public void SetHeadWeight(float weight) { m_LookAtHeadWeight = weight; }
-        public float GetEyesWeight() { return m_LookAtEyesWeight; }
         public void SetEyesWeight(float weight) { m_LookAtEyesWeight = weight; }
     }
 

@@ -10,7 +10,6 @@ namespace Opsive.ThirdPersonController
     {
         public float EndTime;
         public Action Callback;
-        public bool Active = true;
     }
 
     public class Scheduler : MonoBehaviour
@@ -48,32 +47,13 @@ namespace Opsive.ThirdPersonController
             return scheduled;
         }
 
-        public static ScheduledEvent Schedule<T>(float delay, Action<T> callback, T arg) { return Schedule(delay, () => callback(arg)); }
-        public static ScheduledEvent Schedule<T, U>(float delay, Action<T, U> callback, T arg1, U arg2) { return Schedule(delay, () => callback(arg1, arg2)); }
-
-        public static void Cancel(ScheduledEvent scheduled)
-        {
-            if (scheduled == null) { return; }
-            scheduled.Active = false;
-            s_Events.Remove(scheduled);
-        }
-
-        public static void Cancel(ref ScheduledEvent scheduled)
-        {
-            Cancel(scheduled);
-            scheduled = null;
-        }
-
-        public static bool IsActive(ScheduledEvent scheduled) { return scheduled != null && scheduled.Active; }
-
         private void Update()
         {
             if (s_Instance != this) { return; }
             var now = Time.time;
             foreach (var scheduled in s_Events.ToArray())
             {
-                if (!scheduled.Active || scheduled.EndTime > now) { continue; }
-                scheduled.Active = false;
+                if (scheduled.EndTime > now) { continue; }
                 s_Events.Remove(scheduled);
                 try { scheduled.Callback(); }
                 catch (Exception e) { Debug.LogError(e.ToString()); }
