@@ -11,8 +11,6 @@ public class DestructableS : MonoBehaviour
     [SerializeField] protected float m_DamageAmount = 10;
     [Tooltip("How much force is applied to the object hit")]
     [SerializeField] protected float m_ImpactForce = 5;
-    [Tooltip("Optionally specify an object to spawn when the object is destroyed")]
-    [SerializeField] protected GameObject m_DestroyedObject;
 
     /// <summary>
     /// The object hit takes m_DamageAmount on its Health, or is pushed when it has only a
@@ -37,10 +35,6 @@ public class DestructableS : MonoBehaviour
 
         if (destroy)
         {
-            if (m_DestroyedObject != null)
-            {
-                Instantiate(m_DestroyedObject, transform.position, transform.rotation);
-            }
             Destroy(gameObject);
         }
     }

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Status window: shows one character's CharacterStatus until Hide.
+/// Status window: shows one character's CharacterStatus.
 /// </summary>
 public class StatusManager : MonoBehaviour
 {
@@ -56,10 +56,5 @@ public class StatusManager : MonoBehaviour
     private void Line(string key, string value)
     {
         strb.Append(Localize.Instance.FindKey(key)).Append(" : ").Append(value).Append("\n");
-    }
-
-    public void Hide()
-    {
-        this.gameObject.SetActive(false);
     }
 }

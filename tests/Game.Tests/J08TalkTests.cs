@@ -192,7 +192,6 @@ namespace Game.Tests
             Tap("TalkStatus");
             Assert.Equal("Mika", StatusManager.Instance.NameText.text);
             Assert.Contains("Likability : -10", StatusManager.Instance.StatusText.text);
-            StatusManager.Instance.Hide();
             cs.Likability[8] = -4;
             Press("Talk");
             Tap("TalkApologize");
