@@ -141,11 +141,23 @@ public class CharacterStatus : MonoBehaviour
         Animator animator = GetComponent<Animator>();
         if (animator != null)
         {
-            if (Headtrm == null) Headtrm = animator.GetBoneTransform(HumanBodyBones.Head);
-            if (HandRtrm == null) HandRtrm = animator.GetBoneTransform(HumanBodyBones.RightHand);
-            if (HandLtrm == null) HandLtrm = animator.GetBoneTransform(HumanBodyBones.LeftHand);
+            if (Headtrm == null)
+            {
+                Headtrm = animator.GetBoneTransform(HumanBodyBones.Head);
+            }
+            if (HandRtrm == null)
+            {
+                HandRtrm = animator.GetBoneTransform(HumanBodyBones.RightHand);
+            }
+            if (HandLtrm == null)
+            {
+                HandLtrm = animator.GetBoneTransform(HumanBodyBones.LeftHand);
+            }
         }
-        if (DefaultParent == null) DefaultParent = transform.parent;
+        if (DefaultParent == null)
+        {
+            DefaultParent = transform.parent;
+        }
         m_Health = GetComponent<Health>();
     }
 
@@ -312,7 +324,10 @@ public class CharacterStatus : MonoBehaviour
             bag.transform.position = transform.position + transform.forward * 0.5f;
             bag.transform.rotation = Quaternion.Euler(0f, transform.eulerAngles.y, 0f);
             SphereCollider sc = bag.GetComponent<SphereCollider>();
-            if (sc != null) sc.enabled = true;
+            if (sc != null)
+            {
+                sc.enabled = true;
+            }
             bag.Got = false;
         }
         EquipSubItemShoulderR = DeskObjManager.Type.None;
@@ -351,8 +366,14 @@ public class CharacterStatus : MonoBehaviour
     // 無敵
     public void SetMuteki(bool bl)
     {
-        if (m_Health == null) m_Health = GetComponent<Health>();
-        if (m_Health != null) m_Health.Invincible = bl;
+        if (m_Health == null)
+        {
+            m_Health = GetComponent<Health>();
+        }
+        if (m_Health != null)
+        {
+            m_Health.Invincible = bl;
+        }
     }
 
     public void SetPosH(Vector3 pos)
@@ -401,7 +422,10 @@ public class CharacterStatus : MonoBehaviour
         NameChange = cs.NameChange;
         Age = cs.Age;
         Money = cs.Money;
-        if (cs.Likability != null) Likability = (short[])cs.Likability.Clone();
+        if (cs.Likability != null)
+        {
+            Likability = (short[])cs.Likability.Clone();
+        }
         isMood = cs.isMood;
         Hungry = cs.Hungry;
         Intelligence = cs.Intelligence;
@@ -412,14 +436,23 @@ public class CharacterStatus : MonoBehaviour
         ClassRoom = cs.ClassRoom;
         SieldMax = cs.SieldMax;
         Revenge = cs.Revenge;
-        if (cs.CharmTime != null) CharmTime = (float[])cs.CharmTime.Clone();
+        if (cs.CharmTime != null)
+        {
+            CharmTime = (float[])cs.CharmTime.Clone();
+        }
         FukidashiON = cs.FukidashiON;
         if (withObjects)
         {
-            if (cs.items != null) items = new List<ItemSub>(cs.items);
+            if (cs.items != null)
+            {
+                items = new List<ItemSub>(cs.items);
+            }
             GiveChara = cs.GiveChara;
             GiveItem = cs.GiveItem;
-            if (cs.DefenderChara != null) DefenderChara = new List<GameObject>(cs.DefenderChara);
+            if (cs.DefenderChara != null)
+            {
+                DefenderChara = new List<GameObject>(cs.DefenderChara);
+            }
             RagdollChara = cs.RagdollChara;
             HomePoint = cs.HomePoint;
             DefaultParent = cs.DefaultParent;
@@ -492,12 +525,35 @@ public class CharacterStatus : MonoBehaviour
         }
     }
 
-    public void SetShapeSmile(float time = ShapeTime) { SetShape(ShapeSmile, time); }
-    public void SetShapeAnger(float time = ShapeTime) { SetShape(ShapeAnger, time); }
-    public void SetShapeEyeSmall(float time = ShapeTime) { SetShape(ShapeEyeSmall, time); }
-    public void SetShapeEyeClose() { SetShape(ShapeEyeClose, 0f); }
-    public void SetShapeMouthSmile(float time = ShapeTime) { SetShape(ShapeMouthSmile, time); }
-    public void SetShapeMouthOpen(float time = ShapeTime) { SetShape(ShapeMouthOpen, time); }
+    public void SetShapeSmile(float time = ShapeTime)
+    {
+        SetShape(ShapeSmile, time);
+    }
+
+    public void SetShapeAnger(float time = ShapeTime)
+    {
+        SetShape(ShapeAnger, time);
+    }
+
+    public void SetShapeEyeSmall(float time = ShapeTime)
+    {
+        SetShape(ShapeEyeSmall, time);
+    }
+
+    public void SetShapeEyeClose()
+    {
+        SetShape(ShapeEyeClose, 0f);
+    }
+
+    public void SetShapeMouthSmile(float time = ShapeTime)
+    {
+        SetShape(ShapeMouthSmile, time);
+    }
+
+    public void SetShapeMouthOpen(float time = ShapeTime)
+    {
+        SetShape(ShapeMouthOpen, time);
+    }
 
     // 白目。resetなら時間で戻す
     public void SetShapeEyeWhite(bool reset)

@@ -38,9 +38,15 @@ public class RagdollGenerater : MonoBehaviour
         if (m_Animator != null)
         {
             m_Hips = m_Animator.GetBoneTransform(HumanBodyBones.Hips);
-            if (ShoulderR_T == null) ShoulderR_T = m_Animator.GetBoneTransform(HumanBodyBones.RightShoulder);
+            if (ShoulderR_T == null)
+            {
+                ShoulderR_T = m_Animator.GetBoneTransform(HumanBodyBones.RightShoulder);
+            }
         }
-        if (m_Hips == null) m_Hips = transform;
+        if (m_Hips == null)
+        {
+            m_Hips = transform;
+        }
         // 初期姿勢を覚える
         m_Bones = m_Hips.GetComponentsInChildren<Transform>(true);
         m_BonePos = new Vector3[m_Bones.Length];
@@ -107,7 +113,10 @@ public class RagdollGenerater : MonoBehaviour
         Rigidbody[] rbs = GetComponentsInChildren<Rigidbody>(true);
         for (int i = 0; i < rbs.Length; i++)
         {
-            if (rbs[i].gameObject == gameObject || !IsBone(rbs[i].transform)) continue;
+            if (rbs[i].gameObject == gameObject || !IsBone(rbs[i].transform))
+            {
+                continue;
+            }
             m_Bodies.Add(rbs[i]);
             m_BoneColliders.AddRange(rbs[i].GetComponents<Collider>());
         }
@@ -115,10 +124,16 @@ public class RagdollGenerater : MonoBehaviour
 
     private bool IsBone(Transform t)
     {
-        if (m_Animator == null) return true;
+        if (m_Animator == null)
+        {
+            return true;
+        }
         foreach (HumanBodyBones b in System.Enum.GetValues(typeof(HumanBodyBones)))
         {
-            if (b.ToString() != "LastBone" && m_Animator.GetBoneTransform(b) == t) return true;
+            if (b.ToString() != "LastBone" && m_Animator.GetBoneTransform(b) == t)
+            {
+                return true;
+            }
         }
         return false;
     }
@@ -150,9 +165,15 @@ public class RagdollGenerater : MonoBehaviour
         for (int i = 0; i < rbs.Length; i++)
         {
             Transform bone = FindBone(transform, rbs[i].name);
-            if (bone == null || bone == transform) continue;
+            if (bone == null || bone == transform)
+            {
+                continue;
+            }
             Rigidbody rb = bone.GetComponent<Rigidbody>();
-            if (rb == null) rb = bone.gameObject.AddComponent<Rigidbody>();
+            if (rb == null)
+            {
+                rb = bone.gameObject.AddComponent<Rigidbody>();
+            }
             rb.mass = rbs[i].mass;
             rb.isKinematic = !isRagDoll;
             CopyCollider(rbs[i].GetComponent<Collider>(), bone.gameObject);
@@ -163,32 +184,49 @@ public class RagdollGenerater : MonoBehaviour
 
     private static Transform FindBone(Transform parent, string boneName)
     {
-        if (parent.name == boneName) return parent;
+        if (parent.name == boneName)
+        {
+            return parent;
+        }
         for (int i = 0; i < parent.childCount; i++)
         {
             Transform t = FindBone(parent.GetChild(i), boneName);
-            if (t != null) return t;
+            if (t != null)
+            {
+                return t;
+            }
         }
         return null;
     }
 
     private static void CopyCollider(Collider from, GameObject to)
     {
-        if (from == null || to.GetComponent<Collider>() != null) return;
+        if (from == null || to.GetComponent<Collider>() != null)
+        {
+            return;
+        }
         if (from is CapsuleCollider)
         {
-            CapsuleCollider f = (CapsuleCollider)from, c = to.AddComponent<CapsuleCollider>();
-            c.center = f.center; c.radius = f.radius; c.height = f.height; c.direction = f.direction;
+            CapsuleCollider f = (CapsuleCollider)from;
+            CapsuleCollider c = to.AddComponent<CapsuleCollider>();
+            c.center = f.center;
+            c.radius = f.radius;
+            c.height = f.height;
+            c.direction = f.direction;
         }
         else if (from is BoxCollider)
         {
-            BoxCollider f = (BoxCollider)from, c = to.AddComponent<BoxCollider>();
-            c.center = f.center; c.size = f.size;
+            BoxCollider f = (BoxCollider)from;
+            BoxCollider c = to.AddComponent<BoxCollider>();
+            c.center = f.center;
+            c.size = f.size;
         }
         else if (from is SphereCollider)
         {
-            SphereCollider f = (SphereCollider)from, c = to.AddComponent<SphereCollider>();
-            c.center = f.center; c.radius = f.radius;
+            SphereCollider f = (SphereCollider)from;
+            SphereCollider c = to.AddComponent<SphereCollider>();
+            c.center = f.center;
+            c.radius = f.radius;
         }
     }
 
@@ -206,8 +244,14 @@ public class RagdollGenerater : MonoBehaviour
         isRagDoll = true;
         isRagDollDestroy = false;
         RagdollCount = 0f;
-        if (m_Animator != null) m_Animator.enabled = false;
-        if (m_CapsuleCollider != null) m_CapsuleCollider.enabled = false;
+        if (m_Animator != null)
+        {
+            m_Animator.enabled = false;
+        }
+        if (m_CapsuleCollider != null)
+        {
+            m_CapsuleCollider.enabled = false;
+        }
         if (m_Rigidbody != null)
         {
             m_Rigidbody.velocity = Vector3.zero;
@@ -232,9 +276,18 @@ public class RagdollGenerater : MonoBehaviour
         ResetVelocity();
         SetBodiesActive(false);
         ResetTransform();
-        if (m_Rigidbody != null) m_Rigidbody.isKinematic = false;
-        if (m_CapsuleCollider != null) m_CapsuleCollider.enabled = true;
-        if (m_Animator != null) m_Animator.enabled = true;
+        if (m_Rigidbody != null)
+        {
+            m_Rigidbody.isKinematic = false;
+        }
+        if (m_CapsuleCollider != null)
+        {
+            m_CapsuleCollider.enabled = true;
+        }
+        if (m_Animator != null)
+        {
+            m_Animator.enabled = true;
+        }
     }
 
     // 物理を止めて今の形で固める
@@ -253,7 +306,10 @@ public class RagdollGenerater : MonoBehaviour
     {
         for (int i = 0; i < m_Bones.Length; i++)
         {
-            if (m_Bones[i] == null) continue;
+            if (m_Bones[i] == null)
+            {
+                continue;
+            }
             m_Bones[i].localPosition = m_BonePos[i];
             m_Bones[i].localRotation = m_BoneRot[i];
         }
@@ -271,7 +327,10 @@ public class RagdollGenerater : MonoBehaviour
     // 体の位置にルートを合わせる
     public void ResetRootPosition()
     {
-        if (m_Hips == null || m_Hips == transform) return;
+        if (m_Hips == null || m_Hips == transform)
+        {
+            return;
+        }
         Vector3 hips = m_Hips.position;
         transform.position = new Vector3(hips.x, transform.position.y, hips.z);
         m_Hips.position = hips;
@@ -279,7 +338,10 @@ public class RagdollGenerater : MonoBehaviour
 
     public void ZeroHipTransform()
     {
-        if (m_Hips == null || m_Hips == transform) return;
+        if (m_Hips == null || m_Hips == transform)
+        {
+            return;
+        }
         m_Hips.localPosition = Vector3.zero;
         m_Hips.localRotation = Quaternion.identity;
     }
@@ -306,20 +368,32 @@ public class RagdollGenerater : MonoBehaviour
 
     private void SetBoneRotation(HumanBodyBones bone, Quaternion rot)
     {
-        if (m_Animator == null) return;
+        if (m_Animator == null)
+        {
+            return;
+        }
         Transform t = m_Animator.GetBoneTransform(bone);
-        if (t != null) t.localRotation = rot;
+        if (t != null)
+        {
+            t.localRotation = rot;
+        }
     }
 
     // 拳の当たり判定を切る
     public void FistColOFF()
     {
-        if (m_Animator == null) return;
+        if (m_Animator == null)
+        {
+            return;
+        }
         HumanBodyBones[] fists = { HumanBodyBones.LeftHand, HumanBodyBones.RightHand };
         for (int i = 0; i < fists.Length; i++)
         {
             Transform t = m_Animator.GetBoneTransform(fists[i]);
-            if (t == null) continue;
+            if (t == null)
+            {
+                continue;
+            }
             Collider[] cols = t.GetComponentsInChildren<Collider>(true);
             for (int j = 0; j < cols.Length; j++)
             {
@@ -330,13 +404,25 @@ public class RagdollGenerater : MonoBehaviour
 
     public void HeadRB_ONOFF(bool bl)
     {
-        if (m_Animator == null) return;
+        if (m_Animator == null)
+        {
+            return;
+        }
         Transform head = m_Animator.GetBoneTransform(HumanBodyBones.Head);
-        if (head == null) return;
+        if (head == null)
+        {
+            return;
+        }
         Rigidbody rb = head.GetComponent<Rigidbody>();
-        if (rb != null) rb.isKinematic = !bl;
+        if (rb != null)
+        {
+            rb.isKinematic = !bl;
+        }
         Collider col = head.GetComponent<Collider>();
-        if (col != null) col.enabled = bl;
+        if (col != null)
+        {
+            col.enabled = bl;
+        }
     }
 
     // 画面外でもメッシュを更新させる
