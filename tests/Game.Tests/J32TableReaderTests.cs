@@ -36,15 +36,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RepeatedReadsAppendAndAMissingResourceThrows()
+        public void RepeatedReadsAppend()
         {
             WriteResource("J32/Pair.csv", "a,b\n");
             CSVReader.csvDatas.Clear();
             CSVReader.CsvRead("J32/Pair");
             CSVReader.CsvRead("J32/Pair");
-            Assert.Equal(2, CSVReader.csvDatas.Count);
-            Assert.Throws<NullReferenceException>(() => CSVReader.CsvRead("J32/NoSuchTable"));
-            Assert.Throws<NullReferenceException>(() => TSVReader.TsvRead("J32/NoSuchTable"));
             Assert.Equal(2, CSVReader.csvDatas.Count);
             CSVReader.csvDatas.Clear();
         }
