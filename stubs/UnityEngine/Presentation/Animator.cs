@@ -1,6 +1,6 @@
 // Stand-in for Unity's Animator and its companions (engine stand-in; see DESIGN.md): keeps parameters and
-// each layer's current state; normalizedTime advances with time (1 s clips); clips' animation events the
-// host registers send their messages. No pose is computed.
+// each layer's current state; normalizedTime advances with time (1 s clips); state machine behaviours get
+// OnStateExit; clips' animation events the host registers send their messages. No pose is computed.
 using System;
 using System.Collections.Generic;
 
@@ -48,6 +48,9 @@ namespace UnityEngine
         public float speed = 1f;
         public AnimatorUpdateMode updateMode;
         public AnimatorCullingMode cullingMode;
+        // Behaviours attached to states: the state's short name or full path, or null for every state.
+        internal List<StateMachineBehaviour> m_Behaviours = new List<StateMachineBehaviour>();
+        internal List<string> m_BehaviourStates = new List<string>();
         // Animation events at the end of the clips of states an int parameter selects.
         internal List<ClipEvent> m_Events = new List<ClipEvent>();
         [NonSerialized] Run m_Run = new Run();
@@ -155,7 +158,7 @@ namespace UnityEngine
                 {
                     State s = l.Pending;
                     l.Pending = null;
-                    if (l.Next != null) { Finish(l); }
+                    if (l.Next != null) { Finish(l, i); }
                     if (l.FadeDuration > 0f)
                     {
                         l.Next = s;
@@ -163,6 +166,7 @@ namespace UnityEngine
                     }
                     else
                     {
+                        Exit(l.Current, i);
                         l.Current = s;
                     }
                     continue;
@@ -173,7 +177,7 @@ namespace UnityEngine
                 {
                     l.Next.Time += dt / DefaultClipLength;
                     l.FadeTime += dt / DefaultClipLength;
-                    if (l.FadeTime >= l.FadeDuration) { Finish(l); }
+                    if (l.FadeTime >= l.FadeDuration) { Finish(l, i); }
                 }
             }
         }
@@ -199,10 +203,33 @@ namespace UnityEngine
             }
         }
 
-        void Finish(Layer l)
+        void Finish(Layer l, int i)
         {
+            State old = l.Current;
             l.Current = l.Next;
             l.Next = null;
+            Exit(old, i);
+        }
+
+        // The behaviours on the state that is left get OnStateExit.
+        void Exit(State s, int layer)
+        {
+            if (s.FullPath == 0) { return; }
+            for (int k = 0; k < m_Behaviours.Count; k++)
+            {
+                string on = m_BehaviourStates[k];
+                if (on == null || StringToHash(on) == s.FullPath || StringToHash(on) == s.ShortName)
+                {
+                    try
+                    {
+                        m_Behaviours[k].OnStateExit(this, Info(s), layer);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
+                }
+            }
         }
 
         // The behaviours on the state of that full path in that layer, and those on every state.
@@ -234,9 +261,19 @@ namespace UnityEngine
 
 namespace StandIn
 {
-    // Host side of the animator: attaches clips' animation events, as an animator controller's states would.
+    // Host side of the animator: attaches state machine behaviours and clips' animation events, as an
+    // animator controller's states would.
     public static class HostAnimator
     {
+        public static T AddBehaviour<T>(UnityEngine.Animator animator, string stateName = null) where T : UnityEngine.StateMachineBehaviour
+        {
+            var b = UnityEngine.ScriptableObject.CreateInstance<T>();
+            animator.m_Behaviours.Add(b);
+            animator.m_BehaviourStates.Add(stateName);
+            return b;
+        }
+
+
         // An animation event at the end of a state's clip, sending functionName to the animator's GameObject; the state
         // is the one the controller enters when the int parameter takes value.
         public static void AddEvent(UnityEngine.Animator animator, string stateName, string parameter, int value, string functionName)

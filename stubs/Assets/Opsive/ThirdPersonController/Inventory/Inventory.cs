@@ -157,6 +157,15 @@ namespace Opsive.ThirdPersonController
             m_Unloaded[itemType] = unloadedCount;
         }
 
+        /// <summary>Uses up amount of the item type, loaded first.</summary>
+        public void UseItem(ItemType itemType, int amount)
+        {
+            var loaded = GetItemCount(itemType, true);
+            var fromLoaded = Math.Min(loaded, amount);
+            m_Loaded[itemType] = loaded - fromLoaded;
+            m_Unloaded[itemType] = Math.Max(0, GetItemCount(itemType) - (amount - fromLoaded));
+        }
+
         /// <summary>The primary item types the character holds some of.</summary>
         public void GetAvailableItems(ref List<ItemType> itemTypes)
         {
