@@ -24,9 +24,7 @@ namespace UnityEngine
 
         internal static string s_PersistentDataPath = Path.Combine(Path.GetTempPath(), "standin-data");
         public static string version { get; set; } = "1.0";
-        public static string identifier { get; set; } = "com.standin.game";
         public static string persistentDataPath { get { return s_PersistentDataPath; } }
-        public static bool isPlaying { get { return true; } }
         public static RuntimePlatform platform { get { return OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer; } }
         public static int targetFrameRate { get; set; } = -1;
         public static SystemLanguage systemLanguage

@@ -27,11 +27,9 @@ namespace UnityEngine.SceneManagement
     {
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
         internal static void RaiseLoaded(SceneData s, LoadSceneMode m) { sceneLoaded?.Invoke(new Scene(s), m); }
         internal static void RaiseUnloaded(SceneData s) { sceneUnloaded?.Invoke(new Scene(s)); }
-        internal static void RaiseActiveChanged(SceneData a, SceneData b) { activeSceneChanged?.Invoke(new Scene(a), new Scene(b)); }
-        internal static void ClearEvents() { sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null; }
+        internal static void ClearEvents() { sceneLoaded = null; sceneUnloaded = null; }
 
         public static Scene GetActiveScene() { return new Scene(SceneData.Active); }
         public static Scene GetSceneByName(string name) { return new Scene(SceneData.LoadedScenes.FirstOrDefault(s => s.Name == name)); }

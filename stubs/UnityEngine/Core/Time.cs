@@ -15,7 +15,6 @@ namespace UnityEngine
         public static float fixedDeltaTime { get { return s_FixedDeltaTime; } set { s_FixedDeltaTime = value; } }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float time { get { return s_InFixedStep ? s_FixedTime : s_Time; } }
-        public static float fixedTime { get { return s_FixedTime; } }
         public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
         public static int frameCount { get; internal set; }
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value < 0 ? 0 : value; } }

@@ -15,7 +15,6 @@ namespace UnityEngine
         public float length { get { return m_Length; } }
         public int frequency { get { return m_Frequency; } }
         public int channels { get { return m_Channels; } }
-        public int samples { get { return (int)(m_Length * m_Frequency); } }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {

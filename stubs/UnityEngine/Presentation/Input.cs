@@ -33,8 +33,6 @@ namespace UnityEngine
         }
         static float Key(KeyCode a, KeyCode b) { return GetKey(a) || GetKey(b) ? 1f : 0f; }
 
-        public static Vector3 acceleration { get { return HostInput.acceleration; } }
-        public static string inputString { get { return HostInput.inputString; } }
     }
 }
 
@@ -49,8 +47,6 @@ namespace StandIn
         static readonly Dictionary<string, (bool down, int frame)> s_Edges = new Dictionary<string, (bool, int)>();
         static Dictionary<string, KeyCode> s_Names;
 
-        public static Vector3 acceleration = new Vector3(0f, 0f, -1f);
-        public static string inputString = "";
 
         public static void SetKey(KeyCode key, bool down) { Set("k" + (int)key, down); }
         public static void SetButton(string buttonName, bool down) { Set("b" + buttonName, down); }
@@ -60,7 +56,6 @@ namespace StandIn
             s_Held.Clear();
             s_Axes.Clear();
             s_Edges.Clear();
-            inputString = "";
         }
 
         static void Set(string id, bool down)

@@ -42,7 +42,7 @@ namespace UnityEngine.AI
 
     public class NavMeshAgent : Behaviour
     {
-        public float speed = 3.5f, angularSpeed = 120f, acceleration = 8f, stoppingDistance, radius = 0.5f, height = 2f, baseOffset;
+        public float speed = 3.5f, acceleration = 8f, stoppingDistance, radius = 0.5f, height = 2f;
         public bool updatePosition = true, updateRotation = true;
         public int areaMask = -1;
         [NonSerialized] Run m_Run = new Run();

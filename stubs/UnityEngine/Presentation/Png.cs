@@ -1,4 +1,4 @@
-// Stand-in helper: encodes pixels as a real PNG file (used by Texture2D.EncodeToPNG and ScreenCapture).
+// Stand-in helper: encodes pixels as a real PNG file (used by ScreenCapture).
 using System.IO;
 using System.IO.Compression;
 

@@ -95,13 +95,6 @@ namespace UnityEngine
         public void SetPositions(Vector3[] positions) { m_Positions = new List<Vector3>(positions); }
     }
 
-    public class TrailRenderer : Renderer
-    {
-        public float time = 5f, startWidth = 1f, endWidth = 1f, widthMultiplier = 1f;
-        public bool emitting = true, autodestruct;
-        public void Clear() { }
-    }
-
     public class Material : Object
     {
         internal Dictionary<string, object> m_Props = new Dictionary<string, object>();
@@ -127,31 +120,20 @@ namespace UnityEngine
 
         T Get<T>(string key, T fallback) { object v; return m_Props.TryGetValue(key, out v) && v is T t ? t : fallback; }
         public Color GetColor(string name) { return Get(name, name == "_Color" ? Color.white : new Color(0, 0, 0, 0)); }
-        public Color GetColor(int nameID) { return GetColor(Shader.IDToName(nameID)); }
         public void SetColor(string name, Color value) { m_Props[name] = value; }
-        public void SetColor(int nameID, Color value) { SetColor(Shader.IDToName(nameID), value); }
         public float GetFloat(string name) { return Get(name, 0f); }
-        public float GetFloat(int nameID) { return GetFloat(Shader.IDToName(nameID)); }
         public void SetFloat(string name, float value) { m_Props[name] = value; }
-        public void SetFloat(int nameID, float value) { SetFloat(Shader.IDToName(nameID), value); }
         public int GetInt(string name) { return (int)GetFloat(name); }
         public void SetInt(string name, int value) { SetFloat(name, value); }
-        public void SetInt(int nameID, int value) { SetFloat(nameID, value); }
         public Texture GetTexture(string name) { return Get<Texture>(name, null); }
-        public Texture GetTexture(int nameID) { return GetTexture(Shader.IDToName(nameID)); }
         public void SetTexture(string name, Texture value) { m_Props[name] = value; }
-        public void SetTexture(int nameID, Texture value) { SetTexture(Shader.IDToName(nameID), value); }
         public void SetTextureOffset(string name, Vector2 value) { m_Props[name + "_ST.offset"] = value; }
-        public void SetTextureOffset(int nameID, Vector2 value) { SetTextureOffset(Shader.IDToName(nameID), value); }
     }
 
     public sealed class Shader : Object
     {
-        static readonly List<string> s_Names = new List<string>();
-
         internal Shader() { }
         public static Shader Find(string name) { return new Shader { name = name }; }
-        internal static string IDToName(int id) { return id > 0 && id <= s_Names.Count ? s_Names[id - 1] : "#" + id; }
     }
 
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, BGRA32 = 14 }
@@ -167,7 +149,6 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        [SerializeField] Color[] m_Pixels;
         public TextureFormat format = TextureFormat.RGBA32;
 
         internal Texture2D() : this(1, 1) { }
@@ -175,11 +156,8 @@ namespace UnityEngine
         {
             m_Width = width;
             m_Height = height;
-            m_Pixels = new Color[width * height];
         }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { format = textureFormat; }
-
-        public byte[] EncodeToPNG() { return Png.Encode(m_Width, m_Height, m_Pixels); }
     }
 
     public class RenderTexture : Texture
@@ -290,7 +268,7 @@ namespace UnityEngine
     public class Projector : Behaviour
     {
         public Material material;
-        public float nearClipPlane = 0.1f, farClipPlane = 100f, fieldOfView = 60f, aspectRatio = 1f, orthographicSize = 10f;
+        public float nearClipPlane = 0.1f, farClipPlane = 100f, fieldOfView = 60f, orthographicSize = 10f;
         public bool orthographic;
     }
 

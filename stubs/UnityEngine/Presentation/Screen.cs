@@ -36,11 +36,6 @@ namespace UnityEngine
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { SetResolution(width, height, fullscreen); }
     }
 
-    public static class Cursor
-    {
-        public static bool visible = true;
-    }
-
     public static class ScreenCapture
     {
         // Nothing is drawn here, so the file is a blank (black) PNG of the screen's size.

@@ -78,7 +78,6 @@ namespace StandIn
                 foreach (SceneData s in LoadedScenes.ToArray()) Unload(s, false);
             var scene = new SceneData(name, Registered.IndexOf(name));
             LoadedScenes.Add(scene);
-            SceneData old = Active;
             if (mode == LoadSceneMode.Single || Active == null) Active = scene;
             Building = scene;
             try
@@ -93,7 +92,6 @@ namespace StandIn
             Building = null;
             Console.WriteLine("[scene] " + name + " loaded");
             SceneManager.RaiseLoaded(scene, mode);
-            if (Active != old) SceneManager.RaiseActiveChanged(old, Active);
             Host.AfterSceneLoad();
         }
 
