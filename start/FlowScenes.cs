@@ -56,11 +56,7 @@ namespace Start
         // A button in the given parent whose onClick calls a ButtonSetting handler, as a scene wires it.
         public static GameObject Button(GameObject parent, string name, Action<ButtonSetting> handler)
         {
-            GameObject go = MainScene.Child(name, parent);
-            go.AddComponent<Image>();
-            ButtonSetting setting = go.AddComponent<ButtonSetting>();
-            go.AddComponent<Button>().onClick.AddListener(() => handler(setting));
-            return go;
+            return MainScene.Button(name, handler, parent);
         }
 
         // A playable body: bones (root/Hips/Spine/Chest/Head, RightHand), a body mesh and the parts a

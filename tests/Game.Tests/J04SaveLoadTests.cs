@@ -32,13 +32,6 @@ namespace Game.Tests
             });
         }
 
-        static void PressSave()
-        {
-            HostInput.SetButton("Save", true);
-            Host.Step();
-            HostInput.SetButton("Save", false);
-        }
-
         [Fact]
         public void SavedSlotComesBackInANewWorld()
         {
@@ -57,7 +50,7 @@ namespace Game.Tests
             pistol.name = "Pistol";
             sm.m_Character.GetComponent<Inventory>().PickupItem(pistol.ID, 12, false, true);
 
-            PressSave();
+            Taps.Press("Save");
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal("セーブ中", CanvasSystemMassageManager.Instance.textMes.text);
             Host.Step(2);

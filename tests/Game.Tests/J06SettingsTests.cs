@@ -32,11 +32,10 @@ namespace Game.Tests
             chara.GetComponent<Health>().Damage(1000f, chara.transform.position, Vector3.zero, 0f, new GameObject("Trap"), chara);
         }
 
+        // A touch button pressed for a frame, then one frame more.
         static void Press(string button)
         {
-            HostInput.SetButton(button, true);
-            Host.Step();
-            HostInput.SetButton(button, false);
+            Taps.Press(button);
             Host.Step();
         }
 

@@ -11,11 +11,10 @@ namespace Game.Tests
     // J16: sitting, sleeping and the generic actions the player starts with the Action button.
     public class J16SitSleepActionTests : GameTest
     {
+        // A touch button pressed for a frame, then one frame more.
         static void Press(string button)
         {
-            HostInput.SetButton(button, true);
-            Host.Step();
-            HostInput.SetButton(button, false);
+            Taps.Press(button);
             Host.Step();
         }
 

@@ -12,11 +12,10 @@ namespace Game.Tests
     // J17: getting in and driving a car, hitting people, damage and repair, the sea, car effects.
     public class J17CarTests : GameTest
     {
+        // A touch button pressed for a frame, then one frame more.
         static void Press(string button)
         {
-            HostInput.SetButton(button, true);
-            Host.Step();
-            HostInput.SetButton(button, false);
+            Taps.Press(button);
             Host.Step();
         }
 

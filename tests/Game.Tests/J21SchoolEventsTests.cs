@@ -29,11 +29,10 @@ namespace Game.Tests
             return go.transform;
         }
 
+        // A touch button pressed for a frame, then one frame more.
         static void Press(string button)
         {
-            HostInput.SetButton(button, true);
-            Host.Step();
-            HostInput.SetButton(button, false);
+            Taps.Press(button);
             Host.Step();
         }
 

@@ -26,20 +26,13 @@ namespace Game.Tests
             MainScene.Set(mapCamera, "MarkParent", MainScene.Child("Marks", canvas).transform);
         }
 
-        static void Press(string button)
-        {
-            HostInput.SetButton(button, true);
-            Host.Step();
-            HostInput.SetButton(button, false);
-        }
-
         [Fact]
         public void WarpButtonMovesThePlayerAndTheRadarMarksEnemiesAndLovers()
         {
             SystemManager sm = LoadMainScene(MenuAndMap);
             GameObject player = MainScene.Player;
             sm.WarpPointSchlGate.SetPositionAndRotation(new Vector3(30f, 0f, 20f), Quaternion.Euler(0f, 90f, 0f));
-            Press("Setting");
+            Taps.Press("Setting");
             Assert.True(Host.Tap("WarpSchoolGate"));
             Assert.Equal(new Vector3(30f, 0f, 20f), player.transform.position);
             Assert.Equal(90f, player.transform.eulerAngles.y, 3);
@@ -65,7 +58,7 @@ namespace Game.Tests
             former.GetComponent<CharacterStatus>().Likability[me] = 20;
 
             RenderSettings.fog = true;
-            Press("Radar");
+            Taps.Press("Radar");
             Assert.Equal(0f, Time.timeScale);
             Assert.True(MapCamera.Instance.gameObject.activeSelf);
             Assert.True(Host.FindAny("MapCanvas").activeSelf);

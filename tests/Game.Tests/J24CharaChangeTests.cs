@@ -12,20 +12,13 @@ namespace Game.Tests
     // window instead and stay locked unless an ad rewards them (the menu as MainScene builds it).
     public class J24CharaChangeTests : GameTest
     {
-        static void Press(string button)
-        {
-            HostInput.SetButton(button, true);
-            Host.Step();
-            HostInput.SetButton(button, false);
-        }
-
         [Fact]
         public void CharacterButtonSwitchesThePlayerAndALockedOneWaitsForAnAdReward()
         {
             SystemManager sm = LoadMainScene();
             GameObject boy = sm.ChangeCharacter[0], girl = sm.ChangeCharacter[1], child = sm.ChangeCharacter[2];
             DestroyManager.Instance.BoyName = "Taro";
-            Press("Setting");
+            Taps.Press("Setting");
 
             Assert.True(Host.Tap("CharaButton0"));
             Host.Step(4);

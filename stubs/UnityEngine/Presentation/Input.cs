@@ -16,9 +16,9 @@ namespace UnityEngine
         public static bool GetKeyDown(string name) { return GetKeyDown(HostInput.KeyFromName(name)); }
         public static bool GetKeyUp(string name) { return GetKeyUp(HostInput.KeyFromName(name)); }
 
-        public static bool GetButton(string buttonName) { return HostInput.Read(buttonName) && HostInput.Held("b" + buttonName) || HostInput.ButtonKeys(buttonName, GetKey); }
-        public static bool GetButtonDown(string buttonName) { return HostInput.Read(buttonName) && HostInput.Edge("b" + buttonName, true) || HostInput.ButtonKeys(buttonName, GetKeyDown); }
-        public static bool GetButtonUp(string buttonName) { return HostInput.Read(buttonName) && HostInput.Edge("b" + buttonName, false) || HostInput.ButtonKeys(buttonName, GetKeyUp); }
+        public static bool GetButton(string buttonName) { HostInput.Read(buttonName); return HostInput.Held("b" + buttonName) || HostInput.ButtonKeys(buttonName, GetKey); }
+        public static bool GetButtonDown(string buttonName) { HostInput.Read(buttonName); return HostInput.Edge("b" + buttonName, true) || HostInput.ButtonKeys(buttonName, GetKeyDown); }
+        public static bool GetButtonUp(string buttonName) { HostInput.Read(buttonName); return HostInput.Edge("b" + buttonName, false) || HostInput.ButtonKeys(buttonName, GetKeyUp); }
 
         public static float GetAxis(string axisName)
         {
@@ -66,7 +66,7 @@ namespace StandIn
 
         // The names of the buttons the game has read: the touch-control buttons the host can press.
         static readonly HashSet<string> s_Read = new HashSet<string>();
-        internal static bool Read(string buttonName) { s_Read.Add(buttonName); return true; }
+        internal static void Read(string buttonName) { s_Read.Add(buttonName); }
         public static bool IsButtonRead(string buttonName) { return s_Read.Contains(buttonName); }
 
         internal static bool Held(string id) { return s_Held.Contains(id); }

@@ -1,4 +1,4 @@
-// Stand-in helper: encodes pixels as a real PNG file (used by ScreenCapture).
+// Stand-in helper: encodes a black image of a size as a real PNG file (used by ScreenCapture).
 using System.IO;
 using System.IO.Compression;
 
@@ -6,20 +6,16 @@ namespace UnityEngine
 {
     internal static class Png
     {
-        internal static byte[] Encode(int width, int height, Color[] pixels)
+        internal static byte[] Encode(int width, int height)
         {
-            // PNG rows run top to bottom, each after a filter byte; Unity's pixel rows run bottom to top.
+            // Each row starts with its filter byte, then opaque black pixels.
             var rows = new byte[(width * 4 + 1) * height];
             for (int y = 0, i = 0; y < height; y++)
             {
                 i++;
                 for (int x = 0; x < width; x++, i += 4)
                 {
-                    Color32 c = pixels != null ? (Color32)pixels[(height - 1 - y) * width + x] : new Color32(0, 0, 0, 255);
-                    rows[i] = c.r;
-                    rows[i + 1] = c.g;
-                    rows[i + 2] = c.b;
-                    rows[i + 3] = c.a;
+                    rows[i + 3] = 255;
                 }
             }
             var raw = new MemoryStream();

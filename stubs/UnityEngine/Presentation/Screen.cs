@@ -44,7 +44,7 @@ namespace UnityEngine
         {
             int s = Math.Max(1, superSize);
             string path = Path.IsPathRooted(filename) ? filename : Path.Combine(Application.persistentDataPath, filename);
-            File.WriteAllBytes(path, Png.Encode(Screen.width * s, Screen.height * s, null));
+            File.WriteAllBytes(path, Png.Encode(Screen.width * s, Screen.height * s));
         }
     }
 
