@@ -12,11 +12,11 @@ public class KickAttackStartEnd : StateMachineBehaviour
         if (m_CharacterStatus == null)
         {
             m_CharacterStatus = animator.transform.gameObject.GetComponent<CharacterStatus>();
-
-            m_CharacterStatus.isKickAttack = false;
-
-            m_CharacterStatus.isKickHit = false;
         }
+
+        m_CharacterStatus.isKickAttack = false;
+
+        m_CharacterStatus.isKickHit = false;
 
         Debug.Log("KickAttackExit");
         

@@ -226,6 +226,18 @@ namespace Game.Tests
             Assert.Equal(85f, target.GetComponent<Health>().CurrentHealth);
             Assert.False(me.isKickAttack);
 
+            // A second kick at nobody: once its state is left, walking up to a passer-by hurts nobody.
+            Host.RunSeconds(1f);
+            player.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+            Taps.Press("Fire");
+            Host.RunSeconds(2f);
+            GameObject passer = Npc("Passer", 129, new Vector3(0f, 0f, -1.4f));
+            Host.Step(2);
+            player.transform.position += Vector3.back * 0.4f;
+            Host.Step(2);
+            Assert.Equal(100f, passer.GetComponent<Health>().CurrentHealth);
+            Assert.False(me.isKickAttack);
+
             // A knockback with no attacker ragdolls the character for 5 s; it then gets up.
             var blast = new GameObject("Blast");
             blast.transform.position = target.transform.position;
