@@ -70,7 +70,8 @@ public class AI_MovePointManager : MonoBehaviour
             if (EndPoint == Pointlink[i][1])
             {
 
-                trm.Add(m_movePoints[i].MovePoint);
+                if (!trm.Contains(m_movePoints[i].MovePoint))
+                    trm.Add(m_movePoints[i].MovePoint);
 
                 return trm;
             }
