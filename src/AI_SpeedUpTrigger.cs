@@ -9,8 +9,8 @@ public class AI_SpeedUpTrigger : MonoBehaviour
     {
         if (other.tag == "Character 1")
         {
-            // Reads CharacterAI from this trigger's own object, not from the entering collider.
-            CharacterAI characterAi = GetComponent<CharacterAI>();
+            // Reads CharacterAI from the entering collider's object.
+            CharacterAI characterAi = other.GetComponent<CharacterAI>();
             if (characterAi != null)
             {
                 characterAi.SetSpeed(speed);
