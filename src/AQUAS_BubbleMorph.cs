@@ -33,18 +33,18 @@ public class AQUAS_BubbleMorph : MonoBehaviour
         }
         else if (t >= tTarget / 2 && t < tTarget)
         {
-            skinnedMeshRenderer.SetBlendShapeWeight(0, Mathf.Lerp(50.0f, 100.0f, t / (tTarget)));
-            skinnedMeshRenderer.SetBlendShapeWeight(1, Mathf.Lerp(0.0f, 50.0f, t / (tTarget)));
+            skinnedMeshRenderer.SetBlendShapeWeight(0, Mathf.Lerp(50.0f, 100.0f, (t - tTarget / 2) / (tTarget / 2)));
+            skinnedMeshRenderer.SetBlendShapeWeight(1, Mathf.Lerp(0.0f, 50.0f, (t - tTarget / 2) / (tTarget / 2)));
         }
         else if (t >= tTarget && t < tTarget * 1.5f)
         {
-            skinnedMeshRenderer.SetBlendShapeWeight(0, Mathf.Lerp(100.0f, 50.0f, t / (tTarget * 1.5f)));
-            skinnedMeshRenderer.SetBlendShapeWeight(1, Mathf.Lerp(50.0f, 100.0f, t / (tTarget * 1.5f)));
+            skinnedMeshRenderer.SetBlendShapeWeight(0, Mathf.Lerp(100.0f, 50.0f, (t - tTarget) / (tTarget / 2)));
+            skinnedMeshRenderer.SetBlendShapeWeight(1, Mathf.Lerp(50.0f, 100.0f, (t - tTarget) / (tTarget / 2)));
         }
         else if (t >= tTarget * 1.5f && t < tTarget * 2)
         {
-            skinnedMeshRenderer.SetBlendShapeWeight(0, Mathf.Lerp(50.0f, 0.0f, t / (tTarget * 2)));
-            skinnedMeshRenderer.SetBlendShapeWeight(1, Mathf.Lerp(100.0f, 50.0f, t / (tTarget * 2)));
+            skinnedMeshRenderer.SetBlendShapeWeight(0, Mathf.Lerp(50.0f, 0.0f, (t - tTarget * 1.5f) / (tTarget / 2)));
+            skinnedMeshRenderer.SetBlendShapeWeight(1, Mathf.Lerp(100.0f, 50.0f, (t - tTarget * 1.5f) / (tTarget / 2)));
         }
         else
         {
