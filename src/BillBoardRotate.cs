@@ -89,7 +89,9 @@ public class BillBoardRotate : MonoBehaviour
             {
                 pos.z = transform.position.z;
             }
+            Quaternion spin = Local ? transform.localRotation : transform.rotation;
             transform.LookAt(pos);
+            transform.rotation *= spin;
     }
 
     private void OnBecameVisible()
