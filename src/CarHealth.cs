@@ -37,6 +37,7 @@ public class CarHealth : Opsive.ThirdPersonController.Health
             return;
         }
 
+        float previousHealth = CurrentHealth;
         base.Damage(amount, position, force, radius, attacker, hitGameObject);
 
         if (DamagedEffectON)
@@ -69,9 +70,9 @@ public class CarHealth : Opsive.ThirdPersonController.Health
                 }
             }
 
-            // Zero-health handling runs on every hit at or below zero, not just the first, so the
-            // steps after it can repeat.
-            if (CurrentHealth <= 0)
+            // Zero-health handling runs only on the hit that takes health from above zero to zero
+            // or below, so the steps after it run once per destruction.
+            if (CurrentHealth <= 0 && previousHealth > 0)
             {
                 if (BrokenFire != null)
                 {
