@@ -127,6 +127,7 @@ public class ChapelEventManager : MonoBehaviour
         {
             //花嫁生成
             Hanayome = Instantiate(Resources.Load<GameObject>(HanayomeFilePath));
+            Hanayome.transform.position = PosYome;
 
             // Each spawned character needs its ragdoll template before activation.
             Hanayome.GetComponent<RagdollGenerater>().RagdollCopy = RagdollManager.Instance.RagdollGirlMixamo;
@@ -149,6 +150,7 @@ public class ChapelEventManager : MonoBehaviour
             yield return new WaitForSeconds(0.01f);
             //花婿生成
             Hanamuko = Instantiate(Resources.Load<GameObject>(HanamukoFilePath));
+            Hanamuko.transform.position = PosMuko;
 
             Hanamuko.GetComponent<RagdollGenerater>().RagdollCopy = RagdollManager.Instance.RagdollBoyMixamo;
 
