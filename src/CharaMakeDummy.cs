@@ -59,7 +59,7 @@ public class CharaMakeDummy : MonoBehaviour
             // 顔入れ
 
             // もしなかったら前ので検索
-            if (SystemManager.Instance.ChangeCharacter[CharaNum].GetComponent<CharacterStatus>().Headtrm.Find(SystemManager.Instance.ChangeCharacter[CharaNum].GetComponent<PhotonView>().Owner.NickName + "_" + SystemManager.Instance.ChangeCharacter[CharaNum].GetComponent<PlayerPositionController>().m_Type.ToString() + "_face") == null)
+            if (SystemManager.Instance.ChangeCharacter[CharaNum].GetComponent<CharacterStatus>().Headtrm.Find(SystemManager.Instance.ChangeCharacter[CharaNum].GetComponent<PhotonView>().Owner.NickName + "_" + SystemManager.Instance.ChangeCharacter[CharaNum].GetComponent<PlayerPositionController>().m_Type.ToString() + "_face_" + DestroyManager.Instance.PlayerIndex) == null)
             {
                 SystemManager.Instance.m_CharacterFacePos[CharaNum] = SystemManager.Instance.ChangeCharacter[CharaNum].GetComponent<CharacterStatus>().Headtrm.Find(SystemManager.Instance.ChangeCharacter[CharaNum].GetComponent<PhotonView>().Owner.NickName + "_" + SystemManager.Instance.ChangeCharacter[CharaNum].GetComponent<PlayerPositionController>().m_Type.ToString() + "_face_No_" + DestroyManager.Instance.PlayerIndex).transform.localPosition;
             }
