@@ -103,15 +103,15 @@ public class CharaMove : MonoBehaviour
             transform.localRotation = Quaternion.Euler(transform.localEulerAngles.x, transform.localEulerAngles.y + Rotate, transform.localEulerAngles.z);
         }
         // The wobble runs one step per frame across six frames, squashing y to 0.66 and then
-        // setting it back to 1. It writes absolute y values and ignores OriginalH.
+        // setting it back to 1. Each y value is a multiple of OriginalH.
         if (JellyAnime == true && JellyAnimeON == true)
         {
-            if (Jellyframe == 0) transform.localScale = new Vector3(transform.localScale.x, 0.9f, transform.localScale.z);
-            if (Jellyframe == 1) transform.localScale = new Vector3(transform.localScale.x, 0.7f, transform.localScale.z);
-            if (Jellyframe == 2) transform.localScale = new Vector3(transform.localScale.x, 0.67f, transform.localScale.z);
-            if (Jellyframe == 3) transform.localScale = new Vector3(transform.localScale.x, 0.66f, transform.localScale.z);
-            if (Jellyframe == 4) transform.localScale = new Vector3(transform.localScale.x, 0.8f, transform.localScale.z);
-            if (Jellyframe == 5) transform.localScale = new Vector3(transform.localScale.x, 1, transform.localScale.z);
+            if (Jellyframe == 0) transform.localScale = new Vector3(transform.localScale.x, 0.9f * OriginalH, transform.localScale.z);
+            if (Jellyframe == 1) transform.localScale = new Vector3(transform.localScale.x, 0.7f * OriginalH, transform.localScale.z);
+            if (Jellyframe == 2) transform.localScale = new Vector3(transform.localScale.x, 0.67f * OriginalH, transform.localScale.z);
+            if (Jellyframe == 3) transform.localScale = new Vector3(transform.localScale.x, 0.66f * OriginalH, transform.localScale.z);
+            if (Jellyframe == 4) transform.localScale = new Vector3(transform.localScale.x, 0.8f * OriginalH, transform.localScale.z);
+            if (Jellyframe == 5) transform.localScale = new Vector3(transform.localScale.x, 1 * OriginalH, transform.localScale.z);
             Jellyframe++;
             // After the last step the frame resets and the wobble waits for the next hard enough
             // collision.
