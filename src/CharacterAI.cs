@@ -888,9 +888,9 @@ public class CharacterAI : MonoBehaviour, IPunObservable
 				isActionMode = ActionMode.None;
 				gameObject.SetActive(false);
 				return;
-			}else{
-				// This branch runs whenever ChairSelect exists or the cloth condition fails, and
-				// expects tmpChair and its ClubChair to be set.
+			}else if(tmpChair != null){
+				// This branch runs when ChairSelect exists and the cloth condition fails, and
+				// expects its ClubChair to be set.
 				SitObject ClubChair = tmpChair.ClubChair;
 				SitEventObj=ClubChair;
 				Agent_Target = SitEventObj.transform;
@@ -2066,10 +2066,12 @@ public class CharacterAI : MonoBehaviour, IPunObservable
 			}
 		}
 
-		// Turns 5 degrees per tick in one direction until within 0.6 degrees of the target's yaw.
+		// Turns up to 5 degrees per tick in one direction, never past the target's yaw, until
+		// within 0.6 degrees of it.
 		if(amode==ActionMode.RotateToTargetRotation)
 		{
-			transform.Rotate(new Vector3(0,-5,0));
+			float step=Mathf.Min(5f,Mathf.Repeat(-Mathf.DeltaAngle(transform.eulerAngles.y,Agent_Target.transform.eulerAngles.y),360f));
+			transform.Rotate(new Vector3(0,-step,0));
             m_RigidbodyCC.Move (0, 0, Quaternion.LookRotation(transform.forward));
 			float angle=Mathf.DeltaAngle(transform.eulerAngles.y,Agent_Target.transform.eulerAngles.y);
 			if(angle > -0.6f && angle < 0.6f){
