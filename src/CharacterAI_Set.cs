@@ -125,7 +125,7 @@ public class CharacterAI_Set : MonoBehaviour
                                     ClassRoomNum = bnum;
                                 }
                             }
-                            else //本当の直前でしか更新されていないなら、通常運転中だったので、CharacterAIを探す
+                            else if (j - 1 >= 0) //本当の直前でしか更新されていないなら、通常運転中だったので、CharacterAIを探す
                             {
                                 int bnum = GetClassRoomNum(AItime[j - 1].AItime.name);//通常移動の場合、名前に数字が含まれているのでそこから取る
                                 if (bnum != 0)
