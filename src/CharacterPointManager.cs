@@ -54,11 +54,11 @@ public class CharacterPointManager : MonoBehaviour
             return null;
         }
 
-        DummyCnt = gid;
-        if ((DummyCnt == -1) || (DummyCnt >= DummyObj.GetLength(0)))
+        if ((gid == -1) || (gid >= DummyObj.GetLength(0)))
         {
             return null;
         }
+        DummyCnt = gid;
         Debug.Log("Dummy"+ DummyCnt+ " Add mobObj name"+ mobObj.name);
         DummyObj[DummyCnt].GetComponent<IsRenderedDummy>().MobObj = mobObj;
         DummyObj[DummyCnt].transform.position = mobObj.transform.position;
