@@ -976,10 +976,10 @@ public class DeskObjManager : MonoBehaviour
         {
             return Type.Greentea;
         }
-        // A Hasi name returns Type.Enpitu here, not Type.Hasi.
+        // A Hasi name returns Type.Hasi here.
         if (gobj.name.IndexOf(Hasi.name) >= 0)
         {
-            return Type.Enpitu;
+            return Type.Hasi;
         }
         if (gobj.name.IndexOf(Knife.name) >= 0)
         {
