@@ -180,16 +180,15 @@ public class DoorOpen : MonoBehaviour
                 if (Rotate[(int)moveXYZ] < RotateLimit)
                 {
                     Rotate[(int)moveXYZ] += Time.deltaTime * Speed * 200f;
-                    // Only the frame that overshoots the limit is clamped and counted, so once
-                    // exactly at the limit this branch no longer runs.
-                    if (Rotate[(int)moveXYZ] > RotateLimit)
-                    {
-                        Rotate[(int)moveXYZ] = RotateLimit;
+                }
+                // Every frame at or past the limit is clamped and counted.
+                if (Rotate[(int)moveXYZ] >= RotateLimit)
+                {
+                    Rotate[(int)moveXYZ] = RotateLimit;
 
-                        OpenedWaitCnt++;
-                        // Rotation waits for more than 400 counts, slide for more than 200.
-                        if (OpenedWaitCnt > 400) DoorHitObjCheck();
-                    }
+                    OpenedWaitCnt++;
+                    // Rotation waits for more than 400 counts, slide for more than 200.
+                    if (OpenedWaitCnt > 400) DoorHitObjCheck();
                 }
             }
             else
