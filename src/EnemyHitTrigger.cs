@@ -93,13 +93,17 @@ public class EnemyHitTrigger : MonoBehaviour
 
     private void DeleteFriendNum()
     {
-        // The loop continues at i+1 after a removal, so an entry shifted into slot i is not
-        // checked again. The last slot is never examined.
-        for (int i = 0; i < Enemy.GetLength(0) - 1; i++)
+        // The loop stays at i after a removal, so an entry shifted into slot i is checked
+        // too. Only the filled slots are examined.
+        for (int i = 0; i < hits; )
         {
             if(EnemyTag[i] != "Enemy")
             {
                 DeleteHitEnemy(i);
+            }
+            else
+            {
+                i++;
             }
         }
     }
