@@ -79,6 +79,7 @@ public class Event_TeddyShowBegin : MonoBehaviour
 
         //ゲームオジェクトをオリジナルに使用する場合は　SetActive(true)で有効化してから1回目の複製を行う
         TeddyBs[0].SetActive(true);
+        m_EnemyHealth.Add(TeddyBs[0].GetComponent<Health>());
 
         TeddyP.GetComponent<Animator>().enabled = true;
         TeddyP.SetActive(true);
@@ -86,6 +87,7 @@ public class Event_TeddyShowBegin : MonoBehaviour
         TeddyP.SetActive(false);
 
         TeddyPs[0].SetActive(true);
+        m_EnemyHealth.Add(TeddyPs[0].GetComponent<Health>());
         TeddyBegin = true;
         // Set just above zero so the first wave waits about 1.5s, until the timer wraps back to
         // 0f.
@@ -153,6 +155,7 @@ public class Event_TeddyShowBegin : MonoBehaviour
             {
                 //敵削除
                 ClearTeddys();
+                m_EnemyHealth.Clear();
 
                 TeddyShowed = false;
                 isShowBegin = false;
