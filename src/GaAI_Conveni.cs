@@ -55,9 +55,9 @@ public class GaAI_Conveni : MonoBehaviour
     {
         m_SkinnedMeshRendererWing = WingObj.GetComponent<SkinnedMeshRenderer>();
         m_SkinnedMeshRendererLeg = LegObj.GetComponent<SkinnedMeshRenderer>();
-        // Integer offset from 0 to 9 that shortens this crow's decision interval. For example, 3
+        // Integer offset from 0 to 4 that shortens this crow's decision interval. For example, 3
         // makes it decide every 2 s.
-        TimeOri= Random.Range(0,10);
+        TimeOri= Random.Range(0,5);
 
         m_Health = GetComponent<Health>();
         m_Rigidbody = GetComponent<Rigidbody>();
