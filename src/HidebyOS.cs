@@ -10,7 +10,7 @@ public class HidebyOS : MonoBehaviour
 	private bool iOS;
 
 	/// <summary>
-	/// Deactivates when both ON and Android are set. The check reads only these serialized flags.
+	/// Deactivates when ON is set and the running platform matches a set platform flag.
 	/// </summary>
 	void Awake()
 	{
@@ -19,7 +19,8 @@ public class HidebyOS : MonoBehaviour
 			return;
 		}
 
-		if (Android)
+		if ((Android && Application.platform == RuntimePlatform.Android) ||
+			(iOS && Application.platform == RuntimePlatform.IPhonePlayer))
 		{
 			this.gameObject.SetActive(false);
 		}
