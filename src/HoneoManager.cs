@@ -202,7 +202,8 @@ public class HoneoManager : MonoBehaviour
 		SystemManager.Instance.BattleCntAdd(TyoukokuObj, false);
 		SystemManager.Instance.BattleCntAdd(BronzeObj, false);
 
-		// Only indices 0 to 2 are respawned. Any entries past index 2 are skipped.
+		// Index 0 (HoneoObj) and, at indices 1 and 2, the two statues are respawned; the clones go
+		// back to the pool below.
 		for (int i = 0; i < m_EnemyHealth.Count; i++)
 		{
 			if (i == 0)
@@ -211,11 +212,11 @@ public class HoneoManager : MonoBehaviour
 			}
 			if (i == 1)
 			{
-				m_EnemyHealth[i].GetComponent<CharacterRespawner>().SpawnLocal(TyoukokuPoint.position, TyoukokuPoint.rotation);
+				TyoukokuObj.GetComponent<CharacterRespawner>().SpawnLocal(TyoukokuPoint.position, TyoukokuPoint.rotation);
 			}
 			if (i == 2)
 			{
-				m_EnemyHealth[i].GetComponent<CharacterRespawner>().SpawnLocal(BronzePoint.position, BronzePoint.rotation);
+				BronzeObj.GetComponent<CharacterRespawner>().SpawnLocal(BronzePoint.position, BronzePoint.rotation);
 			}
 		}
 
