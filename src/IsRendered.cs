@@ -208,6 +208,8 @@ public class IsRendered : MonoBehaviour
 				if(m_NavMeshAgent.hasPath){
 				m_NavMeshAgent.nextPosition = m_Character.gameObject.transform.position;
 				}
+			} else if (isNavMesh && SpdBU > 0f) {
+				m_NavMeshAgent.speed = SpdBU;
 			}
 			if (m_RigidbodyCC != null)
 			{
