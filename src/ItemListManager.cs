@@ -332,8 +332,8 @@ public class ItemListManager : MonoBehaviour
                     GiveCharacterStatus.GetComponent<Opsive.ThirdPersonController.RigidbodyCharacterController>().TryStartGenericAnime(string.Empty, "talk_deney");
                     GiveCharacterStatus.GetComponent<CharacterAI>().DanceRotateRestartInvoke();
                 }
-                else if ( !GivePlayerInput && GiveCharacterStatus.items.Count > 1 && GiveCharacterStatus.items[0].type == ItemSub.Type.Eat || !GiveCharacterStatus.AddItem(itemsub[m_Choice])
-                    || GiveCharacterStatus.ID == -1 )
+                else if ( !GivePlayerInput && GiveCharacterStatus.items.Count > 1 && GiveCharacterStatus.items[0].type == ItemSub.Type.Eat || GiveCharacterStatus.ID == -1
+                    || !GiveCharacterStatus.AddItem(itemsub[m_Choice]) )
                 {
                     GiveCharacterStatus.GetComponent<ChatEvent>().Chat(Localize.Instance.FindKey("Items are full."));
                 }
