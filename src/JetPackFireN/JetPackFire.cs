@@ -70,6 +70,7 @@ namespace JetPackFireN
 		}
 		public void AnimeWeekLoop(){
 			seq.Kill();
+			seq = DOTween.Sequence();
 			// Coming from OFF, the nozzles may still sit 0.1 up from the last stop. A zero-length
 			// move puts them back before the endless punch starts. Coming down from Strong, only
 			// the scale eases back.
@@ -112,6 +113,7 @@ namespace JetPackFireN
 
 			if (jetType == JetPackFire.JetType.Jet1) {
 				seq.Kill ();
+				seq = DOTween.Sequence();
 				state = state_Strong;
 				if (BothJetAnime) {
 					// The zero-length moves drop any offset left by the weak loop's punch.
@@ -123,6 +125,7 @@ namespace JetPackFireN
 
 			}else if(jetType==JetType.Foot){
 				seq.Kill ();
+				seq = DOTween.Sequence();
 				state = state_Strong;
 				seq.Append (jetL.transform.DOScale (4.3f, 2f)).Join(jetL.transform.DOLocalMove(new Vector3(jetLpos.x, jetLpos.y, jetLpos.z), 0f))
 					.Join (jetR.transform.DOScale (4.3f, 2f)).Join(jetR.transform.DOLocalMove(new Vector3(jetRpos.x, jetRpos.y, jetRpos.z), 0f));
@@ -139,6 +142,7 @@ namespace JetPackFireN
 			SingletonMonoBehaviour<SoundManager>.Instance.PlaySe ("fireboo1");
 			if (jetType == JetPackFire.JetType.Jet1) {
 				seq.Kill ();
+				seq = DOTween.Sequence();
 
 				if (BothJetAnime) {
 					// The 0.1 lift takes 0.4 s while the Z scale ends in 0.2 s, so the flame
@@ -155,6 +159,7 @@ namespace JetPackFireN
 				}
 			}else if(jetType==JetType.Foot){
 				seq.Kill ();
+				seq = DOTween.Sequence();
 
 				seq.Append(jetL.transform.DOLocalMove(new Vector3(jetLpos.x,  jetLpos.y+0.1f, jetLpos.z),		0.4f).OnComplete(JetFireDissapear))
 					.Join (jetL.transform.DOScaleZ (1.2f, 1f))
