@@ -23,8 +23,8 @@ public class KateikaManager : MonoBehaviour
 
     private List<Opsive.ThirdPersonController.Health> EnemyHealth = new List<Opsive.ThirdPersonController.Health>();
     [SerializeField] GameObject[] KnifeFork = null;
-    GameObject[] Hashi = null;
-    GameObject[] Spoon = null;
+    [SerializeField] GameObject[] Hashi = null;
+    [SerializeField] GameObject[] Spoon = null;
     bool AnkouInstantDeath = false;
 
     int clearMax;
@@ -132,7 +132,7 @@ public class KateikaManager : MonoBehaviour
     }
     public void HashiVisible(bool bl)
     {
-        // Hashi and Spoon are never assigned here, so these loops need them set beforehand.
+        // Hashi and Spoon are set in the inspector, like KnifeFork.
         for (int i = 0; i < Hashi.GetLength(0); i++)
         {
             if (Hashi[i].activeSelf != bl) Hashi[i].SetActive(bl);
