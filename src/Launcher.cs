@@ -223,7 +223,14 @@ public class Launcher : Photon.Pun.MonoBehaviourPunCallbacks
             //关键，我们必须首先连接到Photon Online Server。
             //光子可用于Launcher的直接参考
             DestroyManager.Instance.isConnectBtnTimeTemp = Time.realtimeSinceStartup;
-            PhotonNetwork.ConnectUsingSettings();
+            if (PhotonNetwork.InLobby)
+            {
+                OnJoinedLobby();
+            }
+            else
+            {
+                PhotonNetwork.JoinLobby();
+            }
             //如果还没有连接，重新连接。
         }
         else
