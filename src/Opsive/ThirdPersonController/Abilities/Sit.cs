@@ -55,6 +55,7 @@ namespace Opsive.ThirdPersonController.Abilities
         private Rigidbody m_Rigidbody;
         private bool FallON = true;
         private Collider[] m_Colliders;
+        private readonly System.Collections.Generic.List<Collider> m_DisabledColliders = new System.Collections.Generic.List<Collider>();
         [SerializeField]
         public GameObject m_TextIndicator;
         private CharacterStatus m_CharacterStatus;
@@ -180,11 +181,11 @@ namespace Opsive.ThirdPersonController.Abilities
 
         // キャラの当たり判定オフ
         if (!m_SitObject.ColliderON) {
-                    // This turns off every child collider, but AbilityStopped turns back on only
-                    // the capsule and one SphereCollider; other child colliders stay off.
+                    // This turns off every child collider, and AbilityStopped turns back on the
+                    // capsule and every child collider that was on here.
                     m_Controller.CapsuleCollider.enabled = false;
                     var colliders = GetComponentsInChildren<Collider>();
-                    foreach (var col in colliders) { col.enabled = false; }
+                    foreach (var col in colliders) { if (col.enabled) { m_DisabledColliders.Add(col); col.enabled = false; } }
                 }
                 //scaleリセット
                 if (m_SitObject.ScaleReset)
@@ -499,6 +500,8 @@ namespace Opsive.ThirdPersonController.Abilities
 
                 var shair = GetComponent<SphereCollider>();
                 if (shair != null) { shair.enabled = true; }
+                foreach (var col in m_DisabledColliders) { col.enabled = true; }
+                m_DisabledColliders.Clear();
             }
 
             //物理演算ON
@@ -570,6 +573,7 @@ namespace Opsive.ThirdPersonController.Abilities
                 }
 
                 SatOnFlag = false;
+                isSat = false;
                 if (gameObject.CompareTag("Player"))
                 {
                     SystemManager.Instance.isCharacterSitting = false;
