@@ -161,6 +161,10 @@ namespace Opsive.ThirdPersonController.Integration.FinalIK
                         // Aims from the item itself so its forward axis points at the target.
                         m_AimIK.solver.transform = primaryItem.transform;
                         m_AimIK.solver.Update();
+                        if (m_FullBodyBipedIK == null)
+                        {
+                            return;
+                        }
                         // Both hands are pinned: the dominant at its aimed position and the other
                         // at the same offset, so the grip keeps its shape.
                         m_NonDominantHandEffector.position = m_DominantHand.position + m_DominantHand.TransformDirection(dominantHandPositionRelativeToNonDominant);
@@ -192,13 +196,12 @@ namespace Opsive.ThirdPersonController.Integration.FinalIK
         /// </summary>
         private void OnPostFBIK()
         {
-            if (m_DominantHand == null || m_NonDominantHandEffector == null)
+            if (m_DominantHand == null || m_NonDominantHandEffector == null || m_NonDominantHandEffector.positionWeight == 0)
             {
                 return;
             }
 
-            // Uses the rotation captured on the last aiming update, whatever the current aim
-            // state.
+            // Uses the rotation captured on the last aiming update while the hands are pinned.
             m_NonDominantHand.rotation = m_DominantHand.rotation * m_NonDominantRelativeRotation;
         }
 
