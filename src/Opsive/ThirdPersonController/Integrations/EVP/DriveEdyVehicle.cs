@@ -386,7 +386,7 @@ namespace Opsive.ThirdPersonController.Integrations.EVP
                         m_VehicleCameraController.enabled = activeOrInActive;
 
                         m_VehicleController.enabled = activeOrInActive;
-                        m_VehicleAudio.enabled = activeOrInActive;
+                        if (m_VehicleAudio != null) m_VehicleAudio.enabled = activeOrInActive;
                         SystemManager.Instance.HairPhysicsONOFF(characterActive);
                 }
 
@@ -404,7 +404,8 @@ namespace Opsive.ThirdPersonController.Integrations.EVP
                         SwitchControllers(true);
                         SystemManager.Instance.CF2_ChangeButtonVisible_Adventure();
                         SystemManager.Instance.ShowCarSpeed(false);
-                        m_VehicleController.gameObject.GetComponent<VehicleTireEffects>().SirenOFF();
+                        var tireEffects = m_VehicleController.gameObject.GetComponent<VehicleTireEffects>();
+                        if (tireEffects != null) tireEffects.SirenOFF();
                         var CarAttack = m_VehicleController.GetComponent<CarAttack>();
                         if (CarAttack != null)
                         {
