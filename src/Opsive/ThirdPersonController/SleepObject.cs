@@ -78,7 +78,7 @@ namespace Opsive.ThirdPersonController
                     }
                     else
                     {
-                        Sleeping[i] = true;
+                        if (i < Sleeping.Length) Sleeping[i] = true;
                         i++;
                     }
                 }
@@ -90,7 +90,7 @@ namespace Opsive.ThirdPersonController
                     }
                     else
                     {
-                        Sleeping[i] = true;
+                        if (i < Sleeping.Length) Sleeping[i] = true;
                         i++;
                     }
                 }
@@ -102,7 +102,7 @@ namespace Opsive.ThirdPersonController
                     }
                     else
                     {
-                        Sleeping[i] = true;
+                        if (i < Sleeping.Length) Sleeping[i] = true;
                         i++;
                     }
                 }
@@ -114,7 +114,7 @@ namespace Opsive.ThirdPersonController
                     }
                     else
                     {
-                        Sleeping[i] = true;
+                        if (i < Sleeping.Length) Sleeping[i] = true;
                         i++;
                     }
                 }
@@ -126,7 +126,7 @@ namespace Opsive.ThirdPersonController
                     }
                     else
                     {
-                        Sleeping[i] = true;
+                        if (i < Sleeping.Length) Sleeping[i] = true;
                         i++;
                     }
                 }
@@ -138,7 +138,7 @@ namespace Opsive.ThirdPersonController
                     }
                     else
                     {
-                        Sleeping[i] = true;
+                        if (i < Sleeping.Length) Sleeping[i] = true;
                         i++;
                     }
                 }
@@ -150,7 +150,7 @@ namespace Opsive.ThirdPersonController
                     }
                     else
                     {
-                        Sleeping[i] = true;
+                        if (i < Sleeping.Length) Sleeping[i] = true;
                         i++;
                     }
                 }
@@ -162,7 +162,7 @@ namespace Opsive.ThirdPersonController
                     }
                     else
                     {
-                        Sleeping[i] = true;
+                        if (i < Sleeping.Length) Sleeping[i] = true;
                     }
                 }
                 // When no assigned transform matches the height type, the object itself is
