@@ -285,6 +285,10 @@ namespace Opsive.ThirdPersonController.UI
 
             // m_Character must have a Health component, or the next line throws.
             m_Health = this.m_Character.GetComponent<Health>();
+            if (m_Slider == null)
+            {
+                m_Slider = GetComponent<Slider>();
+            }
             m_Slider.maxValue = m_Health.MaxHealth;
             this.enabled = true;
         }
