@@ -64,9 +64,9 @@ public class PickupItemActiveManager : MonoBehaviour
         {
             bool[] flagLoaded = ES2.LoadArray<bool>("IGetFlag" + SaveGameManager.Instance.SlotStr());
             Load = true;
-            // Copies by the saved length. Items missing from a shorter save keep false, meaning
+            // Copies up to the shorter of the two lengths. Items missing from a shorter save keep false, meaning
             // still visible.
-            for (int i = 0; i < flagLoaded.GetLength(0); i++)
+            for (int i = 0; i < Mathf.Min(flagLoaded.GetLength(0), IGetFlag.GetLength(0)); i++)
             {
                 IGetFlag[i] = flagLoaded[i];
             }
