@@ -46,39 +46,48 @@ public class RollingEnterTrigger : MonoBehaviour
             RigidbodyCharacterController rbcc = col.GetComponent<RigidbodyCharacterController>();
             if (rbcc != null)
             {
-                rbccS.Add(rbcc);
+                int slot = rbccS.IndexOf(null);
+                if (slot < 0)
+                {
+                    slot = rbccS.Count;
+                    rbccS.Add(rbcc);
+                }
+                else
+                {
+                    rbccS[slot] = rbcc;
+                }
                 rbcc.transform.SetParent(this.gameObject.transform);
                 // Slot 0 sits at the centre and slots 1 to 8 ring it at 0.5 offsets.
                 rbcc.transform.localPosition = Vector3.zero;
-                if (this.cnt == 1)
+                if (slot == 1)
                 {
                     rbcc.transform.localPosition += new Vector3(0.5f, 0, 0);
                 }
-                if (this.cnt == 2)
+                if (slot == 2)
                 {
                     rbcc.transform.localPosition += new Vector3(0.5f, 0, 0.5f);
                 }
-                if (this.cnt == 3)
+                if (slot == 3)
                 {
                     rbcc.transform.localPosition += new Vector3(0, 0, 0.5f);
                 }
-                if (this.cnt == 4)
+                if (slot == 4)
                 {
                     rbcc.transform.localPosition += new Vector3(-0.5f, 0, 0);
                 }
-                if (this.cnt == 5)
+                if (slot == 5)
                 {
                     rbcc.transform.localPosition += new Vector3(-0.5f, 0, -0.5f);
                 }
-                if (this.cnt == 6)
+                if (slot == 6)
                 {
                     rbcc.transform.localPosition += new Vector3(0, 0, -0.5f);
                 }
-                if (this.cnt == 7)
+                if (slot == 7)
                 {
                     rbcc.transform.localPosition += new Vector3(-0.5f, 0, 0.5f);
                 }
-                if (this.cnt == 8)
+                if (slot == 8)
                 {
                     rbcc.transform.localPosition += new Vector3(0.5f, 0, -0.5f);
                 }
@@ -101,10 +110,11 @@ public class RollingEnterTrigger : MonoBehaviour
         {
             for (int i = 0; i < rbccS.Count; i++)
             {
-                if (rbccS[i].gameObject.GetInstanceID() == col.gameObject.GetInstanceID())
+                if (rbccS[i] != null && rbccS[i].gameObject.GetInstanceID() == col.gameObject.GetInstanceID())
                 {
                     rbccS[i].transform.SetParent(rbccS[i].GetComponent<CharacterStatus>().DefaultParent);
                     rbccS[i].TryStopGenericAnime();
+                    rbccS[i] = null;
                     cnt--;
                     break;
                 }
