@@ -533,7 +533,7 @@ public class StudentManager : MonoBehaviour{
         // the day test but still waits for WakeupTime.
         if(WakeUp[count].WakeupDay <= SystemManager.Instance.day && WakeUp[count].WakeupTime < SystemManager.Instance.GameTime){
 
-            if(WakeUp[count].gameObject == null){
+            if(WakeUp[count] == null){
                 WakeUp.Remove(WakeUp[count]);
                 count++;
                 if(count >= WakeUp.Count)count = 0;
