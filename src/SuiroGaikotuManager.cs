@@ -63,10 +63,12 @@ public class SuiroGaikotuManager : MonoBehaviour
 
         var wait = new WaitForSeconds(0.1f);
         m_EnemyRendered.Clear();
+        foreach (var old in HoneoObj) if (old != null) Destroy(old);
+        HoneoObj.Clear();
         for (int i = 0; i < HoneoName.GetLength(0); i++){
 
-            // Each call adds new objects, so HoneoObj must be cleared or trimmed elsewhere for the
-            // index i to point at the object just added.
+            // Each call adds new objects; HoneoObj is cleared before the loop so the index i
+            // points at the object just added.
             HoneoObj.Add(Instantiate(Resources.Load(HoneoName[i])) as GameObject);
             HoneoObj[i].SetActive(true);
 
@@ -93,12 +95,14 @@ public class SuiroGaikotuManager : MonoBehaviour
 
        for(int cnt = 0; cnt < HoneoObj.Count; cnt++){
 
+            if (HoneoObj[cnt] == null) continue;
             HoneoObj[cnt].GetComponent<CharacterAI>().enabled = false;
             SystemManager.Instance.BattleCntAdd(HoneoObj[cnt],false);
 
             // Every tracked health is respawned at point cnt, so HoneoPoints needs at least as
             // many entries as HoneoObj.
             for (int i = 0; i < m_EnemyHealth.Count; i++){
+                if (m_EnemyHealth[i] == null) continue;
                 m_EnemyHealth[i].GetComponent<Opsive.ThirdPersonController.CharacterRespawner>()
                 .SpawnLocal(HoneoPoints[cnt].position, HoneoPoints[cnt].rotation);
             }
