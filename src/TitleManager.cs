@@ -55,7 +55,7 @@ public class TitleManager : MonoBehaviour
 
         VerText.text = "Ver " + Application.version;
 
-        if (DestroyManager.Instance.JavaIsTestOpen())
+        if (DestroyManager.Instance != null && DestroyManager.Instance.JavaIsTestOpen())
         {
             DestroyManager.Instance.JavaSend233Log(DestroyManager.Send233LogKind.yh_mainView_show.ToString(), "", "", 0);
         }
