@@ -140,12 +140,12 @@ public class UFO_AI : MonoBehaviour
         
         if (isMoveMode == MoveMode.TakeOff || isMoveMode == MoveMode.Fly || isMoveMode == MoveMode.Landing)
         {
-            // Lower health means more speed, and attack stages rise one at a time (1→2→3→4), each
-            // step only from the stage before it.
+            // Lower health means more speed, and attack stages rise one a frame (1→2→3→4) up to the
+            // stage of the health band, so one big hit still reaches it.
             if (m_Health.CurrentHealth < 100)
             { //攻撃強化
                 speed = 12f;
-                if (isAttackMode == 3)
+                if (isAttackMode > 0 && isAttackMode < 4)
                 {
                     isAttackMode++;
                     m_SimpleTurret.SetRotationSpeed(100);
@@ -154,7 +154,7 @@ public class UFO_AI : MonoBehaviour
             if (m_Health.CurrentHealth < 200) 
             {//攻撃強化
                 speed = 8f;
-                if (isAttackMode == 2)
+                if (isAttackMode > 0 && isAttackMode < 3)
                 {
                     isAttackMode++;
                     m_SimpleTurret.SetRotationSpeed(60);
@@ -168,7 +168,7 @@ public class UFO_AI : MonoBehaviour
                     isAttackMode++;
                     m_SimpleTurret.SetRotationSpeed(40);
                 }
-            }else
+            }
             if (m_Health.CurrentHealth < 1000 && isAttackMode == 0)
             {    //攻撃開始
                 isAttackMode = 1;
@@ -178,7 +178,7 @@ public class UFO_AI : MonoBehaviour
 
             transform.position = Vector3.MoveTowards(transform.position, GotoPos.position, speed * Time.deltaTime);
 
-            transform.localRotation = Quaternion.Euler(transform.localRotation.x, transform.localRotation.y + 1,transform.localRotation.z);
+            transform.localRotation = Quaternion.Euler(transform.localEulerAngles.x, transform.localEulerAngles.y + 1,transform.localEulerAngles.z);
 
             // Arrived when within about 0.22 units (0.05 squared distance).
             if ((transform.position - GotoPos.position).sqrMagnitude < 0.05f)
