@@ -320,11 +320,11 @@ public class UIChat : MonoBehaviour, IChatClientListener
     /// <param name="messages">数据</param>
     public void OnGetMessages(string channelName, string[] senders, object[] messages)
     {
-        if (senders[0] == myName) return;
         Debug.LogError("接受数据！！！！！！");
         Debug.LogError("频道：" + channelName + ",发送者：" + senders[0] + ", 消息内容：" + messages[0]);
         for (int i = 0; i < senders.Length; i++)
         {
+            if (senders[i] == myName) continue;
             AddChat(senders[i], messages[i].ToString());
         }
     }
