@@ -54,7 +54,7 @@ public class USR_AICarObstacleSensor : MonoBehaviour {
 
     void DetectObstacle(Collider other)
     {
-        if ((other.gameObject.layer & LayerMask.NameToLayer("AICollisionIgnored")) != LayerMask.NameToLayer("AICollisionIgnored") && (other.gameObject.layer & LayerMask.NameToLayer("Ignore Raycast")) != LayerMask.NameToLayer("Ignore Raycast"))
+        if (other.gameObject.layer != LayerMask.NameToLayer("AICollisionIgnored") && other.gameObject.layer != LayerMask.NameToLayer("Ignore Raycast"))
         {
             //Special case for traffic lights
             USR_TrafficLight myTLigth = other.GetComponent<USR_TrafficLight>();
