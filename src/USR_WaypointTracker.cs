@@ -17,7 +17,7 @@ public class USR_WaypointTracker : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        nextWaypointTarget = waypointTarget.NextWaypoints[Random.Range(0, waypointTarget.NextWaypoints.Count - 1)];
+        nextWaypointTarget = waypointTarget.NextWaypoints[Random.Range(0, waypointTarget.NextWaypoints.Count)];
     }
 
     // Update is called once per frame
@@ -32,7 +32,7 @@ public class USR_WaypointTracker : MonoBehaviour
 
             // Integer Random.Range excludes the max, so every branch can be chosen; an empty
             // NextWaypoints list throws here.
-            waypointTarget = waypointTarget.NextWaypoints[Random.Range(0, waypointTarget.NextWaypoints.Count)];
+            waypointTarget = nextWaypointTarget;
             nextWaypointTarget = waypointTarget.NextWaypoints[Random.Range(0, waypointTarget.NextWaypoints.Count)];
 
             // Compares the direction toward the new target with that toward the one after; above
