@@ -71,6 +71,8 @@ public class YuenchiKikyuMove : MonoBehaviour
             // A rider is released only when all of their contacts have left.
             if (Hits[num] <= 0)
             {
+                Hits[num] = 0;
+                hitChara[num] = null;
                 col.transform.SetParent(null);
             }
         }
