@@ -147,6 +147,60 @@ namespace Game.Tests
             Assert.True(ai.Patrol);
         }
 
+        // Turning to a point's heading ends on that heading, whatever the angle; a club-chair step
+        // for one who has no club chair gives way to the next step.
+        [Fact]
+        public void AStudentTurnsToFaceTheBoardThenWithNoClubChairGoesOnToItsNextStep()
+        {
+            Transform board = null, clubA = null, clubB = null;
+            SystemManager sm = Load(() =>
+            {
+                board = Point("Board", new Vector3(0f, 0f, 5f));
+                board.rotation = Quaternion.Euler(0f, 37f, 0f);
+                clubA = Point("ClubA", new Vector3(30f, 0f, 0f));
+                clubB = Point("ClubB", new Vector3(30f, 0f, 20f));
+                CharacterAI_Time.NextMove turn = Move("FaceBoard", CharacterAI.MoveMode.Action);
+                turn.actionMode = CharacterAI.ActionMode.RotateToTargetRotation;
+                turn.Agent_Target = board;
+                return (null, Set("AISet1_1_Mon",
+                    (T(7, 0), T(9, 0), new[] { turn }),
+                    (T(7, 30), T(9, 0), new[] { Move("ClubSeat", CharacterAI.MoveMode.SitClubSeat) }),
+                    (T(7, 30), T(9, 0), new[] { Move("Club", CharacterAI.MoveMode.Goto, clubA, clubB) })));
+            }, out GameObject sato);
+            CharacterAI ai = sato.GetComponent<CharacterAI>();
+            Assert.Equal("FaceBoard", ai.AItitle);
+            Host.RunSeconds(4f);
+            Assert.Equal(CharacterAI.ActionMode.None, ai.isActionMode);
+            Assert.Equal(37f, sato.transform.eulerAngles.y, 0);
+
+            // 7:30: the club step finds no club chair and hands over to the walk.
+            sm.GameTime = 27010f;
+            Host.RunSeconds(1f);
+            Assert.Equal("Club", ai.AItitle);
+            Assert.True(ai.Patrol);
+        }
+
+        // A teacher carries its own timetable; its day may open with the lesson at the teacher's desk.
+        [Fact]
+        public void ATeacherWhoseDayOpensAtTheTeachersDeskTakesItsPlaceThere()
+        {
+            Load(() => (null, Set("AISet1_1_Mon")), out _);
+            Transform desk = Point("KyodanC", new Vector3(5f, 0f, 20f));
+            CharacterAI_Time.NextMove teach = Move("Begin_Teach", CharacterAI.MoveMode.Idle);
+            teach.StartPoint = desk;
+            CharacterAI_Set plan = Set("SenseiPlan", (T(7, 0), T(9, 0), new[] { teach }));
+            GameObject prefab = MainScene.AddCharacter("Sensei_Ito", 100, MainScene.PlayerStart + new Vector3(0f, 0f, -5f));
+            prefab.SetActive(false);
+            prefab.AddComponent<CharacterAI_Set>().AItime = plan.AItime;
+            GameObject ito = UnityEngine.Object.Instantiate(prefab);
+            UnityEngine.Object.Destroy(prefab);
+            ito.SetActive(true);
+            ito.GetComponent<CharacterAI>().enabled = true;
+            Host.RunSeconds(6f);
+            Assert.Equal("Begin_Teach", ito.GetComponent<CharacterAI>().AItitle);
+            Assert.True(Flat(ito, desk) < 0.5f);
+        }
+
         [Fact]
         public void TappingTheStudentCountDownToTheFewestLevelLeavesThreePupilsOfClass2_2()
         {
@@ -195,6 +249,24 @@ namespace Game.Tests
             player.transform.position += new Vector3(0f, 0f, 10f);
             Host.RunSeconds(1f);
             Assert.All(doors, d => Assert.Equal(0f, d.DoorL.transform.localPosition.x, 3));
+        }
+
+        // A swing door whose walker vanished inside it (no exit message) closes by itself.
+        [Fact]
+        public void ASwingDoorLeftOpenByAWalkerWhoVanishedInItClosesAfterItsWait()
+        {
+            Load(() => (null, Set("AISet1_1_Mon")), out _);
+            GameObject ken = MainScene.AddCharacter("Ken", 30, MainScene.PlayerStart + new Vector3(0f, 0f, -20f));
+            DoorOpen door = Door("DoorA", new Vector3(0f, 0f, 30f));
+            door.openType = DoorOpen.OpenType.Rotate;
+            door.moveXYZ = DoorOpen.XYZ.Y;
+            Host.Step();
+            ken.transform.position = door.transform.position;
+            Host.RunSeconds(1f);
+            Assert.Equal(95f, door.DoorL.transform.localEulerAngles.y, 3);
+            ken.SetActive(false);
+            Host.RunSeconds(15f);
+            Assert.Equal(0f, door.DoorL.transform.localEulerAngles.y, 3);
         }
 
         [Fact]
