@@ -1,4 +1,9 @@
+using System;
+using System.IO;
 using System.Linq;
+using Opsive.ThirdPersonController;
+using Opsive.ThirdPersonController.Integration.FinalIK;
+using RootMotion.FinalIK;
 using Start;
 using StandIn;
 using UnityEngine;
@@ -113,6 +118,74 @@ namespace Game.Tests
             sign.GetComponent<MeshRenderer>().enabled = true;
             Host.Step();
             Assert.True(billboard.enabled);
+        }
+
+        [Fact]
+        public void SpinningBillboardFacesTheCameraAndTurnsOnTop()
+        {
+            var camera = new GameObject("Main Camera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+            camera.transform.position = new Vector3(0, 0, -10);
+            var sign = new GameObject("SpinSign");
+            sign.AddComponent<BillBoardRotate>();
+            Host.Step(30);
+
+            Assert.Equal(180f + 30 * 0.7f * 130f / 30f, sign.transform.eulerAngles.y, 0);
+        }
+
+        // A character holding a pistol in its right hand, its aim and hands bridged to Final IK.
+        static GameObject Gunner(string name, bool fullBody)
+        {
+            var c = new GameObject(name);
+            c.SetActive(false);
+            c.AddComponent<Animator>();
+            c.AddComponent<RigidbodyCharacterController>();
+            c.AddComponent<Inventory>();
+            c.AddComponent<AimIK>();
+            if (fullBody) c.AddComponent<FullBodyBipedIK>();
+            c.AddComponent<FinalIKControllerBridge>();
+            MainScene.Child("LeftHand", c);
+            GameObject pistol = MainScene.Child("Pistol", MainScene.Child("RightHand", c));
+            pistol.SetActive(false);
+            pistol.AddComponent<Item>().ItemType = ScriptableObject.CreateInstance<PrimaryItemType>();
+            c.SetActive(true);
+            return c;
+        }
+
+        [Fact]
+        public void AimingPinsTheOtherHandOnlyWhileAimingWithOrWithoutFullBodyIK()
+        {
+            var camera = new GameObject("Main Camera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+            camera.AddComponent<CameraController>();
+            GameObject[] gunners = { Gunner("Gunner", true), Gunner("AimOnly", false) };
+            Host.Step();
+            Transform left = gunners[0].transform.Find("LeftHand");
+            Transform right = gunners[0].transform.Find("RightHand");
+            left.localRotation = Quaternion.Euler(0, 0, 30);
+            foreach (GameObject g in gunners)
+                g.GetComponent<Inventory>().EquipItem((PrimaryItemType)g.GetComponentInChildren<Item>(true).ItemType);
+            var log = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                Host.Step(3);
+                Assert.True(Quaternion.Euler(0, 0, 30) == left.localRotation);
+                foreach (GameObject g in gunners) g.GetComponent<RigidbodyCharacterController>().Aim = true;
+                Host.Step(3);
+                foreach (GameObject g in gunners) g.GetComponent<RigidbodyCharacterController>().Aim = false;
+                right.localRotation = Quaternion.Euler(0, 90, 0);
+                Host.Step(3);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.True(Quaternion.Euler(0, 0, 30) == left.localRotation);
+            Assert.DoesNotContain("Exception", log.ToString());
         }
 
         [Fact]
