@@ -21,8 +21,8 @@ namespace Game.Tests
         }
 
         // The main scene plus the seat and particle managers the AI reaches; the bubble prefab with
-        // its health slider, awake at the start as the scene's bubbles are.
-        static SystemManager Load()
+        // its health slider, awake at the start as the scene's bubbles are (or asleep until first shown).
+        static SystemManager Load(bool bubbleAwake = true)
         {
             return LoadMainScene(() =>
             {
@@ -40,7 +40,7 @@ namespace Game.Tests
                 pm.Blush = Particle("Blush", true);
                 GameObject bubble = Host.FindAny("SystemManager").GetComponent<SystemManager>().ChatFukidasiBase;
                 bubble.AddComponent<Slider>();
-                bubble.GetComponent<ChatHP_UI>().ActiveOnStart = true;
+                bubble.GetComponent<ChatHP_UI>().ActiveOnStart = bubbleAwake;
             });
         }
 
@@ -194,6 +194,20 @@ namespace Game.Tests
             Assert.Equal("Three", Bubble("Chara 30"));
             Host.RunSeconds(10f);
             Assert.Null(Bubble("Chara 30"));
+        }
+
+        [Fact]
+        public void ABubbleAsleepUntilItsFirstLineShowsTheSpeakersHealth()
+        {
+            SystemManager sm = Load(false);
+            GameObject ken = Student("Ken", 30, sm.m_Character.transform.position + new Vector3(0f, 0f, 2f), 10, false);
+            Host.Step(2);
+            sm.ChatNewText(ken, "One", 0.2f);
+            Host.Step(2);
+            Slider bar = Object.FindObjectsOfType<ChatHP_UI>().First(u => u.m_Character == ken).GetComponent<Slider>();
+            Assert.Equal("One", Bubble("Chara 30"));
+            Assert.Equal(100f, bar.maxValue);
+            Assert.Equal(100f, bar.value);
         }
     }
 }
