@@ -71,12 +71,32 @@ namespace Game.Tests
             Assert.Equal(2f, agent.speed);
             Assert.Equal(RigidbodyConstraints.FreezeRotation, rigidbody.constraints);
 
+            // Out of sight again until it has arrived: seen with no path left, it walks at 2 again.
+            body.enabled = false;
+            Host.RunSeconds(15f);
+            Assert.False(agent.hasPath);
+            body.enabled = true;
+            Host.Step();
+            Assert.Equal(2f, agent.speed);
+
             var player = MainScene.Player.GetComponentInChildren<IsRendered>();
             player.AnimatorStop = true;
             player.GetComponent<SkinnedMeshRenderer>().enabled = false;
             Host.Step();
             Assert.False(player._isRendered);
             Assert.True(MainScene.Player.GetComponent<Animator>().enabled);
+        }
+
+        [Fact]
+        public void ObjectHiddenOnAndroidStaysOnOtherPlatforms()
+        {
+            var sign = new GameObject("AndroidOnlyHidden");
+            sign.SetActive(false);
+            MainScene.Set(sign.AddComponent<HidebyOS>(), "Android", true);
+            sign.SetActive(true);
+            Host.Step();
+            Assert.NotEqual(RuntimePlatform.Android, Application.platform);
+            Assert.True(sign.activeSelf);
         }
 
         [Fact]
