@@ -113,6 +113,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CarWithoutAudioOrTireEffectsIsDrivenAndLeft()
+        {
+            SystemManager sm = LoadMainScene();
+            GameObject player = MainScene.Player;
+            DriveEdyVehicle drive = Driver(player);
+            GameObject car = Car(MainScene.PlayerStart + new Vector3(30, 0, 0));
+            Host.Step(2);
+            Object.Destroy(car.GetComponent<VehicleAudio>());
+            Object.Destroy(car.GetComponent<VehicleTireEffects>());
+            Host.Step(2);
+            car.transform.position = MainScene.PlayerStart + new Vector3(2, 0, 0);
+            Host.Step(2);
+
+            Press("Action");
+            Assert.True(drive.IsActive);
+            Assert.Same(car.GetComponent<VehicleController>(), sm.m_Vehicle);
+            Assert.Equal(50f, Camera.main.fieldOfView);
+
+            Press("Action");
+            Assert.False(drive.IsActive);
+            Assert.Same(car, car.GetComponent<CarAttack>().GetAttacker());
+            Assert.Equal(40f, Camera.main.fieldOfView);
+        }
+
+        [Fact]
         public void CarHitsPeopleBurnsOutIsRepairedForMoneySinksAndIsReset()
         {
             SystemManager sm = LoadMainScene();
