@@ -110,5 +110,25 @@ namespace Game.Tests
             Assert.Same(w1, ai.tracker.waypointTarget);
             Assert.Equal(w1.transform.position, ai.tracker.transform.position);
         }
+
+        [Fact]
+        public void CarStopsBehindAnObstacleOnAnyOtherLayer()
+        {
+            USR_Waypoint w1 = Waypoint(30f), w2 = Waypoint(60f);
+            w1.NextWaypoints.Add(w2);
+            w2.NextWaypoints.Add(w1);
+
+            // Layer 3 shares a bit with Ignore Raycast (2) but is not it.
+            var obstacle = new GameObject("Pedestrian");
+            obstacle.layer = 3;
+            obstacle.transform.position = new Vector3(0f, 0f, 20f);
+            obstacle.AddComponent<BoxCollider>();
+
+            USR_AICar ai = Car();
+            ai.tracker.waypointTarget = w1;
+            Host.RunSeconds(6f);
+            Assert.InRange(ai.transform.position.z, 5f, 19f);
+            Assert.True(ai.GetComponent<VehicleController>().speed < 0.1f);
+        }
     }
 }
