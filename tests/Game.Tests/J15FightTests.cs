@@ -201,6 +201,35 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WreckedPatrolCarHitAgainStaysWhenCalledBackRepaired()
+        {
+            LoadMainScene();
+            GameObject player = MainScene.Player;
+            GameObject car = SetUpPolice();
+            car.tag = "Car";
+            car.AddComponent<CarAttack>();
+            var health = car.GetComponent<CarHealth>();
+            health.DamagedEffectON = true;
+            PoliceManager.Instance.PoliceDie(player);
+            Host.Step(2);
+            Assert.True(car.activeSelf);
+
+            // Wrecked, then shot at again: hidden 30 s after the hit that wrecked it.
+            health.Damage(500f, car.transform.position, Vector3.zero, 0f, player, car);
+            Host.RunSeconds(20f);
+            health.Damage(10f, car.transform.position, Vector3.zero, 0f, player, car);
+            Host.RunSeconds(11f);
+            Assert.False(car.activeSelf);
+
+            // Called back, it comes repaired and stays.
+            PoliceManager.Instance.PoliceDie(player);
+            Assert.True(car.activeSelf);
+            Assert.Equal(health.MaxHealth, health.CurrentHealth);
+            Host.RunSeconds(25f);
+            Assert.True(car.activeSelf);
+        }
+
+        [Fact]
         public void KickKnockbackAndShopAttackHurtOrAngerTheirTargets()
         {
             LoadMainScene();
