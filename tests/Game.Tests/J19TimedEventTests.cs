@@ -108,6 +108,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void UfoHitHardInFlightStartsShootingAtThePlayer()
+        {
+            LoadMainScene(() =>
+            {
+                GameObject u = Host.FindAny("UFO");
+                u.AddComponent<Health>().MaxHealth = 1000f;
+                u.AddComponent<Rigidbody>();
+                SimpleTurret turret = u.AddComponent<SimpleTurret>();
+                turret.Bullet = Host.MakeTemplate("UFOBullet");
+                turret.Bullet.AddComponent<Rigidbody>();
+                UFO_AI ai = u.AddComponent<UFO_AI>();
+                ai.m_SimpleTurret2 = MainScene.Child("Turret2", u).AddComponent<SimpleTurret>();
+                // Placed in flight, hovering at its point ahead of and above the player.
+                Transform point = Host.FindAny("UFOPoint").transform;
+                point.position = MainScene.PlayerStart + new Vector3(0f, 20f, -20f);
+                MainScene.Set(ai, "GotoPos", point);
+                MainScene.Set(ai, "isMoveMode", System.Enum.Parse(typeof(UFO_AI).GetNestedType("MoveMode", System.Reflection.BindingFlags.NonPublic), "Fly"));
+            });
+            MainScene.System.CharacterEnemy.SetActive(true);
+            MainScene.System.GameTime = 21f * 3600f;
+            GameObject ufoObj = Host.FindAny("UFO");
+            for (int i = 0; i < 60 && !ufoObj.activeSelf; i++) Host.Step();
+            Assert.True(ufoObj.activeSelf);
+
+            // One hit from full health to below 500 starts the attack.
+            ufoObj.GetComponent<Health>().Damage(600f, ufoObj.transform.position, Vector3.zero, 0f, MainScene.Player, ufoObj);
+            Host.RunSeconds(10f);
+            Assert.NotNull(Host.FindAny("UFOBullet(Clone)"));
+        }
+
+        [Fact]
         public void BeachPartyDancesWhileThePlayerIsThereAndBeatingItGivesTheTrophy()
         {
             LoadScene();
@@ -150,6 +181,88 @@ namespace Game.Tests
             sm.GameTime = 21.5f * 3600f;
             NoticesOver(2f);
             Assert.All(crowd, c => Assert.True(c == null));
+        }
+
+        [Fact]
+        public void WeddingCoupleStandsAtTheChapelAndBeatingThemGivesTheTrophy()
+        {
+            Vector3 yome = new Vector3(285f, 6f, -100f), muko = new Vector3(287f, 6f, -100f);
+            LoadMainScene(() =>
+            {
+                Host.FindAny("Hanayome").transform.position = yome;
+                Host.FindAny("Hanamuko").transform.position = muko;
+                MainScene.TrophyPopup();
+            });
+            new GameObject("RagdollManager").AddComponent<RagdollManager>();
+            string[] paths = { "Enemy/MobGirl_Weding2", "Enemy/taxido_white", "Character/Yakuza2_FBX_LOD3MNeckTieWhiteBody (Chapel)", "Character/2_sifuku_yellow_onepi (Chapel)" };
+            for (int i = 0; i < paths.Length; i++)
+            {
+                GameObject template = MainScene.AddCharacter("Wedding" + i, 130 + i, new Vector3(0f, 0f, -500f), 1 - i % 2);
+                template.SetActive(false);
+                Host.RegisterPrefab(paths[i], template);
+            }
+            MainScene.System.GameTime = 19f * 3600f;
+            MainScene.Player.transform.position = new Vector3(290f, 6f, -150f);
+            Host.RunSeconds(2f);
+            GameObject bride = GameObject.Find("Wedding0(Clone)"), groom = GameObject.Find("Wedding1(Clone)");
+            Assert.Equal(yome, bride.transform.position);
+            Assert.Equal(muko, groom.transform.position);
+
+            foreach (GameObject c in new[] { bride, groom })
+                c.GetComponent<Health>().Damage(500f, c.transform.position, Vector3.zero, 0f, MainScene.Player, c);
+            Host.Step(31);
+            Assert.True(TrophyManager.Instance.MissionCheck(Trophy.ID.Event_Wedding1));
+        }
+
+        // Spawns the teddy show's enemies while the player stands in the park, wires each one's death
+        // to its Event_TeddyDieNotice as the prefab does, and returns them.
+        static List<Health> TeddiesAfterEntering(Vector3 park)
+        {
+            MainScene.Player.transform.position = park;
+            Host.RunSeconds(8f);
+            var teddies = Object.FindObjectsOfType<Health>().Where(h => h.name.StartsWith("Teddy") && h.name.EndsWith("(Clone)")).ToList();
+            var deathEvent = typeof(Health).GetField("m_DeathEvent", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            foreach (Health h in teddies) ((UnityEngine.Events.UnityEvent)deathEvent.GetValue(h)).AddListener(h.GetComponent<Event_TeddyDieNotice>().OnDeath);
+            return teddies;
+        }
+
+        [Fact]
+        public void TeddyShowClearsOnlyWhenEveryTeddyOfThisShowIsDown()
+        {
+            LoadScene();
+            Vector3 park = new Vector3(0f, 0f, 400f);
+            GameObject show = new GameObject("ComicPark");
+            show.transform.position = park;
+            show.AddComponent<BoxCollider>().isTrigger = true;
+            show.AddComponent<Event_TeddyShowExitLightReset>();
+            Event_TeddyShowBegin begin = show.AddComponent<Event_TeddyShowBegin>();
+            begin.TeddyB = MainScene.AddCharacter("TeddyB", 120, park);
+            begin.TeddyP = MainScene.AddCharacter("TeddyP", 121, park);
+            foreach (GameObject t in new[] { begin.TeddyB, begin.TeddyP })
+            {
+                t.AddComponent<Event_TeddyDieNotice>();
+                t.tag = "Enemy";
+                t.SetActive(false);
+            }
+            MainScene.Set(begin, "BeginPointL", MainScene.Child("BeginPointL", show).transform);
+            MainScene.Set(begin, "BeginPointR", MainScene.Child("BeginPointR", show).transform);
+
+            // The first pair and three waves of two; downing the waves leaves the first pair standing.
+            List<Health> teddies = TeddiesAfterEntering(park);
+            Assert.Equal(8, teddies.Count);
+            foreach (Health h in teddies.Where(h => h.GetComponent<CharacterStatus>().Name.Length > "TeddyB".Length))
+                h.Damage(500f, h.transform.position, Vector3.zero, 0f, MainScene.Player, h.gameObject);
+            Host.Step();
+            Assert.False(TrophyManager.Instance.MissionCheck(Trophy.ID.Event_TeddyShowClear));
+
+            // The player walks away, the show clears away, and the next visit's show is beaten whole.
+            MainScene.Player.transform.position = park + new Vector3(0f, 0f, 100f);
+            Host.Step(2);
+            Assert.All(teddies, h => Assert.True(h == null));
+            foreach (Health h in TeddiesAfterEntering(park))
+                h.Damage(500f, h.transform.position, Vector3.zero, 0f, MainScene.Player, h.gameObject);
+            Host.Step();
+            Assert.True(TrophyManager.Instance.MissionCheck(Trophy.ID.Event_TeddyShowClear));
         }
 
         [Fact]
