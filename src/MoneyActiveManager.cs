@@ -49,9 +49,9 @@ public class MoneyActiveManager : MonoBehaviour
         {
             bool[] _moneyFlag = ES2.LoadArray<bool>(key);
             ret = true;
-            // A saved array longer than Moneys throws. A shorter one leaves the remaining flags
+            // Copies up to the shorter of the two lengths. A shorter save leaves the remaining flags
             // unchanged.
-            for (int i = 0; i < _moneyFlag.GetLength(0); i++)
+            for (int i = 0; i < Mathf.Min(_moneyFlag.GetLength(0), MoneyFlag.GetLength(0)); i++)
                 MoneyFlag[i] = _moneyFlag[i];
         }
         return ret;
