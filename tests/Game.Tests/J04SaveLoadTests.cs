@@ -77,6 +77,26 @@ namespace Game.Tests
             Assert.Equal(new[] { true, false }, ES2.LoadArray<bool>("Saved"));
         }
 
+        // A save made when the world had a third money and a third item pickup still restores the two
+        // that are left.
+        [Fact]
+        public void ASaveFromAWorldWithMorePickupsRestoresTheOnesLeft()
+        {
+            Load(false);
+            Taps.Press("Save");
+            Host.Step(2);
+            ES2.Save(new[] { false, true, true }, "MoneyFlag" + SaveGameManager.Instance.SlotStr());
+            ES2.Save(new[] { true, false, true }, "IGetFlag" + SaveGameManager.Instance.SlotStr());
+
+            Host.Reset(DataFolder);
+            Load(true);
+            Host.Step(2);
+            Assert.True(Host.FindAny("Money0").activeSelf);
+            Assert.False(Host.FindAny("Money1").activeSelf);
+            Assert.False(Host.FindAny("Item0").activeSelf);
+            Assert.True(Host.FindAny("Item1").activeSelf);
+        }
+
         [Fact]
         public void NewGameLeavesTheSlotUnreadButKeepsSettingsAndUnlocks()
         {
