@@ -145,6 +145,22 @@ namespace Game.Tests
             Assert.False(DestroyManager.Instance.isOnLine);
         }
 
+        // A failed room join shows the name panel while still connected; Connect again reaches the rooms.
+        [Fact]
+        public void AfterAFailedRoomJoinConnectReachesTheRoomsAgain()
+        {
+            LoadTitleWithLauncher();
+            GameObject.Find("PlayerNameInput").GetComponent<InputField>().text = "Miku";
+            Host.Tap("ConnectButton");
+            Host.Step(3);
+            m_Launcher.OnJoinRoomFailed(32765, "Game full");
+            Assert.True(m_Control.activeSelf);
+            Assert.True(Host.Tap("ConnectButton"));
+            Host.Step(3);
+            Assert.True(m_Rooms.activeSelf);
+            Assert.Equal("", m_Time.text);
+        }
+
         static GameObject Ui(string name, GameObject parent, bool active = true)
         {
             GameObject go = MainScene.Child(name, parent);
@@ -217,6 +233,8 @@ namespace Game.Tests
             Assert.Equal("<color=yellow>Miku</color> : \nHello", chat.detail.text);
             chat.OnGetMessages("世界频道", new[] { "Rin" }, new object[] { "Hi" });
             Assert.EndsWith("Hello\n<color=lime>Rin</color> : \nHi", chat.detail.text);
+            chat.OnGetMessages("世界频道", new[] { "Miku", "Ren" }, new object[] { "Hello", "Yo" });
+            Assert.EndsWith("Hi\n<color=lime>Ren</color> : \nYo", chat.detail.text);
 
             Host.RunSeconds(2f);
             Host.Pause(true);
