@@ -180,6 +180,26 @@ namespace Game.Tests
             Assert.Equal(player.transform.position + player.transform.forward, mine.transform.position);
         }
 
+        // A character without an ID (-1) takes nothing: the player keeps the food and it is not copied.
+        [Fact]
+        public void ACharacterWithoutAnIdRefusesAGiftAndTheItemIsNotCopied()
+        {
+            SystemManager sm = LoadMainScene(ChoiceMenus.Build);
+            CharacterStatus me = sm.m_CharacterStatus;
+            GameObject npc = MainScene.AddCharacter("Passer", -1, MainScene.PlayerStart + new Vector3(0f, 0f, 1.2f));
+            CharacterStatus cs = npc.GetComponent<CharacterStatus>();
+            me.AddItem(Item("Onigiri", ItemSub.Type.Eat, 120));
+            Host.Step(31);
+
+            cs.Hungry = 40;
+            Press("Talk");
+            Tap("TalkGive");
+            Tap("Item1");
+            Assert.Equal("Items are full.", Bubble(npc));
+            Assert.Empty(cs.items);
+            Assert.Equal("Onigiri", Assert.Single(me.items).Name);
+        }
+
         // The bazooka lying in the world hides when it comes into view while the player holds a
         // rocket launcher.
         [Fact]
