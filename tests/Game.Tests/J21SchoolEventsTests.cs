@@ -363,6 +363,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void JellyWobbleOnAHardHitEndsAtTheObjectsOwnHeight()
+        {
+            GameObject jelly = null;
+            LoadMainScene(() =>
+            {
+                jelly = MainScene.Root("Jelly");
+                jelly.transform.position = MainScene.PlayerStart + new Vector3(0f, 0f, 5f);
+                jelly.transform.localScale = new Vector3(1f, 2f, 1f);
+                jelly.AddComponent<Rigidbody>();
+                jelly.AddComponent<BoxCollider>();
+                jelly.AddComponent<CharaMove>().JellyAnime = true;
+                GameObject ball = MainScene.Root("Ball");
+                ball.transform.position = jelly.transform.position + new Vector3(0f, 0f, 1.5f);
+                ball.AddComponent<BoxCollider>();
+                ball.AddComponent<Rigidbody>().velocity = new Vector3(0f, 0f, -6f);
+            });
+            float low = 2f;
+            for (int i = 0; i < 30; i++)
+            {
+                Host.Step();
+                low = Mathf.Min(low, jelly.transform.localScale.y);
+            }
+            // Squashed to 0.66 of its height, then back to it.
+            Assert.Equal(1.32f, low, 3);
+            Assert.Equal(2f, jelly.transform.localScale.y);
+        }
+
+        [Fact]
         public void BijuuMikeGivesTheScrubQuestAndPaysWhenAllTenAreCollected()
         {
             ScrubManager scrubs = null;
