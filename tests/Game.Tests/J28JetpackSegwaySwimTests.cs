@@ -73,6 +73,8 @@ namespace Game.Tests
             Host.RunSeconds(1f);
             HostInput.SetAxis("Vertical", 0f);
             Assert.Equal(JetPackFire.state_Strong, fire.state);
+            // The strong fire puts the flame back at rest: the weak loop's endless punch is over.
+            Assert.Equal(Vector3.zero, fireObj.transform.localPosition);
             Assert.InRange(player.transform.position.y - start.y, 4f, 6f);
             Assert.InRange(player.transform.position.z - start.z, 4f, 6f);
             HostInput.SetButton("Jump", false);
