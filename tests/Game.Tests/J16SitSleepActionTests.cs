@@ -106,6 +106,48 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SittingDownAgainIsNotUndoneByAStepBackInTheFirstMoments()
+        {
+            LoadMainScene();
+            Sit sit = Ability<Sit>(MainScene.Player);
+            SitObject sofa = Seat("Sofa", MainScene.PlayerStart + new Vector3(0, 0, 1.5f), new Vector3(0, 0.4f, 0));
+            sofa.MoveInstant = true;
+            sofa.gameObject.SetActive(true);
+            Host.Step();
+
+            for (int round = 0; round < 2; round++)
+            {
+                sit.SetSitObject(sofa);
+                Press("Action");
+                StepBack();
+                Assert.True(sit.IsActive);
+                Host.RunSeconds(1f);
+                StepBack();
+                Assert.False(sit.IsActive);
+            }
+        }
+
+        [Fact]
+        public void SeatWithoutCollidersGivesThemAllBackOnStandingUp()
+        {
+            LoadMainScene();
+            GameObject mob = MainScene.AddCharacter("Mob", 30, MainScene.PlayerStart + new Vector3(60, 0, 0));
+            Sit sit = mob.GetComponent<Sit>();
+            Collider range = mob.transform.Find("MiddleTrigger").GetComponent<Collider>();
+            SitObject sofa = Seat("Sofa", mob.transform.position + new Vector3(0, 0, 1.5f), new Vector3(0, 0.4f, 0));
+            sofa.ColliderON = false;
+            sofa.gameObject.SetActive(true);
+            Host.Step();
+
+            sit.SetSitObject(sofa);
+            sit.StartAbility();
+            Host.RunSeconds(3f);
+            Assert.False(range.enabled);
+            sit.StopAbility();
+            Assert.True(range.enabled);
+        }
+
+        [Fact]
         public void FriendTakesTheOtherBenchSeatAndEachSeatIsFreedOnItsOwn()
         {
             LoadMainScene();
@@ -271,6 +313,35 @@ namespace Game.Tests
             Assert.False(friend.GetComponent<CharacterAI>().isDefendCharaSleep);
             Press("Action");
             Assert.False(sleep.IsActive);
+        }
+
+        [Fact]
+        public void SmallSleeperLiesOnHerSpotInATwoBedWithSeveralHeights()
+        {
+            LoadMainScene();
+            GameObject player = MainScene.Player;
+            player.AddComponent<Fall>();
+            Sleep sleep = Ability<Sleep>(player);
+            player.GetComponent<Sit>().SetHeight(Sit.CharacterHeightTypeID.Small1);
+            var bedObj = new GameObject("Bed");
+            bedObj.SetActive(false);
+            bedObj.transform.position = MainScene.PlayerStart + new Vector3(0, 0, 1.5f);
+            var bed = bedObj.AddComponent<SleepObject>();
+            bed.SleepPosition = MainScene.Child("SleepPosition", bedObj).transform;
+            bed.PositionBig1 = MainScene.Child("Big1", bedObj).transform;
+            bed.PositionBig2 = MainScene.Child("Big2", bedObj).transform;
+            bed.PositionMiddle1 = MainScene.Child("Middle1", bedObj).transform;
+            bed.PositionSmall1 = MainScene.Child("Small1", bedObj).transform;
+            bed.PositionSmall1.localPosition = new Vector3(0, 0.3f, 0.2f);
+            bed.HowManyBed = 2;
+            bedObj.SetActive(true);
+            Host.Step();
+
+            sleep.SetSleepObject(bed);
+            Press("Action");
+            Host.RunSeconds(3f);
+            Assert.True(sleep.IsActive);
+            Assert.Equal(bed.PositionSmall1.position, player.transform.position);
         }
 
         [Fact]
