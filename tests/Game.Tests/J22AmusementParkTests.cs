@@ -63,6 +63,17 @@ namespace Game.Tests
             player.transform.position = new Vector3(20, 6, 0);
             Host.Step(2);
             Assert.Null(player.transform.parent);
+
+            // More riders than the balloon has places come aboard and leave in turn.
+            for (int i = 0; i <= 10; i++)
+            {
+                GameObject rider = Rider("Character 1", balloon.transform.position);
+                Host.Step(2);
+                Assert.Same(balloon.transform, rider.transform.parent);
+                rider.transform.position = new Vector3(20, 6, 0);
+                Host.Step(2);
+                Assert.Null(rider.transform.parent);
+            }
         }
 
         [Fact]
@@ -171,6 +182,14 @@ namespace Game.Tests
             Assert.Null(riders[0].transform.parent);
             Assert.False(anime.IsActive);
             Assert.True(rolling.enabled);
+            // Back on, she takes the free centre, not her friend's place.
+            riders[0].transform.position = new Vector3(1, 0, 1);
+            Host.Step();
+            Assert.Same(stage.transform, riders[0].transform.parent);
+            Assert.Equal(Vector3.zero, riders[0].transform.localPosition);
+            riders[0].transform.position = new Vector3(20, 0, 0);
+            Host.Step();
+            Assert.Null(riders[0].transform.parent);
             riders[1].transform.position = new Vector3(25, 0, 0);
             Host.Step();
             Assert.False(rolling.enabled);
