@@ -459,7 +459,7 @@ namespace Start
             return c;
         }
 
-        // An NPC added to the loaded scene (or, inside Load's extra, to the scene being built).
+        // An NPC added to the loaded scene (or, inside Register's extra, to the scene being built).
         public static GameObject AddCharacter(string name, int id, Vector3 position, int sex = 0)
         {
             GameObject c = Character(name, id, sex, position, false);
@@ -506,7 +506,7 @@ namespace Start
         }
 
         // Roots are built inactive, so every Awake runs once the scene's fields are all set: made
-        // inside Load's extra they wake with the scene; made later, the caller activates them.
+        // inside Register's extra they wake with the scene; made later, the caller activates them.
         public static GameObject Root(string name)
         {
             var go = new GameObject(name);
