@@ -99,8 +99,7 @@ public class DestroyManager : MonoBehaviour
     {
         try
         {
-            AndroidJavaObject JO = new AndroidJavaClass(JavaClass);
-            JO.CallStatic("showAd", target, method, kind);
+            new AndroidJavaClass(JavaClass).CallStatic("showAd", target, method, kind);
         }
         catch (Exception)
         {
@@ -112,8 +111,7 @@ public class DestroyManager : MonoBehaviour
     {
         try
         {
-            AndroidJavaObject JO = new AndroidJavaClass(JavaClass);
-            return JO.CallStatic<bool>("isTestOpen");
+            return new AndroidJavaClass(JavaClass).CallStatic<bool>("isTestOpen");
         }
         catch (Exception)
         {
@@ -136,8 +134,7 @@ public class DestroyManager : MonoBehaviour
     {
         try
         {
-            AndroidJavaObject JO = new AndroidJavaClass(JavaClass);
-            JO.CallStatic("send233Log", kind, key, value, num);
+            new AndroidJavaClass(JavaClass).CallStatic("send233Log", kind, key, value, num);
         }
         catch (Exception)
         {
@@ -149,8 +146,7 @@ public class DestroyManager : MonoBehaviour
     {
         try
         {
-            AndroidJavaObject JO = new AndroidJavaClass(JavaClass);
-            JO.CallStatic("showToast", msg);
+            new AndroidJavaClass(JavaClass).CallStatic("showToast", msg);
         }
         catch (Exception)
         {
