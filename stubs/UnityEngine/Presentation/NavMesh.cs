@@ -44,7 +44,7 @@ namespace UnityEngine.AI
     {
         public float speed = 3.5f, acceleration = 8f, stoppingDistance, radius = 0.5f, height = 2f;
         public bool updatePosition = true, updateRotation = true;
-        public int areaMask = -1;
+        public int areaMask = NavMesh.AllAreas;
         [NonSerialized] Run m_Run = new Run();
 
         class Run

@@ -107,7 +107,7 @@ namespace StandIn
             }
         }
 
-        public static void RunSeconds(float seconds) { Step(Mathf.CeilToInt(seconds * 30f - 1e-3f)); }
+        public static void RunSeconds(float seconds) { Step(Mathf.CeilToInt(seconds / Time.FrameSeconds - 1e-3f)); }
 
         // A live GameObject of that name, active or not (GameObject.Find sees active ones only).
         public static GameObject FindAny(string name) { return World.Objects.FirstOrDefault(g => g.m_Name == name); }
