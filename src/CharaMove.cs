@@ -111,7 +111,7 @@ public class CharaMove : MonoBehaviour
             if (Jellyframe == 2) transform.localScale = new Vector3(transform.localScale.x, 0.67f * OriginalH, transform.localScale.z);
             if (Jellyframe == 3) transform.localScale = new Vector3(transform.localScale.x, 0.66f * OriginalH, transform.localScale.z);
             if (Jellyframe == 4) transform.localScale = new Vector3(transform.localScale.x, 0.8f * OriginalH, transform.localScale.z);
-            if (Jellyframe == 5) transform.localScale = new Vector3(transform.localScale.x, 1 * OriginalH, transform.localScale.z);
+            if (Jellyframe == 5) transform.localScale = new Vector3(transform.localScale.x, OriginalH, transform.localScale.z);
             Jellyframe++;
             // After the last step the frame resets and the wobble waits for the next hard enough
             // collision.
