@@ -42,6 +42,18 @@ namespace Game.Tests
             return seat;
         }
 
+        // A two-bed, inactive until the caller has set its height spots, in front of the player.
+        static SleepObject Bed()
+        {
+            var bedObj = new GameObject("Bed");
+            bedObj.SetActive(false);
+            bedObj.transform.position = MainScene.PlayerStart + new Vector3(0, 0, 1.5f);
+            var bed = bedObj.AddComponent<SleepObject>();
+            bed.SleepPosition = MainScene.Child("SleepPosition", bedObj).transform;
+            bed.HowManyBed = 2;
+            return bed;
+        }
+
         static T Ability<T>(GameObject chara) where T : Ability
         {
             T a = chara.GetComponent<T>() ?? chara.AddComponent<T>();
@@ -278,16 +290,11 @@ namespace Game.Tests
             friend.AddComponent<Fall>();
             Sleep friendSleep = friend.AddComponent<Sleep>();
             player.GetComponent<CharacterStatus>().DefenderChara.Add(friend);
-            var bedObj = new GameObject("Bed");
-            bedObj.SetActive(false);
-            bedObj.transform.position = MainScene.PlayerStart + new Vector3(0, 0, 1.5f);
-            var bed = bedObj.AddComponent<SleepObject>();
-            bed.SleepPosition = MainScene.Child("SleepPosition", bedObj).transform;
-            bed.PositionMiddle1 = MainScene.Child("Middle1", bedObj).transform;
+            SleepObject bed = Bed();
+            bed.PositionMiddle1 = MainScene.Child("Middle1", bed.gameObject).transform;
             bed.PositionMiddle1.localPosition = new Vector3(0, 0.5f, 0);
-            bed.HowManyBed = 2;
             bed.SleepNearDefender = true;
-            bedObj.SetActive(true);
+            bed.gameObject.SetActive(true);
             var health = player.GetComponent<Health>();
             health.SetCurrentHealth(50);
             Host.Step();
@@ -323,17 +330,13 @@ namespace Game.Tests
             player.AddComponent<Fall>();
             Sleep sleep = Ability<Sleep>(player);
             player.GetComponent<Sit>().SetHeight(Sit.CharacterHeightTypeID.Small1);
-            var bedObj = new GameObject("Bed");
-            bedObj.SetActive(false);
-            bedObj.transform.position = MainScene.PlayerStart + new Vector3(0, 0, 1.5f);
-            var bed = bedObj.AddComponent<SleepObject>();
-            bed.SleepPosition = MainScene.Child("SleepPosition", bedObj).transform;
+            SleepObject bed = Bed();
+            GameObject bedObj = bed.gameObject;
             bed.PositionBig1 = MainScene.Child("Big1", bedObj).transform;
             bed.PositionBig2 = MainScene.Child("Big2", bedObj).transform;
             bed.PositionMiddle1 = MainScene.Child("Middle1", bedObj).transform;
             bed.PositionSmall1 = MainScene.Child("Small1", bedObj).transform;
             bed.PositionSmall1.localPosition = new Vector3(0, 0.3f, 0.2f);
-            bed.HowManyBed = 2;
             bedObj.SetActive(true);
             Host.Step();
 
