@@ -1058,17 +1058,18 @@ public class SystemManager : MonoBehaviour
                     Health t = m_CharacterStatus.GiveChara.GetComponent<Health>();
                     if (t == null || t.CurrentHealth <= 0f)
                     {
-                        // A target without Health, or one that is down, leaves the rest of Update
-                        // undone for this frame. The clock, lights, input and visibility are all
-                        // skipped.
-                        return;
+                        // A target without Health, or one that is down, gets no talk button and
+                        // no fresh grace period. The rest of Update runs on as usual.
                     }
-                    if (CF2_ButtonTalk.activeSelf == false && m_RaycastHit.transform.tag != "Untagged")
+                    else
                     {
-                        CF2_ButtonTalk.SetActive(true);
+                        if (CF2_ButtonTalk.activeSelf == false && m_RaycastHit.transform.tag != "Untagged")
+                        {
+                            CF2_ButtonTalk.SetActive(true);
+                        }
+                        // Refreshes the grace period on every hit.
+                        TalkCnt = 0.1f;
                     }
-                    // Refreshes the grace period on every hit.
-                    TalkCnt = 0.1f;
                 }
                 else
                 {

@@ -64,6 +64,22 @@ namespace Game.Tests
             Assert.False(sm.CF2_ButtonTalk.activeSelf);
         }
 
+        // The clock runs on while the player stands facing a thing on the player layer that has no
+        // health.
+        [Fact]
+        public void ProbeOnAThingWithoutHealthLeavesTheClockRunning()
+        {
+            SystemManager sm = LoadMainScene();
+            var crate = new GameObject("Crate");
+            crate.layer = LayerMask.NameToLayer("Player");
+            crate.transform.position = MainScene.PlayerStart + new Vector3(0f, 0.5f, 1f);
+            crate.AddComponent<BoxCollider>();
+            Host.Step(31);
+            float time = sm.GameTime;
+            Host.RunSeconds(2f);
+            Assert.True(sm.GameTime - time > 25f);
+        }
+
         // Heal for 3000, revive for 5000 and the part-time job for 1500, each offered by the
         // character's "other" entry: refused without enough money, the exact sum taken or given.
         [Fact]
