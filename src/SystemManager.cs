@@ -3008,12 +3008,12 @@ public class SystemManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows a speech bubble over the character. The exit test returns only when chara is null and
-    /// mes is empty together.
+    /// Shows a speech bubble over the character. It returns without one when chara is null or mes
+    /// is empty.
     /// </summary>
     public void ChatNewText(GameObject chara, string mes, float offsetY, float distance=4f, float ChatVisibleTime = 15f, Transform Ctrm = null)
     {
-        if(chara == null && mes.Length <= 0)
+        if(chara == null || mes.Length <= 0)
         {
             return;
         }

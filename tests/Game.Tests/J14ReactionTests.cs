@@ -188,6 +188,9 @@ namespace Game.Tests
             ken.GetComponent<CharacterStatus>().FukidashiON = false;
             sm.ChatNewText(ken, "Five", 0.2f);
             Assert.Equal("Three", Bubble("Chara 30"));
+            // A line without a speaker shows nothing.
+            sm.ChatNewText(null, "Six", 0.2f);
+            Assert.DoesNotContain(Object.FindObjectsOfType<ChatHP_UI>(), u => u.ChatText.text == "Six");
 
             Host.RunSeconds(6f);
             Assert.Null(Bubble("Mikachan"));
