@@ -4331,12 +4331,11 @@ public class SystemManager : MonoBehaviour
 
     public int GetLoversCnt(bool Refresh=false)
     {
-        // Refreshing restarts the pass but runs only one 5-character step. The count returned is
-        // partial until the pass completes.
+        // Refreshing restarts the pass and runs it through, so the count returned is complete.
         if (Refresh)
         {
             PopCalcBegin();
-            PopCalc();
+            while (PopularityCalcFlag) PopCalc();
         }
 
         return LoversCnt;

@@ -127,6 +127,10 @@ namespace Game.Tests
             Assert.Equal("1", CanvasInfoManager.Instance.Text_Friend.text);
             Assert.Equal("12.5", CanvasInfoManager.Instance.Text_Pop.text);
             Assert.Contains(lover, sm.LoverObj[sm.m_CharaNum].List);
+
+            // Asked with a refresh, the lover count covers the whole pass, not its first five.
+            StudentManager.Instance.Students1_1 = new[] { friend, friend, friend, friend, friend, lover };
+            Assert.Equal(1, sm.GetLoversCnt(true));
         }
     }
 }
