@@ -506,7 +506,7 @@ public class TalkManager : MonoBehaviour
 
       m_CharacterStatus.GetComponent<RigidbodyCharacterController>().TryStartGenericAnime(anime, anime, false, false,false);
 
-      if (g_chara.GetComponent<Sit>().IsActive) g_chara.GetComponent<Sit>().StopAbility();
+      if (g_chara.GetComponent<Sit>() != null && g_chara.GetComponent<Sit>().IsActive) g_chara.GetComponent<Sit>().StopAbility();
 
       LookAtIK lookik = g_Status.GetComponent<LookAtIK>();
       if (lookik != null)

@@ -1,5 +1,6 @@
 using Start;
 using Opsive.ThirdPersonController;
+using Opsive.ThirdPersonController.Abilities;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -220,6 +221,15 @@ namespace Game.Tests
             Tap("TalkKiss");
             Assert.Equal(71, cs.Likability[8]);
             Vector3 gap = npc.transform.position - sm.m_Character.transform.position;
+            Assert.Equal(0.39f, gap.magnitude, 3);
+            // A character without a seat ability is kissed all the same.
+            Object.Destroy(npc.GetComponent<Sit>());
+            npc.transform.position = sm.m_Character.transform.position + sm.m_Character.transform.forward * 1.2f;
+            Host.Step(31);
+            Press("Talk");
+            Tap("TalkKiss");
+            Assert.Equal(72, cs.Likability[8]);
+            gap = npc.transform.position - sm.m_Character.transform.position;
             Assert.Equal(0.39f, gap.magnitude, 3);
             Press("Talk");
             Tap("TalkCome");
