@@ -137,6 +137,33 @@ namespace Game.Tests
             Assert.Equal(40f, Camera.main.fieldOfView);
         }
 
+        // Beside one car after leaving the door of a second, entered later: the second is not taken
+        // from afar, and the first is taken once its door is entered again.
+        [Fact]
+        public void LeavingTheLaterCarsDoorDoesNotSeatThePlayerInItFromAfar()
+        {
+            SystemManager sm = LoadMainScene();
+            GameObject player = MainScene.Player;
+            DriveEdyVehicle drive = Driver(player);
+            GameObject near = Car(MainScene.PlayerStart + new Vector3(2, 0, 0));
+            Host.Step(2);
+            Car(MainScene.PlayerStart + new Vector3(2, 0, 4));
+            player.transform.position = MainScene.PlayerStart + new Vector3(0, 0, 2);
+            Host.Step(2);
+            player.transform.position = MainScene.PlayerStart + new Vector3(0, 0, -1);
+            Host.Step(2);
+
+            Press("Action");
+            Assert.False(drive.IsActive);
+            player.transform.position = MainScene.PlayerStart + new Vector3(-5, 0, -1);
+            Host.Step(2);
+            player.transform.position = MainScene.PlayerStart + new Vector3(0, 0, -1);
+            Host.Step(2);
+            Press("Action");
+            Assert.True(drive.IsActive);
+            Assert.Same(near.GetComponent<VehicleController>(), sm.m_Vehicle);
+        }
+
         [Fact]
         public void CarHitsPeopleBurnsOutIsRepairedForMoneySinksAndIsReset()
         {

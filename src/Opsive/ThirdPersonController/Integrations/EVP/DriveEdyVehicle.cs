@@ -98,10 +98,13 @@ namespace Opsive.ThirdPersonController.Integrations.EVP
                 private void OnTriggerEnter(Collider other)
                 {
                         // Only a Player-tagged character picks up vehicles. A later car overwrites
-                        // the earlier reference.
+                        // the earlier reference and starts the count again, so only the
+                        // referenced car's colliders are counted.
                         if (other.CompareTag("Car") && CompareTag("Player"))
                         {
-                                m_VehicleController = other.GetComponentInParent<VehicleController>();
+                                var vehicle = other.GetComponentInParent<VehicleController>();
+                                if (vehicle != m_VehicleController) TriggerCnt = 0;
+                                m_VehicleController = vehicle;
                                 // The counter rises only when both the controller and the audio
                                 // component are found, so a null audio skips the count but leaves
                                 // the controller set.
@@ -120,9 +123,10 @@ namespace Opsive.ThirdPersonController.Integrations.EVP
 
                 private void OnTriggerExit(Collider other)
                 {
-                        // Unlike enter, there is no Player-tag or component check here. Clamping
-                        // at zero also drops the vehicle and audio references.
-                        if (other.CompareTag("Car"))
+                        // Unlike enter, there is no Player-tag check here; leaving another car
+                        // than the referenced one counts for nothing. Clamping at zero also drops
+                        // the vehicle and audio references.
+                        if (other.CompareTag("Car") && other.GetComponentInParent<VehicleController>() == m_VehicleController)
                         {
                                 TriggerCnt--;
                                 if (TriggerCnt <= 0)
